@@ -1,0 +1,118 @@
+/*
+ * Provides a base for background jobs that use the database and show the wait dialog. It also
+ * defines the OrmLite row that links a barcode and its image file name to a poker machine
+ * container.
+ */
+namespace DataEngine
+{
+    using Abacus.Common;
+    using ServiceStack.DataAnnotations;
+    using ServiceStack.OrmLite;
+    using System;
+    using System.Windows.Forms;
+    using System.Linq.Expressions;
+using DBEngine;
+    using SBProtocol;
+    using Label = LDX.Controls.Label;
+
+    public class AsyncDBWithGUI : BaseAsyncGUI
+    {
+        /// <summary>
+        /// Kept for derived classes, since this class never reads it itself.
+        /// </summary>
+        protected DbManager _dBManager;
+
+        public AsyncDBWithGUI(ILog ilog, Control ctl, DbManager dBManager) : base(ilog, ctl)
+        {
+            this._dBManager = dBManager;
+        }
+    }
+
+    public class BarcodeContainer
+    {
+        private int _Id;
+        private int _OnePokerMachineContainerId;
+        private string _BarCode;
+        private string _ImageFileName;
+        private bool _ImageExists;
+
+        /// <summary>
+        /// The database generates this key when the row is inserted.
+        /// </summary>
+        [AutoIncrement]
+        public int Id
+        {
+            get
+            {
+                BarcodeContainer a = this;
+                return a._Id;
+            }
+            set
+            {
+                _Id = value;
+            }
+        }
+
+        /// <summary>
+        /// Indexed link to the parent container row. The cascade rules delete or update its barcode
+        /// rows when the parent is deleted or rekeyed.
+        /// </summary>
+        [Index]
+        [ForeignKey(typeof(OnePokerMachineContainer), OnDelete = "CASCADE", OnUpdate = "CASCADE")]
+        public int OnePokerMachineContainerId
+        {
+            get
+            {
+                BarcodeContainer a = this;
+                return a._OnePokerMachineContainerId;
+            }
+            set
+            {
+                _OnePokerMachineContainerId = value;
+            }
+        }
+
+        public string BarCode
+        {
+            get => _BarCode;
+            set => _BarCode = value;
+        }
+
+        public string ImageFileName
+        {
+            get => _ImageFileName;
+            set => _ImageFileName = value;
+        }
+
+        /// <summary>
+        /// [Ignore] keeps this and IconName out of the table, so they exist only at runtime.
+        /// </summary>
+        [Ignore]
+        public bool ImageExists
+        {
+            get => _ImageExists;
+            set => _ImageExists = value;
+        }
+        [Ignore]
+        public string IconName
+        {
+            // Picks the icon key: Constants._1 for barcodes starting with Constants.B, and
+            // Constants._0 otherwise, including a null barcode.
+            get
+            {
+                if (BarCode == null)
+                {
+                    return Constants._0;
+                }
+                if (this.BarCode.StartsWith(Constants.B))
+                {
+                    return Constants._1;
+                }
+                else
+                {
+                    return Constants._0;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Threading;
+
+namespace SBProtocol
+{
+	public class AutoSaver
+	{
+        #region Sensor Params
+
+        System.TimeSpan autoSavePeriod = new System.TimeSpan(0, 2, 0);
+		public System.TimeSpan AutoSavePeriod
+		{
+			get { return autoSavePeriod; }
+			set { autoSavePeriod = value; }
+		}
+
+		#endregion Sensor Params
+
+		public void Start()
+		{
+			GenericSaveForm.WinTimer T = tim;
+            TimeSpan ts = AutoSavePeriod;
+			T.Period = (int)ts.TotalMilliseconds;
+			tim.Start();
+		}
+
+		Abacus.Common.ILog iv;
+        GenericSaveForm.WinTimer tim;
+		IGetOneDayHolder icch;
+		DataStorage ids;
+        bool SaveInProgress = false;
+
+		public AutoSaver(Abacus.Common.ILog ilg, IGetOneDayHolder ch, DataStorage ds)
+		{
+            iv = ilg;
+            icch = ch;
+			ids = ds;
+			tim = new GenericSaveForm.WinTimer();
+			tim.Period = (int)AutoSavePeriod.TotalMilliseconds;
+			tim._Tick += new GenericSaveForm.TickDelegate(SaveVolatile);
+		}
+
+		void SaveVolatile()
+		{
+            if (SaveInProgress)
+                return;//Ignore - let it save one more cycle
+			bool r = SaveVolatile1();
+		}
+
+        ///<summary>Called to clean up the hardisk of barcode files - on idle exit.</summary>
+        public void CleanUpBarcodeFiles()
+        {
+            try
+            {
+                iv.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start");
+                OneDayClearenceHolder dch = icch.GetCurrOneDayHolder();
+                if (dch == null)
+                {
+                    iv.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start - null date");
+                    return;//no file to save
+                }
+                else
+                {
+                    if(!dch.Locked && dch.Dirty)
+                    {
+                        iv.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start - call to daycontainer");
+                        dch.CleanUpBarcodeFiles();
+                    }
+                }
+                iv.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up End");
+            }
+            catch (Exception exc)
+            {
+                iv.AddMessage(Abacus.Common.MessClass.Err, "CleanUpBarcodeFiles: Exception:" + exc.Message + ":" + exc.StackTrace);
+            }
+        }
+
+		public bool SaveCurrentContainer()
+		{
+            if (SaveInProgress)
+                return true;//assume automatic saving is copleting the saving soon
+			return SaveVolatile1();
+		}
+
+        private bool SaveVolatile1()
+		{
+			object obj = save_oblock;
+			bool lockTaken = false;
+			try
+			{
+				System.Threading.Monitor.Enter(obj, ref lockTaken);
+				try
+				{
+                    SaveInProgress = true;
+                OneDayClearenceHolder d = icch.GetCurrOneDayHolder();
+                if (d != null)
+                {
+                    try
+                    {
+                        if (!d.Locked && d.Dirty)
+                        {
+                            ids.Save(d);
+                            d.ClearDirty();
+                        }
+                        return true;//Sucess
+                    }
+                    catch (Exception exc)
+                    {
+                        iv.AddMessage(Abacus.Common.MessClass.Err, "Error:Autosave:" + exc.Message);
+                        return false;
+                    }
+                }
+                }
+			catch (Exception exc)
+			{
+                iv.AddMessage(Abacus.Common.MessClass.Err, "Error:SaveVolatile1:" + exc.Message);
+			}
+            finally
+                {
+                    SaveInProgress = false;
+				}
+				return false;
+			}
+			finally
+			{
+				if (lockTaken)
+				{
+					System.Threading.Monitor.Exit(obj);
+				}
+			}
+		}
+
+		private object save_oblock = new object();
+	}
+}

@@ -1,0 +1,67 @@
+/*
+ * Builds the DEVICE_SET_LIVE command packet; Param stores the chosen FUNC value as the function
+ * byte at index 12 of the template prepared by BaseCommand.
+ */
+namespace SBProtocol
+{
+    /// <summary>
+    /// Устанавливает жизнеспособность устройства.
+    /// </summary>
+    public class Device_Set_Live : BaseCommand
+    {
+
+
+        public Device_Set_Live()
+            : base()
+        {
+            SetCommand(SBComms.DEVICE_SET_LIVE);
+        }
+
+
+
+
+        public enum FUNC : int
+        {
+            KNOCK = 1,
+            /// <summary>
+            /// Takes the implicit value 2, following KNOCK.
+            /// </summary>
+            ACK,
+            RELASE = 4
+        }
+
+
+
+
+        public FUNC Param
+        {
+            get
+            {
+                return (FUNC)CommandTemplate[12];
+            }
+            set
+            {
+                CommandTemplate[12] = (byte)value;
+            }
+        }
+
+
+
+        /// <summary>
+        /// Adds Param's enum name to the base description, or its number when the value is
+        /// undefined.
+        /// </summary>
+        public override string ToString()
+        {
+            FUNC tmp_setup_parameter;
+
+            string pv = base.ToString();
+            tmp_setup_parameter = Param;
+
+            string tmp_str = pv + tmp_setup_parameter.ToString();
+
+            return tmp_str;
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace SBProtocol
+{
+    public interface ISBDataReceived
+    {
+        void DataReceived(BaseCommand r);
+    }
+}

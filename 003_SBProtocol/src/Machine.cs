@@ -1,0 +1,4 @@
+namespace SBProtocol
+{
+    public enum Machine { SB, ML2V,LCMS,GRG }
+}

@@ -1,0 +1,13 @@
+using System.Management;
+
+namespace SBProtocol
+{
+    public enum ScannerState { None, Scanning, DeviceFound, Failed, Error, Info }
+
+    public class ExpectedValuesContainer
+    {
+        public int ExpectedCash;
+        public int ExpectedTickets;
+
+    }
+}

@@ -1,0 +1,33 @@
+namespace SBProtocol
+{
+    public class Setup_No_Accept : BaseCommand
+    {
+        public enum FUNC
+        {
+            SETUP_DATA_NO_ACCEPTED = 1
+        }
+
+        public Setup_No_Accept()
+        {
+            this.SetCommand(SBComms.SETUP_NO_ACCEPT);
+        }
+
+        public override string ToString()
+        {
+            FUNC param = this.Param;
+            return (base.ToString() + param);
+        }
+
+        public FUNC Param
+        {
+            get
+            {
+                return (FUNC) this.CommandTemplate[12];
+            }
+            set
+            {
+                this.CommandTemplate[12] = (byte) value;
+            }
+        }
+    }
+}

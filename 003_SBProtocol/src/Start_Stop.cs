@@ -1,0 +1,33 @@
+namespace SBProtocol
+{
+    public class Start_Stop : BaseCommand
+    {
+        public enum FUNC
+        {
+            START_ON = 1
+        }
+
+        public Start_Stop()
+        {
+            this.SetCommand(SBComms.START_STOP);
+        }
+
+        public override string ToString()
+        {
+            FUNC param = this.Param;
+            return (base.ToString() + param);
+        }
+
+        public FUNC Param
+        {
+            get
+            {
+                return (FUNC) this.CommandTemplate[12];
+            }
+            set
+            {
+                this.CommandTemplate[12] = (byte) value;
+            }
+        }
+    }
+}

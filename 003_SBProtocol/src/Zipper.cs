@@ -1,0 +1,81 @@
+using System.Linq;
+using System.IO;
+using Ionic.Zip;
+
+namespace SBProtocol
+{
+    /// <summary>
+    /// zip extractor: the file name will come out of it as an entry 
+    /// and it can be accessed by the file name
+    /// </summary>
+    public class Zipper
+    {
+
+        public static void Add(string ZipName,string EntryName, byte[] data)
+        {
+            ZipFile ion;
+            if (File.Exists(ZipName)) ion = ZipFile.Read(ZipName);
+            else ion = new ZipFile(ZipName);
+            ion.CompressionLevel = Ionic.Zlib.CompressionLevel.None;
+            ion.AddEntry(EntryName,data);
+            ion.Save();
+            ion.Dispose();
+        }
+
+
+        public static byte[] ExtractEntryContent(string ZipName, string EntryName)
+        {
+            ZipFile ion;
+            if (File.Exists(ZipName)) ion = ZipFile.Read(ZipName);
+            else ion = new ZipFile(ZipName);
+            ZipEntry ze = ion.Entries.First(a => a.FileName == EntryName);
+            MemoryStream ms = new MemoryStream();
+            ze.Extract(ms);
+            ion.Dispose();
+            return ms.ToArray();
+        }
+
+        public static string[] GetEntries(string ZipName)
+        {
+            ZipFile ion;
+            if (File.Exists(ZipName)) ion = ZipFile.Read(ZipName);
+            else ion = new ZipFile(ZipName);
+
+            var att = from a in ion.Entries select a.FileName;
+
+
+            var myTempFiles = att.ToArray();
+            ion.Dispose();
+            return myTempFiles;
+        }
+
+        public static void RemoveEntries(string ZipName, params string[] EntriesNames)
+        {
+            ZipFile ion;
+            if (File.Exists(ZipName)) ion = ZipFile.Read(ZipName);
+            else ion = new ZipFile(ZipName);
+            ion.RemoveEntries(EntriesNames);
+            ion.Save();
+            ion.Dispose();
+
+
+        }
+
+        public static void Update(string ZipName, string EntryName, byte[] data)
+        {
+            ZipFile ion;
+            if (File.Exists(ZipName))
+                ion = ZipFile.Read(ZipName);
+            else
+                ion = new ZipFile(ZipName);
+            ion.RemoveEntry(EntryName);
+            ion.CompressionLevel = Ionic.Zlib.CompressionLevel.None;
+            ion.AddEntry(EntryName, data);
+            ion.Save();
+
+            ion.Dispose();
+
+
+        }
+    }
+}
