@@ -4,6 +4,8 @@
  */
 using System;
 
+public delegate void cb();
+
 public sealed class AppState
 {
 	public static cb handler;
@@ -23,4 +25,6 @@ public sealed class AppState
 	public static bool isRunning;
 
 	public static bool isInitialized;
+
+	public static int trialDays;
 }

@@ -101,7 +101,7 @@ public sealed class ClearancePrinter
 		int total = 0;
 		// The counted total comes back through the ref argument, and the breakdown array is kept
 		// for the section at the end.
-		BreakDownCont[] breakDown = clearance.BuildTotalBreakDown(ref total);
+		BreakDownCont[] breakDown = clearance.BuildTotalBreakDown(out total);
 		totalText = total.ToString(StringLookup.db(-1592509506));
 
 		int top = 20;
@@ -189,7 +189,7 @@ public sealed class ClearancePrinter
 		string totalDifferenceText = totalDifference;
 		if (useVariants)
 		{
-			clearance.BuildTotalBreakDown(ref total);
+			clearance.BuildTotalBreakDown(out total);
 			clearance.GetTotalExpected();
 			gr.DrawLine(Pens.Black, colExpected - 80, top + (line - 1) * 20, colExpected, top + (line - 1) * 20);
 			gr.DrawLine(Pens.Black, colDiscrep - 80, top + (line - 1) * 20, colDiscrep, top + (line - 1) * 20);

@@ -16,6 +16,7 @@ using BrightIdeasSoftware;
 using DataEngine;
 using OLVWrapper;
 using SBProtocol;
+using BarcodeContainer = DataEngine.BarcodeContainer;
 
 /// <summary>
 /// Holds one list view and one database manager for its whole life. The three file dialogs are

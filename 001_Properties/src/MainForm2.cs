@@ -31,8 +31,9 @@ using NLog;
 using OLVWrapper;
 using Cysavel.RealTimeLogCtl.SRC;
 using SBProtocol;
-using SBProtocol.Result_Data;
+using static SBProtocol.Result_Data;
 using WaitCtl.Controls;
+using BarcodeContainer = DataEngine.BarcodeContainer;
 
 /// <summary>
 /// Implements ILog and ILogLDX so the form itself is handed to DbManager, MachineFactory,
@@ -3435,7 +3436,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             if (GetSelectedMachine() != null)
             {
                 totalNotesListView.ClearObjects();
-                BreakDownCont[] totals = ClearanceExt.BuildTotalBreakDown(dbManager.CurrentClearance, ref totalSum);
+                BreakDownCont[] totals = ClearanceExt.BuildTotalBreakDown(dbManager.CurrentClearance, out totalSum);
                 totalTickets = ClearanceExt.GetTotalTickets(dbManager.CurrentClearance);
                 if (totals == null || totals.Length == 0)
                 {

@@ -12,7 +12,7 @@ namespace DataEngine
     using Abacus.Common;
     using GenericSaveForm;
     using SBProtocol;
-    using SBProtocol.Result_Data;
+    using static SBProtocol.Result_Data;
     using System;
     using System.Collections.Generic;
     using System.IO;

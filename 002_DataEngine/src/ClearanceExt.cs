@@ -6,7 +6,6 @@
 using SBProtocol;
 using System.Linq;
 using System.Collections.Generic;
-using Common;
 
 namespace DataEngine
 {

@@ -17,7 +17,6 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using WaitControl;
 
 namespace DataEngine
 {

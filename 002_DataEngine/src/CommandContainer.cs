@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Abacus.Extensions;
 using GenericSaveForm;
 
 namespace DataEngine

@@ -6,7 +6,7 @@
  * caller-supplied setter. The remaining types are enums, a database record mapped through OrmLite
  * attributes and a settings class holding one string.
  */
-using SBProtocol.Result_Data;
+using static SBProtocol.Result_Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -13,6 +13,11 @@ namespace DataEngine
 	public class DBManagerGUI : AsyncDBWithGUI
 	{
 		private List<Clearance> _lst;
+
+		public DBManagerGUI( Abacus.Common.ILog ilog, System.Windows.Forms.Control ctl, DbManager dBManager ) : base( ilog, ctl, dBManager )
+		{
+		}
+
 		public void DeleteClearances( List<Clearance> lst )
 		{
 			TitleText = "Deleting clearances";

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using LDX.SRC.DataClasses;
 using LDX.SRC.Main;
-using SBProtocol.Result_Data;
+using static SBProtocol.Result_Data;
 using SBProtocol;
 using DBEngine;
 using System.IO;
@@ -147,7 +147,7 @@ namespace DataEngine
 
         public void SendAsync(MessageLevel mc, string mes)
         {
-            AddMessage(mc, mes);
+            AddMessage((Abacus.Common.MessClass)mc, mes);
         }
         public override void Dispose()
         {

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using SBProtocol;
 using DBEngine;
-using SBProtocol.Result_Data;
+using static SBProtocol.Result_Data;
 
 namespace DataEngine
 {

@@ -11,9 +11,8 @@ using System;
 using System.IO;
 using LDX.SRC.Main;
 using LDX.SRC.DataClasses;
-using SBProtocol.Result_Data;
+using static SBProtocol.Result_Data;
 using DBEngine;
-using DBEngine.SRC.SettingsForm;
 using SBProtocol;
 
 namespace DataEngine

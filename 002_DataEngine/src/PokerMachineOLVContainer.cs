@@ -13,6 +13,11 @@ namespace DataEngine
 {
     public class PokerMachineOLVContainer : GenericOLVWrapper<OnePokerMachineContainer>
     {
+        public PokerMachineOLVContainer(OnePokerMachineContainer c)
+        {
+            _pmc = c;
+        }
+
         public override void Update(OnePokerMachineContainer c = null)
         {
             // Calling Update() with no argument keeps the current object and only refreshes the

@@ -3,7 +3,7 @@
  * to its RxData, and each received ToTalContainer is passed on to the callback given to the base.
  * Open, Simulate and the busy flag all go to that same link.
  */
-using SBProtocol.Result_Data;
+using static SBProtocol.Result_Data;
 using System;
 
 namespace DataEngine

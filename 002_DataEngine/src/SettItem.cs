@@ -7,11 +7,7 @@
 using Abacus.Common;
 using GenericSaveForm;
 using SBProtocol;
-using SBProtocol.CommMsg;
-using SBProtocol.CommMsg.Base;
-using SBProtocol.Constant;
-using SBProtocol.Objects.Support;
-using SBProtocol.Result_Data;
+using static SBProtocol.Result_Data;
 using ServiceStack.OrmLite;
 using System;
 using System.ComponentModel;

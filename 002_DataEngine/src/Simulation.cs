@@ -4,7 +4,7 @@
  */
 using Abacus.Common;
 using SBProtocol;
-using SBProtocol.Result_Data;
+using static SBProtocol.Result_Data;
 using System;
 using System.Collections.Generic;
 

@@ -43,6 +43,10 @@ namespace SBProtocol
 		private System.Windows.Forms.ToolStripStatusLabel StatusDays1;
 		private System.Windows.Forms.ToolStripStatusLabel StatusDays;
 
+        public AbacusRegistrationForm() : this(false)
+		{
+		}
+
         public AbacusRegistrationForm(bool CalledFromHelp)
 		{
             this.CalledFromHelp = CalledFromHelp;

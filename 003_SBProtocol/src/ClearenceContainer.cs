@@ -18,7 +18,6 @@ using System.Timers;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.ComponentModel;
-using Common;
 using SBProtocol;
 
 

@@ -4,7 +4,6 @@
  */
 using System;
 using static System.Console;
-using Common;
 
 namespace SBProtocol
 {

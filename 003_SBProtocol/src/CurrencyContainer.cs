@@ -9,7 +9,6 @@ using System.Drawing.Imaging;
 using System.Timers;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Common;
 
 namespace SBProtocol
 {

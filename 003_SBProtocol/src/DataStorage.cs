@@ -282,6 +282,15 @@ namespace SBProtocol
 			Zipper.RemoveEntries(OneDayClearenceHolder.ZipFileName, entries);
 		}
 
+		/// <summary>
+		/// Keeps the clearance under its ID, replacing an earlier copy, and writes it to the archive.
+		/// </summary>
+		public void Save(OneDayClearenceHolder one_day_clearance)
+		{
+			dc.MainDict[one_day_clearance.GenerateID()] = one_day_clearance;
+			one_day_clearance.Save();
+		}
+
 		public void Add(OneDayClearenceHolder one_day_clearance)
 		{
 			string ZipFileName = one_day_clearance.GenerateID();

@@ -27,7 +27,9 @@ namespace SBProtocol
             /// Takes the implicit value 2, following KNOCK.
             /// </summary>
             ACK,
-            RELASE = 4
+            RELASE = 4,
+            leds_off = 8,
+            side_tower_boka_info = 16
         }
 
 

@@ -6,7 +6,6 @@ using System.Management;
 using System.Xml;
 using Ionic.Zip;
 using Ionic.Zlib;
-using System.Windows.Controls;
 
 namespace SBProtocol
 {

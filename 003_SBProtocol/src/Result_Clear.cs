@@ -10,6 +10,7 @@ namespace SBProtocol
             MIXED_MODE_GRAND_TOTAL_CLEAR = 0x03,
             SINGLE_MODE_GRAND_TOTAL_CLEAR = 0x04,
             JAM_CLEAR = 0x05,
+            nvram = 0x06,
         }
         private FUNC _FUNC;
 

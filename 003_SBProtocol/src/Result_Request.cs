@@ -11,6 +11,8 @@ namespace SBProtocol
 
             SENSOR_STACKER_HOPPER_STATUS_REQUEST = 0x04,
             DEVICE_STATUS2_DATA_REQEST = 0x05,
+            If_Trying_Compare_NVRAM = 0x06,
+            continue_job = 0x07,
         }
         FUNC _FUNC;
 

@@ -3,6 +3,7 @@ using System.Threading;
 using System.IO.Ports;
 using Abacus.Common;
 using GenericSaveForm;
+using DataEngine;
 namespace SBProtocol
 {
     public class ScannerSettings
@@ -239,7 +240,7 @@ namespace SBProtocol
 
         public void DataReceived(BaseCommand r)
         {
-            switch (r.CommandEnum)
+            switch (r.GetCommand())
             {
                 case SBComms.DEVICE_SET_LIVE:
                     responseARE.Set();

@@ -7,7 +7,7 @@ namespace DataEngine.DBManager
 {
 	public static class IDbConnectionExtensions
 	{
-		public static List<string> GetColumnNames( IDbConnection db, string tableName )
+		public static List<string> GetColumnNames( this IDbConnection db, string tableName )
 		{
 			var columns = new List<string>();
 			using ( var cmd = db.CreateCommand() )

@@ -1,7 +1,0 @@
-namespace SBProtocol
-{
-    public interface ISBDataReceived
-    {
-        void DataReceived(BaseCommand r);
-    }
-}

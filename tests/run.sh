@@ -1,0 +1,14 @@
+#!/usr/bin/env bash
+# Builds everything and runs the tests under Mono and Xvfb; prints "N passed, N failed, N skipped".
+set -o pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+export MONO_REGISTRY_PATH="$(mktemp -d)"
+log="$(mktemp)"
+xvfb-run -a -s "-screen 0 1280x1024x24" dotnet test Tests.csproj --logger "console;verbosity=normal" 2>&1 | tee "$log"
+rc=${PIPESTATUS[0]}
+num() { grep -E "^ +$1: +[0-9]+$" "$log" | tail -1 | grep -oE "[0-9]+"; }
+p=$(num Passed); f=$(num Failed); s=$(num Skipped)
+[ "$rc" != 0 ] && [ "${f:-0}" = 0 ] && f=1
+echo "${p:-0} passed, ${f:-0} failed, ${s:-0} skipped"
+exit $rc
