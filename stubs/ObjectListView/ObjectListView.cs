@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace BrightIdeasSoftware
@@ -26,6 +27,14 @@ namespace BrightIdeasSoftware
         {
             View = View.Details;
             AllColumns = new List<OLVColumn>();
+            // Mono's ListView paints its rows in an inner control that covers the list, so the
+            // decorations are drawn from that control's Paint; on Windows from WM_PAINT (WndProc).
+            FieldInfo field = typeof(ListView).GetField("item_control", BindingFlags.NonPublic | BindingFlags.Instance);
+            rowsControl = field == null ? null : field.GetValue(this) as Control;
+            if (rowsControl != null)
+            {
+                rowsControl.Paint += (sender, e) => DrawDecorations(e.Graphics);
+            }
         }
 
         public event EventHandler<AfterSortingEventArgs> AfterSorting;
@@ -307,10 +316,19 @@ namespace BrightIdeasSoftware
 
         /// <summary>
         /// Shows the columns of AllColumns whose IsVisible is true, in that order, and rebuilds the rows.
+        /// A column that is shown but missing from AllColumns is added to it first.
         /// </summary>
         public void RebuildColumns()
         {
             FinishCellEdit();
+            foreach (ColumnHeader header in Columns)
+            {
+                OLVColumn shown = header as OLVColumn;
+                if (shown != null && !AllColumns.Contains(shown))
+                {
+                    AllColumns.Add(shown);
+                }
+            }
             BeginUpdate();
             Columns.Clear();
             foreach (OLVColumn column in AllColumns)
@@ -525,15 +543,20 @@ namespace BrightIdeasSoftware
         {
             base.WndProc(ref m);
             const int WM_PAINT = 0x000F;
-            if (m.Msg == WM_PAINT && decorations.Count > 0)
+            if (m.Msg == WM_PAINT && rowsControl == null && decorations.Count > 0)
             {
                 using (Graphics g = CreateGraphics())
                 {
-                    foreach (IDecoration decoration in decorations)
-                    {
-                        decoration.Draw(this, g, ClientRectangle);
-                    }
+                    DrawDecorations(g);
                 }
+            }
+        }
+
+        private void DrawDecorations(Graphics g)
+        {
+            foreach (IDecoration decoration in decorations)
+            {
+                decoration.Draw(this, g, ClientRectangle);
             }
         }
 
@@ -635,10 +658,11 @@ namespace BrightIdeasSoftware
                 }
                 cells.Add(cell);
             }
+            // Clear leaves (or at once re-creates) the item's own first cell, so that one is replaced.
             item.SubItems.Clear();
             for (int i = 0; i < cells.Count; i++)
             {
-                if (i == 0)
+                if (i == 0 && item.SubItems.Count == 1)
                 {
                     item.SubItems[0] = cells[0];
                 }
@@ -889,5 +913,6 @@ namespace BrightIdeasSoftware
         private bool selectionPending;
         private TextBox editor;
         private CellEditEventArgs editArgs;
+        private readonly Control rowsControl;
     }
 }
