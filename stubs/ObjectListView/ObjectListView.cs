@@ -539,6 +539,18 @@ namespace BrightIdeasSoftware
             Dropped?.Invoke(this, new OlvDropEventArgs(data));
         }
 
+        /// <summary>
+        /// Stops listening to the row objects, which may outlive the list.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                SetSubscribed(objects, false);
+            }
+            base.Dispose(disposing);
+        }
+
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
