@@ -4,6 +4,10 @@ set -o pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="$(mktemp -d)"
+# Serial counters are reached over a socat pseudo-terminal pair; the shim lets Mono's SerialPort open it.
+shimdir="$(mktemp -d)"
+gcc -shared -fPIC -O2 -o "$shimdir/libptyshim.so" ../stubs/ptyshim/ptyshim.c -ldl || exit 1
+export LD_PRELOAD="$shimdir/libptyshim.so"
 log="$(mktemp)"
 xvfb-run -a -s "-screen 0 1280x1024x24" dotnet test Tests.csproj --logger "console;verbosity=normal" 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}

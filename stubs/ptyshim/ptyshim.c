@@ -1,0 +1,31 @@
+/*
+ * Stand-in for a serial cable's modem lines: Mono's SerialPort sets and reads DTR/RTS/CTS..., which a
+ * pseudo-terminal (the socat pair that stands in for the counter's cable) refuses. Preloaded with
+ * LD_PRELOAD, this makes those requests succeed on a pty and leaves every other ioctl as it is.
+ */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <errno.h>
+#include <stdarg.h>
+#include <sys/ioctl.h>
+#include <termios.h>
+
+int ioctl(int fd, unsigned long req, ...)
+{
+    static int (*real)(int, unsigned long, ...) = 0;
+    if (!real)
+        real = (int (*)(int, unsigned long, ...))dlsym(RTLD_NEXT, "ioctl");
+    va_list ap;
+    va_start(ap, req);
+    void *arg = va_arg(ap, void *);
+    va_end(ap);
+    int r = real(fd, req, arg);
+    if (r == -1 && errno == ENOTTY && (req == TIOCMGET || req == TIOCMSET || req == TIOCMBIS || req == TIOCMBIC))
+    {
+        if (req == TIOCMGET && arg)
+            *(int *)arg = TIOCM_DTR | TIOCM_RTS | TIOCM_CTS | TIOCM_DSR | TIOCM_CD;
+        errno = 0;
+        return 0;
+    }
+    return r;
+}
