@@ -262,7 +262,7 @@ namespace DataEngine
             {
                 byte[] bytes = this._BuffList.ToArray();
                 // The ASCII text is cut at every Total_Start_Tag and Density_Start_Tag, dropping
-                // empty pieces. Fewer than three pieces is logged as a corrupt buffer.
+                // empty pieces. Fewer than three pieces is logged as a corrupt buffer and dropped.
                 strArray = Encoding.ASCII.GetString(bytes).Split(new string[]
                 {
                     Constants.Total_Start_Tag,
@@ -271,6 +271,7 @@ namespace DataEngine
                 if ((strArray == null) || (strArray.Length < 3))
                 {
                     this._Control.AddMessage(MessClass.Message, Constants.Conversion_error_byte_buffer_is_corrupt);
+                    this._BuffList.Clear();
                 }
                 else
                 {
