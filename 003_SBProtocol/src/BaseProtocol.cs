@@ -92,10 +92,10 @@ namespace SBProtocol
             try
             {
 
-                ushort checksum = 0;
+                byte checksum = 0;
 
 
-                // Bytes 0 and 1 are left out of the sum, and the ushort total wraps past 65535.
+                // Bytes 0 and 1 are left out of the sum, and the byte total wraps past 255.
                 for (int i = 2; i < data.Length; i++)
                 {
                     byte thisNumber = data[i];
@@ -143,7 +143,7 @@ namespace SBProtocol
                 chkSum = BaseCommand.FromBCDToUInt16(data, data.Length - 2);
 
 
-                ushort csmTest = 0;
+                byte csmTest = 0;
 
                 // Sums the same range AttachCheckSum uses, from index 2 up to but not including
                 // the two checksum bytes.

@@ -2,10 +2,15 @@
  * Stand-in for a serial cable's modem lines: Mono's SerialPort sets and reads DTR/RTS/CTS..., which a
  * pseudo-terminal (the socat pair that stands in for the counter's cable) refuses. Preloaded with
  * LD_PRELOAD, this makes those requests succeed on a pty and leaves every other ioctl as it is.
+ * It also gives a read pending on a port the Windows behaviour when another thread closes the port:
+ * Mono waits for a serial read with one endless poll, which on Linux never wakes for a close, so
+ * that wait is made in short slices that each look at the port's descriptor afresh.
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
 #include <errno.h>
+#include <poll.h>
+#include <unistd.h>
 #include <stdarg.h>
 #include <sys/ioctl.h>
 #include <termios.h>
@@ -27,5 +32,19 @@ int ioctl(int fd, unsigned long req, ...)
         errno = 0;
         return 0;
     }
+    return r;
+}
+
+int poll(struct pollfd *fds, nfds_t nfds, int timeout)
+{
+    static int (*real)(struct pollfd *, nfds_t, int) = 0;
+    if (!real)
+        real = (int (*)(struct pollfd *, nfds_t, int))dlsym(RTLD_NEXT, "poll");
+    if (nfds != 1 || timeout >= 0 || fds[0].events != POLLIN || !isatty(fds[0].fd))
+        return real(fds, nfds, timeout);
+    int r;
+    /* A closed descriptor gives POLLNVAL (the read then ends), a reused one is the newly opened port. */
+    while ((r = real(fds, nfds, 100)) == 0)
+        ;
     return r;
 }
