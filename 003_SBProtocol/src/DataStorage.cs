@@ -132,9 +132,9 @@ namespace SBProtocol
 		public OneDayClearenceHolder[] GetForDate(DateTime dt)
 		{
 			List<OneDayClearenceHolder> rt = new List<OneDayClearenceHolder>();
-			// The date is matched as text, so the time part of dt is ignored and
-			// GeneratePureDateString must produce the same yyyy_MM_dd form.
-			string condition_dt_str = dt.ToString("yyyy_MM_dd");
+			// The date is matched as text, so the time part of dt is ignored; it is written in
+			// the dd-MM-yyyy form GeneratePureDateString produces.
+			string condition_dt_str = dt.ToString("dd-MM-yyyy");
 			string curr_str;
 
 			foreach (OneDayClearenceHolder g in dc.MainDict.Values)
