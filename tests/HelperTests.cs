@@ -91,21 +91,29 @@ namespace AbacusApp.Tests
                 {
                     watcher.FileReady = ready.Enqueue;
                     watcher.SetWatchDirectory(dir);
+                    // Mono starts watching in the background: a first file is changed until it
+                    // is reported.
+                    string probe = Path.Combine(dir, "probe.txt");
+                    PtyCable.Wait(() =>
+                    {
+                        File.AppendAllText(probe, ".");
+                        return ready.Contains(probe);
+                    }, "watcher start", 20000);
                     string image = Path.Combine(dir, "scan.bmp");
                     for (int i = 0; i < 5; i++)
                     {
                         File.AppendAllText(image, "chunk" + i);
                     }
-                    // A second file changed after the burst: once it is reported, every change of
-                    // the first one has been handled.
+                    // A second file changed after the burst, until it is reported: by then the
+                    // burst's changes have been handled too.
                     string marker = Path.Combine(dir, "marker.txt");
                     PtyCable.Wait(() =>
                     {
                         File.AppendAllText(marker, ".");
-                        return ready.Contains(marker);
+                        return ready.Contains(marker) && ready.Contains(image);
                     }, "watcher events", 20000);
 
-                    Assert.Equal(new[] { image, marker }, ready.ToArray());
+                    Assert.Equal(new[] { probe, image, marker }, ready.OrderBy(f => f == marker).ThenBy(f => f != probe));
                 }
             }
             finally

@@ -118,7 +118,10 @@ namespace AbacusApp.Tests
                 try
                 {
                     scanner.Start();
-                    PtyCable.Wait(() => scanner.State == ScannerState.DeviceFound, "device found", 20000);
+                    // The link's reader looks at a newly opened port every 200 ms, as long as the
+                    // Scanner waits for the answer, so an answer can come too late; the Scanner
+                    // then finds the port on its rescan 5 s later.
+                    PtyCable.Wait(() => scanner.State == ScannerState.DeviceFound, "device found", 30000);
 
                     Assert.Equal("Info: Starting to Scan...", events.First());
                     Assert.Equal("DeviceFound: Device Found", events.Last());
