@@ -1020,8 +1020,9 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
     /// <summary>
     /// Shows the bookmarked clearance. With no bookmark the list stays empty. Otherwise the fully
-    /// loaded clearance gets fresh tags, becomes current, and is shown in its stored order with
-    /// labels, buttons and columns updated. The first row is selected when there is one.
+    /// loaded clearance gets fresh tags, becomes current, is saved in the settings as
+    /// LastCurentID for LoadStartup, and is shown in its stored order with labels, buttons and
+    /// columns updated. The first row is selected when there is one.
     /// </summary>
     private void LoadBookmarkedClearance()
     {
@@ -1036,6 +1037,8 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         // Fresh tags clear any per-selection state left from an earlier load.
         AttachTags(clearance);
         dbManager.CurrentClearance = clearance;
+        settings.LastCurentID = ClearanceExt.DisplayedStringOldStyle(clearance);
+        dbManager.SetSettings(settings);
         List<PokerMachineOLVContainer> machines = dbManager.CurrentClearance.MachineConts.Select(m => OnePokerMachineContainerEx.BuildOVL(m)).ToList();
         // Note counts stay read-only until a machine is selected in an unlocked clearance.
         machineNotesListView.CellEditActivation = ObjectListView.CellEditActivateMode.None;
@@ -1358,7 +1361,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         {
             DateTime date = datePicker.Value;
             date = DBEngine.Util.AddCurrHours(date);
-            int serialNumber = dbManager.GetTopSerialNumber() + 1;
+            int serialNumber = dbManager.GetNextSerialNumber();
             List<MachineContainer> machines = settings.ClearenceTemplate.Select(item => new MachineContainer { MachineName = item.MachineName, MachineNumber = item.MachineNo }).ToList();
             Clearance clearance = dbManager.CreateClearance(date, serialNumber, operatorTextBox.Text, machines);
             AttachTags(clearance);

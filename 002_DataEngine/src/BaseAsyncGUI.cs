@@ -64,6 +64,7 @@ namespace DataEngine
                         // 0x5dc is 1500 ms, which keeps the final message readable before the form
                         // is disposed.
                         Thread.Sleep(0x5dc);
+                        this._frm.Close();
                         this._frm.Dispose();
                         break;
 
@@ -89,6 +90,7 @@ namespace DataEngine
                         }
                         this._frm.Refresh();
                         Thread.Sleep(0x5dc);
+                        this._frm.Close();
                         this._frm.Dispose();
                         break;
                 }
