@@ -1,6 +1,7 @@
 /*
- * A periodic timer that raises _Tick on a pool thread every Period milliseconds once started.
- * Start(true) raises the first tick at once instead of after the first period.
+ * A timer that raises _Tick on a pool thread every Period milliseconds once started; Start(false)
+ * raises it once, a period after the start. A tick that comes while the last one still runs is
+ * skipped, as a window timer's would be.
  */
 using System;
 using System.Threading;
@@ -23,17 +24,29 @@ namespace GenericSaveForm
 
         public WinTimer()
         {
-            _timer = new Timer(state => _Tick?.Invoke());
+            _timer = new Timer(state =>
+            {
+                if (!Monitor.TryEnter(_timer))
+                    return;
+                try
+                {
+                    _Tick?.Invoke();
+                }
+                finally
+                {
+                    Monitor.Exit(_timer);
+                }
+            });
         }
 
         public void Start()
         {
-            Start(false);
+            Start(true);
         }
 
-        public void Start(bool tickNow)
+        public void Start(bool repeat)
         {
-            _timer.Change(tickNow ? 0 : Period, Period);
+            _timer.Change(Period, repeat ? Period : Timeout.Infinite);
         }
 
         public void Stop()
