@@ -136,10 +136,10 @@ using SBProtocol;
 
         private void Setting_Load(object sender, EventArgs e)
         {
-            // Adds "Coms1" to "Coms99". This must run before SetPort, which searches these items.
+            // Adds "COM1" to "COM99". This must run before SetPort, which searches these items.
             for (int i = 1; i < 100; i++)
             {
-                cbmachineSel.Items.Add("Coms"+i.ToString());
+                cbmachineSel.Items.Add("COM"+i.ToString());
             }
 
             this.SetBaudRate(_tesSetting.BaudRate);
@@ -204,7 +204,7 @@ using SBProtocol;
 
         /// <summary>
         /// Selects the item whose trimmed text equals the stored port; an unknown or null port
-        /// falls back to the first item, "Coms1".
+        /// falls back to the first item, "COM1".
         /// </summary>
         private void SetPort(string port)
         {
