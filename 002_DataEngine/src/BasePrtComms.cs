@@ -115,8 +115,10 @@ namespace DataEngine
                         // instead of waiting for the timer.
                         if (this.StartConversion())
                         {
-                            this.ConvertToNotesAndBarcodes();
+                            // Cleared first, so the timer does not convert the same report
+                            // again while the result is being handed on.
                             this._RxStarted = false;
+                            this.ConvertToNotesAndBarcodes();
                         }
                     }
                 }
@@ -428,6 +430,8 @@ namespace DataEngine
         public void Dispose()
         {
             BasePrtComms comms = this;
+            // Ends the receive loop, which would otherwise keep reading the disposed port.
+            comms._Stop = true;
             comms._SerialPort.Dispose();
             comms._tim.Dispose();
         }
