@@ -107,9 +107,9 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
     /// </summary>
     private DateTime lastStackerUpdate;
     /// <summary>
-    /// Maps machine ID to its list row, filled by BuildItemIndex after each sort and read by search
-    /// and by SelectNextMachineIfBalanced. IDs must be unique within a clearance, because
-    /// Dictionary.Add throws on a repeated key.
+    /// Maps machine ID to its list row, filled by BuildItemIndex whenever the rows are rebuilt (by
+    /// UpdateColumnVisibility or a sort) and read by search and by SelectNextMachineIfBalanced. IDs
+    /// must be unique within a clearance, because Dictionary.Add throws on a repeated key.
     /// </summary>
     private Dictionary<int, OLVListItem> itemsById = new Dictionary<int, OLVListItem>();
     /// <summary>
@@ -556,8 +556,8 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
     /// <summary>
     /// Returns true when the machine's Difference is 0 and then selects the next row in itemsById
-    /// order. For the last row, or when itemsById has no entry for the machine (it is filled only
-    /// after a sort), the index check fails and the selection stays, yet true is still returned.
+    /// order. For the last row, or when itemsById has no entry for the machine, the index check
+    /// fails and the selection stays, yet true is still returned.
     /// </summary>
     private bool SelectNextMachineIfBalanced(PokerMachineOLVContainer machine)
     {
@@ -1123,7 +1123,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
     /// Starts with every column hidden. Index 2 (the name column) is then set by
     /// UpdateNameColumnVisibility and skipped by the loop. Every other column is shown unless its
     /// header text matches a feature column whose setting is off. Changing a header text therefore
-    /// changes this logic.
+    /// changes this logic. RebuildColumns makes new rows, so the ID map is built again after it.
     /// </summary>
     private void UpdateColumnVisibility()
     {
@@ -1165,6 +1165,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             }
         }
         machinesListView.RebuildColumns();
+        BuildItemIndex();
     }
 
     /// <summary>
@@ -1796,7 +1797,8 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
     }
 
     /// <summary>
-    /// Rebuilt after every sort so the IDs map to the rows as they are now ordered.
+    /// Rebuilt after the rows are rebuilt or sorted so the IDs map to the rows as they are now
+    /// ordered.
     /// </summary>
     private void BuildItemIndex()
     {
