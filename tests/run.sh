@@ -8,6 +8,10 @@ export MONO_REGISTRY_PATH="$(mktemp -d)"
 shimdir="$(mktemp -d)"
 gcc -shared -fPIC -O2 -o "$shimdir/libptyshim.so" ../stubs/ptyshim/ptyshim.c -ldl || exit 1
 export LD_PRELOAD="$shimdir/libptyshim.so"
+# No sound card here, and Mono's SoundPlayer never finishes a sound without one (each sound the
+# window plays would keep a thread busy): ALSA's null device stands in for the speaker.
+printf 'pcm.!default { type null }\n' > "$shimdir/null-speaker.conf"
+export ALSA_CONFIG_PATH="/usr/share/alsa/alsa.conf:$shimdir/null-speaker.conf"
 log="$(mktemp)"
 xvfb-run -a -s "-screen 0 1280x1024x24" dotnet test Tests.csproj --logger "console;verbosity=normal" 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}
