@@ -262,7 +262,7 @@ using JObjSaver;
             this.btnadd.Name = "btnadd";
             this.btnadd.Size = new System.Drawing.Size(91, 23);
             this.btnadd.TabIndex = 12;
-            this.btnadd.Text = "Add Range...";
+            this.btnadd.Text = "Add";
             this.toolTip1.SetToolTip(this.btnadd, "Add a range of Coms port to print to");
             this.btnadd.UseVisualStyleBackColor = true;
             this.btnadd.Click += new System.EventHandler((object a, System.EventArgs e) => {
@@ -641,7 +641,7 @@ using JObjSaver;
             this.lblDiags.Name = "lblDiags";
             this.lblDiags.Size = new System.Drawing.Size(91, 23);
             this.lblDiags.TabIndex = 13;
-            this.lblDiags.Text = "Add";
+            this.lblDiags.Text = "Add Range...";
             this.toolTip1.SetToolTip(this.lblDiags, "Add a range of Coms port to print to");
             this.lblDiags.UseVisualStyleBackColor = true;
             this.lblDiags.Click += new System.EventHandler(this.btnadd_Click);

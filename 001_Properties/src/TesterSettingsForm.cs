@@ -148,7 +148,7 @@ using SBProtocol;
             // Setting DataSource and SelectedItem raises SelectedIndexChanged, but that handler
             // ignores changes while the combo is unfocused. Visibility is therefore applied by the
             // explicit call at the end of this method.
-            cmbMachines.DataSource = Enum.GetValues(typeof(Machine));
+            cmbMachines.DataSource = Enum.GetValues(typeof(Machine)).Cast<Machine>().Distinct().ToList();
             cmbMachines.SelectedItem = _tesSetting._Machine;
 
             checkBoxBar.Checked = _tesSetting.UseBarcode;
@@ -318,7 +318,8 @@ using SBProtocol;
         }
 
         /// <summary>
-        /// Wired to the "Add" button. It asks for a range and appends one unnamed row per number.
+        /// Wired to the "Add Range..." button. It asks for a range and appends one unnamed row per
+        /// number.
         /// </summary>
         private void btnadd_Click(object sender, EventArgs e)
         {
@@ -364,7 +365,7 @@ using SBProtocol;
                 {
                     var item = obt.RowObject as SettItem;
                     // Skips rows numbered 0 or below, such as the unnumbered rows created by the
-                    // Add Range and Insert buttons.
+                    // Add and Insert buttons.
                     if (item.MachineNo <= 0)
                         continue;
 
