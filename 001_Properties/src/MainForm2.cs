@@ -2036,13 +2036,13 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         {
             settings._Machine = authCont.machineType;
         }
-        if (authCont.IsRegistered && authCont.DaysLeft == 0)
+        if (authCont != null && authCont.IsRegistered && authCont.DaysLeft == 0)
         {
             gradientPanel.Enabled = false;
             toolStrip.Enabled = false;
             return;
         }
-        if (!authCont.IsRegistered)
+        if (authCont == null || !authCont.IsRegistered)
         {
             int usesLeft = AbacusRegistrationForm.GetUsesLeft();
             if (usesLeft == 0 || usesLeft == -1)

@@ -325,7 +325,7 @@ namespace SBProtocol
 				string fn = openFile1.FileName;
 				string f = Path.GetFileName(fn);
 				string n = Path.GetDirectoryName(fn);
-				string fs = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + f;
+				string fs = Path.Combine(Application.StartupPath, "auth", f);
 				string[] str = Directory.GetFiles(Path.GetDirectoryName(fs), "*.txt");
 				if (str != null && str.Length > 0)
 				{
