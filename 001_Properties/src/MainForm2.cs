@@ -1702,7 +1702,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         {
             PokerMachineOLVContainer machine = e.Item.RowObject as PokerMachineOLVContainer;
             Color expectedBackColor = Color.Lavender;
-            if (e.Column.AspectName == StringLookup.db(-1592509638) && machine.Expected == int.MinValue)
+            if (e.Column.AspectName == StringLookup.db(-1592509638) && machine.PrimeObject.Expected == int.MinValue)
             {
                 e.SubItem.Text = StringLookup.db(-1592512004);
                 e.SubItem.BackColor = expectedBackColor;
@@ -1711,7 +1711,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             if (e.Column.AspectName == StringLookup.db(-1592509683))
             {
                 e.SubItem.BackColor = Color.FromArgb(255, 234, 245);
-                if (machine.Expected == int.MinValue)
+                if (machine.PrimeObject.Expected == int.MinValue)
                 {
                     e.SubItem.Text = string.Empty;
                     return;
@@ -1749,7 +1749,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             if (e.Column.AspectName == StringLookup.db(-1592512036))
             {
                 e.SubItem.BackColor = Color.FromArgb(255, 234, 245);
-                if (machine.ExpectedTickets == int.MinValue)
+                if (machine.PrimeObject.ExpectedTickets == int.MinValue)
                 {
                     e.SubItem.Text = string.Empty;
                     return;
