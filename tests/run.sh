@@ -8,6 +8,10 @@ export MONO_REGISTRY_PATH="$(mktemp -d)"
 shimdir="$(mktemp -d)"
 gcc -shared -fPIC -O2 -o "$shimdir/libptyshim.so" ../stubs/ptyshim/ptyshim.c -ldl || exit 1
 export LD_PRELOAD="$shimdir/libptyshim.so"
+# No sound card here: Mono's SoundPlayer spins a core for ever when ALSA finds no device, so sounds go
+# to ALSA's null device.
+printf 'pcm.!default {\n    type null\n}\n' > "$shimdir/asound.conf"
+export ALSA_CONFIG_PATH="$shimdir/asound.conf"
 log="$(mktemp)"
 xvfb-run -a -s "-screen 0 1280x1024x24" dotnet test Tests.csproj --logger "console;verbosity=normal" 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}
