@@ -1706,7 +1706,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         {
             PokerMachineOLVContainer machine = e.Item.RowObject as PokerMachineOLVContainer;
             Color expectedBackColor = Color.Lavender;
-            if (e.Column.AspectName == StringLookup.db(-1592509638) && machine.Expected == int.MinValue)
+            if (e.Column.AspectName == StringLookup.db(-1592509638) && machine.PrimeObject.Expected == int.MinValue)
             {
                 e.SubItem.Text = StringLookup.db(-1592512004);
                 e.SubItem.BackColor = expectedBackColor;
@@ -1715,7 +1715,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             if (e.Column.AspectName == StringLookup.db(-1592509683))
             {
                 e.SubItem.BackColor = Color.FromArgb(255, 234, 245);
-                if (machine.Expected == int.MinValue)
+                if (machine.PrimeObject.Expected == int.MinValue)
                 {
                     e.SubItem.Text = string.Empty;
                     return;
@@ -1753,7 +1753,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             if (e.Column.AspectName == StringLookup.db(-1592512036))
             {
                 e.SubItem.BackColor = Color.FromArgb(255, 234, 245);
-                if (machine.ExpectedTickets == int.MinValue)
+                if (machine.PrimeObject.ExpectedTickets == int.MinValue)
                 {
                     e.SubItem.Text = string.Empty;
                     return;
@@ -2041,13 +2041,13 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         {
             settings._Machine = authCont.machineType;
         }
-        if (authCont.IsRegistered && authCont.DaysLeft == 0)
+        if (authCont != null && authCont.IsRegistered && authCont.DaysLeft == 0)
         {
             gradientPanel.Enabled = false;
             toolStrip.Enabled = false;
             return;
         }
-        if (!authCont.IsRegistered)
+        if (authCont == null || !authCont.IsRegistered)
         {
             int usesLeft = AbacusRegistrationForm.GetUsesLeft();
             if (usesLeft == 0 || usesLeft == -1)
