@@ -126,14 +126,13 @@ namespace AbacusApp.Tests
                     Assert.Equal("Info: Starting to Scan...", events.First());
                     Assert.Equal("DeviceFound: Device Found", events.Last());
                     Assert.Equal(100, progress);
-                    Assert.Equal(cable.Device, scanner.GetSettings().SBPort);
-                    Assert.True(File.Exists(saved));
+                    PtyCable.Wait(() => scanner.GetSettings().SBPort == cable.Device && File.Exists(saved), "port saved", 5000);
                 }
                 finally
                 {
                     scanner.Stop();
                 }
-                Assert.Equal(cable.Device, new Scanner(log, new BaseProtocol(new CommandObjFactory())).GetSettings().SBPort);
+                PtyCable.Wait(() => new Scanner(log, new BaseProtocol(new CommandObjFactory())).GetSettings().SBPort == cable.Device, "port restored", 5000);
             }
             File.Delete(saved);
         }

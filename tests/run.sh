@@ -6,6 +6,7 @@ export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="$(mktemp -d)"
 # Serial counters are reached over a socat pseudo-terminal pair; the shim lets Mono's SerialPort open it.
 shimdir="$(mktemp -d)"
+trap 'rm -rf "$shimdir" "$MONO_REGISTRY_PATH"' EXIT
 gcc -shared -fPIC -O2 -o "$shimdir/libptyshim.so" ../stubs/ptyshim/ptyshim.c -ldl || exit 1
 export LD_PRELOAD="$shimdir/libptyshim.so"
 # No sound card here: Mono's SoundPlayer spins a core for ever when ALSA finds no device, so sounds go
