@@ -154,14 +154,7 @@ namespace AbacusApp.Tests
                 Run((form, answerer) =>
                 {
                     TesterSettings settings = Settings(form, 101, 102, 103);
-                    var doc = new XmlDocument();
-                    XmlNode root = doc.AppendChild(doc.CreateElement("FormatFile"));
-                    XMLBase.SaveObject(2, "FirstRow", root);
-                    XMLBase.SaveObject(1, "MachineNumberColumn", root);
-                    XMLBase.SaveObject(3, "ExpectedCashColumn", root);
-                    XMLBase.SaveObject(4, "ExpectedTicketColumn", root);
-                    XMLBase.SaveObject(1.0, "Multiplier", root);
-                    doc.Save(StartupFiles.Path("jobs_layout.format_file"));
+                    StartupFiles.WriteFormatFile("jobs_layout", 1.0);
                     File.WriteAllText(csv, "Machine,Name,Cash,Tickets\n101,M101,250,4\n102,M102,120,2\n");
                     settings.UseVariants = true;
                     settings.UseExpectedTicket = true;

@@ -16,15 +16,7 @@ namespace AbacusApp.Tests
         public void ExpectedValuesComeFromTheCsvInTheFormatFilesLayout()
         {
             string format = "test_layout";
-            var doc = new XmlDocument();
-            XmlNode root = doc.AppendChild(doc.CreateElement("FormatFile"));
-            XMLBase.SaveObject(2, "FirstRow", root);
-            XMLBase.SaveObject(1, "MachineNumberColumn", root);
-            XMLBase.SaveObject(3, "ExpectedCashColumn", root);
-            XMLBase.SaveObject(4, "ExpectedTicketColumn", root);
-            XMLBase.SaveObject(0, "TotalTicketsColumn", root);
-            XMLBase.SaveObject(0.01, "Multiplier", root);
-            doc.Save(StartupFiles.Path(format + ".format_file"));
+            StartupFiles.WriteFormatFile(format, 0.01);
             string csv = System.IO.Path.GetTempFileName();
             File.WriteAllText(csv, "Machine,Name,Cash,Tickets\n101,\"Reel, Deluxe\",12345,7\n102,Pokies,abc,2\n103,Lucky,500,x\n");
             try
