@@ -281,6 +281,61 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
+        public void RegistrationLinksALicenceFileIntoTheAuthFolderAndAnInvalidOneLeavesTheTrial()
+        {
+            string licence = Path.Combine(Path.GetTempPath(), "i7-not-a-licence.txt");
+            File.WriteAllText(licence, "not a licence");
+            Ui.FreshStart();
+            using (var answerer = new DialogAnswerer())
+            {
+                MainForm2 form = Ui.StartWindow(answerer);
+                try
+                {
+                    string id = null, before = null, linkBox = null, after = null;
+                    answerer.Seen.Clear();
+                    answerer.Answer = f =>
+                    {
+                        if (!(f is AbacusRegistrationForm))
+                        {
+                            return DialogResult.OK;
+                        }
+                        // The dialogs the registration dialog opens are answered by a second
+                        // answerer: a timer does not tick again while its own tick runs.
+                        using (var inner = new DialogAnswerer(f) { Answer = g => g.GetType().Name == "DialogForm" ? PickFile(g, licence) : DialogResult.OK })
+                        {
+                            id = Ui.Field<TextBox>(f, "textBoxId").Text;
+                            before = Ui.Field<ToolStripStatusLabel>(f, "StatusMode").Text;
+                            Ui.Call(f, "btnFind_Click", null, EventArgs.Empty);
+                            linkBox = Ui.Field<TextBox>(f, "textBoxLink").Text;
+                            Ui.Call(f, "btnLink_Click", null, EventArgs.Empty);
+                            after = Ui.Field<ToolStripStatusLabel>(f, "StatusMode").Text;
+                        }
+                        return DialogResult.Cancel;
+                    };
+                    Ui.Call(form, "RegistrationMenuItem_Click", null, EventArgs.Empty);
+
+                    Assert.Equal(AbacusRegistrationForm.GetEncrID.ToString(), id);
+                    Assert.NotEqual("0", id);
+                    Assert.Equal("Trial License", before);
+                    Assert.Equal(licence, linkBox);
+                    Assert.Equal(new[] { StartupFiles.Path("auth", Path.GetFileName(licence)) }, Directory.GetFiles(StartupFiles.Path("auth")));
+                    Assert.Null(AbacusRegistrationForm.LoadXml());
+                    Assert.Equal("Trial License", after);
+                    Assert.Equal("MessageBoxForm: " + StringLookup.db(-1592508637), answerer.Seen.Last());
+                    Assert.Null(Ui.Field<AuthCont>(form, "authCont"));
+                    Assert.False(Ui.Field<ToolStripMenuItem>(form, "toolsMenuItem").Visible);
+                    Assert.True(Ui.Field<ToolStrip>(form, "toolStrip").Enabled);
+                }
+                finally
+                {
+                    form.Dispose();
+                    File.Delete(licence);
+                    File.Delete(StartupFiles.Path("auth", Path.GetFileName(licence)));
+                }
+            }
+        }
+
+        [Fact]
         public void AboutShowsTheProgramVersion()
         {
             Ui.FreshStart();
@@ -466,7 +521,9 @@ namespace AbacusApp.Tests
         }
 
         /// <summary>
-        /// Answers the file dialog as a user would: types the path and presses Open.
+        /// Answers the file dialog as a user would: opens the file's folder, then types the path and
+        /// presses Open. (Mono's dialog refuses any file while the folder it shows does not exist,
+        /// such as its remembered Desktop on a machine without one.)
         /// </summary>
         internal static DialogResult PickFile(Form dialog, string path)
         {
@@ -481,8 +538,13 @@ namespace AbacusApp.Tests
                 }
             };
             walk(dialog);
-            controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-            controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+            ComboBox name = controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+            Button open = controls.OfType<Button>().First(b => b.Text == "Open");
+            foreach (string typed in new[] { Path.GetDirectoryName(path), path })
+            {
+                name.Text = typed;
+                open.PerformClick();
+            }
             return DialogResult.OK;
         }
     }

@@ -50,6 +50,97 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
+        public void SettingsOkSavesEveryControlToTheDatabaseAndTheWindowAppliesThem()
+        {
+            string format = Path.Combine(Path.GetTempPath(), "i7-format.txt");
+            File.WriteAllText(format, "format");
+            Ui.FreshStart();
+            using (var answerer = new DialogAnswerer())
+            {
+                MainForm2 form = Ui.StartWindow(answerer);
+                try
+                {
+                    TesterSettings settings = Ui.Field<TesterSettings>(form, "settings");
+                    // The type a sorting counter's licence sets (ApplyRegistration); it has a
+                    // ticket stacker.
+                    settings._Machine = Machine.LCMS;
+                    ListBox log = Ui.Field<Control>(form, "realTimeLog").Controls.OfType<ListBox>().Single();
+                    Func<int> refusals = () => log.Items.Cast<string>().Count(l => l.EndsWith(StringLookup.db(-1592508679)));
+                    int refusalsBefore = refusals();
+                    string port = null, software = null;
+                    bool imagesEnabled = true;
+                    List<string> opened = null;
+                    answerer.Answer = f =>
+                    {
+                        if (!(f is TesterSettingsForm))
+                        {
+                            return DialogResult.OK;
+                        }
+                        // A second answerer for the dialogs it opens: a timer does not tick again
+                        // while its own tick runs.
+                        using (var inner = new DialogAnswerer(f) { Answer = g => AnswerSettingsDialogs(g, format) })
+                        {
+                            ComboBox ports = Ui.Field<ComboBox>(f, "cbmachineSel");
+                            ports.SelectedIndex = 2;
+                            port = (string)ports.SelectedItem;
+                            CheckBox barcode = Ui.Field<CheckBox>(f, "checkBoxBar");
+                            Focus(barcode);
+                            barcode.Checked = true;
+                            Ui.Call(Ui.Field<CheckBox>(f, "checkBoxVariant"), "OnClick", EventArgs.Empty);
+                            Ui.Call(Ui.Field<CheckBox>(f, "checkBoxexpectedticket"), "OnClick", EventArgs.Empty);
+                            Ui.Field<CheckBox>(f, "checkBoxscroll").Checked = true;
+                            Ui.Field<CheckBox>(f, "checkBoxDelClear").Checked = true;
+                            ComboBox models = Ui.Field<ComboBox>(f, "cmbPokerMachSel");
+                            models.SelectedIndex = 1;
+                            software = (string)models.SelectedItem;
+                            ComboBox stacker = Ui.Field<ComboBox>(f, "cmbTSNo");
+                            Focus(stacker);
+                            stacker.SelectedIndex = 2;
+                            Ui.Field<Button>(f, "button1").PerformClick();
+                            CheckBox drive = Ui.Field<CheckBox>(f, "chkUseMngDrive");
+                            Focus(drive);
+                            drive.Checked = true;
+                            Ui.Field<Button>(f, "btnfontsel").PerformClick();
+                            imagesEnabled = Ui.Field<CheckBox>(f, "checkBoxImage").Enabled;
+                            Ui.Field<Button>(f, "btnSaveSettings").PerformClick();
+                            opened = inner.Seen.ToList();
+                        }
+                        return DialogResult.OK;
+                    };
+                    Ui.Call(form, "SettingsMenuItem_Click", null, EventArgs.Empty);
+
+                    TesterSettings stored = new DbManager(new TestLog()) { DbName = Ui.Field<string>(form, "databasePath") }.GetSettings();
+                    Assert.Equal(port, stored.Port);
+                    Assert.True(stored.UseBarcode && stored.UseVariants && stored.UseExpectedTicket && stored.Autoscroll && stored.DisplayDeleteClearanceButton);
+                    Assert.Equal(software, stored.PokerMachineSoftware);
+                    Assert.Equal(2, stored.TicketStackerNumber);
+                    Assert.Equal("i7-format", stored.ExpectedFormatFile);
+                    Assert.True(File.Exists(StartupFiles.Path("i7-format.txt")));
+                    Assert.Equal(Machine.LCMS, stored._Machine);
+                    // A trial licence does not allow saving ticket images.
+                    Assert.False(imagesEnabled);
+                    Assert.False(stored.TicketSaveImages);
+                    Assert.Contains("DriveSelectionForm: " + StringLookup.db(-1592518291), opened);
+                    Assert.Null(DataEngine.SRC.DeviceFactory.AbacusAppGeneralSettings.Instance().NetworkMappedDrive);
+                    Assert.Equal(new[] { "first line", "second line" }, PrintingSettings.Restore().lines);
+
+                    // The window applies them and asks for a new device link, which a trial refuses.
+                    Assert.Equal(StringLookup.db(-1592510454), Ui.Field<ToolStripStatusLabel>(form, "machineTypeLabel").Text);
+                    Assert.True(Ui.Field<Control>(form, "barcodesListView").Visible);
+                    Assert.Contains(Ui.Field<OLVColumn>(form, "expectedColumn"), MachineViewTests.List(form, "machinesListView").Columns.Cast<OLVColumn>());
+                    Assert.Equal(refusalsBefore + 1, refusals());
+                }
+                finally
+                {
+                    form.Dispose();
+                    File.Delete(format);
+                    StartupFiles.Delete("i7-format.txt");
+                    File.Delete(PrintingSettings.PrintingSettingsFile);
+                }
+            }
+        }
+
+        [Fact]
         public void TheTemplateListAddsRangesAndRowsInsertsDeletesEditsAndReorders()
         {
             TesterSettings settings = new TesterSettings { ClearenceTemplate = new List<SettItem>() };
