@@ -64,11 +64,6 @@ namespace AbacusApp.Tests
             }
         }
 
-        private static DbManager Db(MainForm2 form)
-        {
-            return Ui.Field<DbManager>(form, "dbManager");
-        }
-
         private static TesterSettings Settings(MainForm2 form, params int[] template)
         {
             TesterSettings settings = Ui.Field<TesterSettings>(form, "settings");
@@ -91,13 +86,13 @@ namespace AbacusApp.Tests
             }
             answerer.Answer = f => DialogResult.Yes;
             Ui.Call(form, "NewClearanceButton_Click", null, EventArgs.Empty);
-            return Db(form).CurrentClearance;
+            return Ui.Db(form).CurrentClearance;
         }
 
         /// <summary>Stores a batch for one machine of the current clearance, as ProcessTotals does.</summary>
         private static void Count(MainForm2 form, int machineNumber, string[] barcodes, params NoteContainer[] notes)
         {
-            DbManager db = Db(form);
+            DbManager db = Ui.Db(form);
             db.CurrentPockerMachine = db.CurrentClearance.MachineConts.Single(m => m.PockerMachineNumber == machineNumber);
             db.AddBarcodesBulk(barcodes.Select(code => new BarcodeContainer { BarCode = code }).ToArray());
             db.AddNotesBulk(notes);
@@ -127,16 +122,16 @@ namespace AbacusApp.Tests
                 // The question, then the notice that an operator is needed.
                 NewClearance(form, answerer, "");
                 Assert.Equal(new[] { Box(-1592509217), Box(-1592509217) }, answerer.Seen);
-                Assert.Empty(Db(form).GetAllClearances());
+                Assert.Empty(Ui.Db(form).GetAllClearances());
 
                 Clearance shown = NewClearance(form, answerer, "Ann", new DateTime(2026, 3, 14));
 
-                Clearance stored = Db(form).GetAllClearances().Single();
+                Clearance stored = Ui.Db(form).GetAllClearances().Single();
                 Assert.Equal(1, stored.SerialNumber);
                 Assert.Equal("Ann", stored.OperatorName);
                 Assert.Equal(new DateTime(2026, 3, 14), stored.Date.Date);
-                Assert.Equal(stored.Id, Db(form).GetBookMarkedClearance().Id);
-                Assert.False(Db(form).IsClearanceLocked(stored));
+                Assert.Equal(stored.Id, Ui.Db(form).GetBookMarkedClearance().Id);
+                Assert.False(Ui.Db(form).IsClearanceLocked(stored));
                 Assert.Equal(stored.Id, shown.Id);
                 Assert.Equal(new[] { "101: M101", "102: M102", "103: M103" }, Rows(form));
                 Assert.Equal(ClearanceExt.DisplayedString(stored), Label(form));
@@ -164,7 +159,7 @@ namespace AbacusApp.Tests
 
                     // What New clearance runs once the expected-values file is picked.
                     Ui.Call(form, "CreateClearance");
-                    Clearance first = Db(form).GetFilledClearance(Db(form).GetBookMarkedClearance().Id);
+                    Clearance first = Ui.Db(form).GetFilledClearance(Ui.Db(form).GetBookMarkedClearance().Id);
                     Assert.True(first.IsUsedExpected);
                     Assert.Equal(csv, first.ExpectedValFile);
                     Assert.Equal("jobs_layout", first.FormatFile);
@@ -178,7 +173,7 @@ namespace AbacusApp.Tests
                     File.Delete(csv);
                     Ui.Call(form, "CreateClearance");
                     Assert.Equal(new[] { Box(-1592510105), Box(-1592510105) }, answerer.Seen);
-                    Clearance second = Db(form).GetFilledClearance(Db(form).GetBookMarkedClearance().Id);
+                    Clearance second = Ui.Db(form).GetFilledClearance(Ui.Db(form).GetBookMarkedClearance().Id);
                     Assert.Equal(2, second.SerialNumber);
                     Assert.All(second.MachineConts, m => Assert.Equal(int.MinValue, m.Expected));
                     Assert.Equal(new[] { "101: M101", "102: M102", "103: M103" }, Rows(form));
@@ -204,7 +199,7 @@ namespace AbacusApp.Tests
             {
                 Assert.Equal(ClearanceExt.DisplayedString(created), Label(form));
                 Assert.Equal(new[] { "7: M7", "8: M8" }, Rows(form));
-                Assert.Equal(created.Id, Db(form).CurrentClearance.Id);
+                Assert.Equal(created.Id, Ui.Db(form).CurrentClearance.Id);
                 Assert.Equal("Ann", Ui.Field<TextBox>(form, "operatorTextBox").Text);
             });
         }
@@ -251,9 +246,9 @@ namespace AbacusApp.Tests
 
                     Assert.True(form.Enabled);
                     Assert.False(File.Exists(StartupFiles.Path(importerFile)));
-                    List<Clearance> all = Db(form).GetAllClearances().OrderBy(c => c.SerialNumber).ToList();
+                    List<Clearance> all = Ui.Db(form).GetAllClearances().OrderBy(c => c.SerialNumber).ToList();
                     Assert.Equal(new[] { "1 Op1", "2 Op2" }, all.Select(c => c.SerialNumber + " " + c.OperatorName));
-                    Clearance later = Db(form).GetFilledClearance(all[1].Id);
+                    Clearance later = Ui.Db(form).GetFilledClearance(all[1].Id);
                     Assert.Equal(new DateTime(2026, 2, 10, 8, 0, 0), later.Date);
                     Assert.True(later.IsUsedExpected);
                     Assert.Equal(new[] { "21 Reel21 300 20x6 T21", "22 Reel22 300 20x6 T22" }, later.MachineConts.Select(m =>
@@ -261,8 +256,8 @@ namespace AbacusApp.Tests
                         string.Join(",", m.Notes.Select(n => n.Denomination + "x" + n.Count)) + " " + string.Join(",", m.Barcodes.Select(b => b.BarCode))));
 
                     Assert.Equal(ClearanceExt.DisplayedString(all[0]), Label(form));
-                    Assert.Equal(all[0].Id, Db(form).GetBookMarkedClearance().Id);
-                    Assert.Equal(all[0].Id, Db(form).CurrentClearance.Id);
+                    Assert.Equal(all[0].Id, Ui.Db(form).GetBookMarkedClearance().Id);
+                    Assert.Equal(all[0].Id, Ui.Db(form).CurrentClearance.Id);
                 }, f => f.Text == StringLookup.Decode(-1592515150) ? DialogResult.Yes : DialogResult.Cancel);
             }
             finally
@@ -312,7 +307,7 @@ namespace AbacusApp.Tests
                 menuItem.PerformClick();
 
                 Assert.Equal(made.Select(c => c.Date.Year + "\\" + c.Date.ToString("MMMM", CultureInfo.InvariantCulture) + "\\" + c.Date.Day + "\\" + c).OrderBy(path => path), tree);
-                Assert.Equal(made[1].Id, Db(form).GetBookMarkedClearance().Id);
+                Assert.Equal(made[1].Id, Ui.Db(form).GetBookMarkedClearance().Id);
                 Assert.Equal(ClearanceExt.DisplayedString(made[1]), Label(form));
 
                 // Again: the clearances older than a year are removed (Yes) and the result saved.
@@ -333,8 +328,8 @@ namespace AbacusApp.Tests
                 Assert.True(closedAfterSave);
                 Assert.True(form.Enabled);
 
-                Assert.Equal(new[] { made[2].Id }, Db(form).GetAllClearances().Select(c => c.Id));
-                Assert.Null(Db(form).GetBookMarkedClearance());
+                Assert.Equal(new[] { made[2].Id }, Ui.Db(form).GetAllClearances().Select(c => c.Id));
+                Assert.Null(Ui.Db(form).GetBookMarkedClearance());
                 Assert.Empty(Rows(form));
             });
         }
@@ -356,14 +351,14 @@ namespace AbacusApp.Tests
                 answerer.Answer = f => DialogResult.Yes;
                 Ui.Call(form, "DeleteClearanceButton_Click", null, EventArgs.Empty);
 
-                Assert.Equal(new[] { kept.Id }, Db(form).GetAllClearances().Select(c => c.Id));
-                using (var db = Db(form).GetDb())
+                Assert.Equal(new[] { kept.Id }, Ui.Db(form).GetAllClearances().Select(c => c.Id));
+                using (var db = Ui.Db(form).GetDb())
                 {
                     Assert.Empty(db.Select<OnePokerMachineContainer>(m => machineIds.Contains(m.Id)));
                     Assert.Empty(db.Select<NoteContainer>(n => machineIds.Contains(n.OnePokerMachineContainerId)));
                     Assert.Empty(db.Select<BarcodeContainer>(b => machineIds.Contains(b.OnePokerMachineContainerId)));
                 }
-                Assert.Equal(new[] { "K1" }, Db(form).GetFilledClearance(kept.Id).MachineConts[0].Barcodes.Select(b => b.BarCode));
+                Assert.Equal(new[] { "K1" }, Ui.Db(form).GetFilledClearance(kept.Id).MachineConts[0].Barcodes.Select(b => b.BarCode));
                 Assert.Empty(Rows(form));
                 Assert.Equal(string.Empty, Label(form));
                 Assert.Equal(0, Ui.Field<ObjectListView>(form, "barcodesListView").GetItemCount());
@@ -565,7 +560,7 @@ namespace AbacusApp.Tests
                 TesterSettings settings = Settings(form, 1, 2);
                 settings.DisplayDeleteClearanceButton = true;
                 Clearance first = NewClearance(form, answerer, "Ann");
-                DbManager db = Db(form);
+                DbManager db = Ui.Db(form);
                 db.SaveClearance(db.CreateClearance(new DateTime(2025, 1, 1), 41, "Old", null), true);
                 Clearance newest = NewClearance(form, answerer, "Bob");
 

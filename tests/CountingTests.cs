@@ -38,7 +38,7 @@ namespace AbacusApp.Tests
                     return DialogResult.OK;
                 };
                 Ui.Call(form, "SettingsMenuItem_Click", null, EventArgs.Empty);
-                OnePokerMachineContainer machine = Db(form).CurrentPockerMachine;
+                OnePokerMachineContainer machine = Ui.Db(form).CurrentPockerMachine;
                 try
                 {
                     using (var cable = new Cable("COM7"))
@@ -78,7 +78,7 @@ namespace AbacusApp.Tests
             {
                 MainForm2 form = Open(answerer, Machine.ML2V, false);
                 Ui.Field<TesterSettings>(form, "settings").Port = "COM8";
-                OnePokerMachineContainer machine = Db(form).CurrentPockerMachine;
+                OnePokerMachineContainer machine = Ui.Db(form).CurrentPockerMachine;
                 try
                 {
                     using (var cable = new Cable("COM8"))
@@ -107,7 +107,7 @@ namespace AbacusApp.Tests
             using (var answerer = new DialogAnswerer())
             {
                 MainForm2 form = Open(answerer, Machine.LCMS, true);
-                OnePokerMachineContainer machine = Db(form).CurrentPockerMachine;
+                OnePokerMachineContainer machine = Ui.Db(form).CurrentPockerMachine;
                 try
                 {
                     using (Link(form))
@@ -118,7 +118,7 @@ namespace AbacusApp.Tests
 
                         Assert.Equal(new[] { "20x1", "20x1", "50x1" }, Rows(machine));
                         Assert.Equal("123456", machine.Barcodes.Single().BarCode);
-                        string saved = StartupFiles.Path(Constants.ImageDir, ClearanceExt.DisplayedString(Db(form).CurrentClearance), "101", "123456.BMP");
+                        string saved = StartupFiles.Path(Constants.ImageDir, ClearanceExt.DisplayedString(Ui.Db(form).CurrentClearance), "101", "123456.BMP");
                         Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(saved));
                         Assert.Equal(StringLookup.db(-1592515791), Ui.Field<ToolStripStatusLabel>(form, "connectionLabel").Text);
                         Assert.Equal(StringLookup.db(-1592510031) + "1", Ui.Field<Label>(form, "stacker1Label").Text);
@@ -146,7 +146,7 @@ namespace AbacusApp.Tests
             using (var answerer = new DialogAnswerer())
             {
                 MainForm2 form = Open(answerer, Machine.GRG, false);
-                OnePokerMachineContainer machine = Db(form).CurrentPockerMachine;
+                OnePokerMachineContainer machine = Ui.Db(form).CurrentPockerMachine;
                 DirectoryImageProcessor processor = Ui.Field<DirectoryImageProcessor>(form, "imageProcessor");
                 try
                 {
@@ -180,7 +180,7 @@ namespace AbacusApp.Tests
             using (var answerer = new DialogAnswerer())
             {
                 MainForm2 form = Open(answerer, Machine.SB, true);
-                OnePokerMachineContainer machine = Db(form).CurrentPockerMachine;
+                OnePokerMachineContainer machine = Ui.Db(form).CurrentPockerMachine;
                 try
                 {
                     Ui.Call(form, "OnTotalsReceived", Batch(new[] { "111" }, 50, 2));
@@ -217,7 +217,7 @@ namespace AbacusApp.Tests
             {
                 MainForm2 form = Open(answerer, Machine.SB, false);
                 ObjectListView list = Ui.Field<ObjectListView>(form, "machinesListView");
-                OnePokerMachineContainer machine = Db(form).CurrentPockerMachine;
+                OnePokerMachineContainer machine = Ui.Db(form).CurrentPockerMachine;
                 try
                 {
                     Ui.Call(form, "OnTotalsReceived", Batch(new[] { "999" }, 5, 1, 10, 1, 20, 1, 50, 1, 100, 1, 2, 7, 200, 1));
@@ -236,14 +236,14 @@ namespace AbacusApp.Tests
                     Assert.Equal(185, machine.Sum);
 
                     // A new clearance locks the one before it, which the operator then reopens.
-                    Clearance first = Db(form).CurrentClearance;
+                    Clearance first = Ui.Db(form).CurrentClearance;
                     Ui.Call(form, "CreateClearance");
-                    Db(form).BookMarkClearance(first);
+                    Ui.Db(form).BookMarkClearance(first);
                     Ui.Call(form, "LoadBookmarkedClearance");
-                    Ui.WaitFor(() => Db(form).CurrentPockerMachine.ClearanceId == first.Id);
+                    Ui.WaitFor(() => Ui.Db(form).CurrentPockerMachine.ClearanceId == first.Id);
                     Ui.Call(form, "OnTotalsReceived", Batch(null, 50, 1));
                     Assert.Contains("MessageBoxForm: " + StringLookup.db(-1592508637), answerer.Seen);
-                    Assert.Equal(185, Db(form).CurrentPockerMachine.Sum);
+                    Assert.Equal(185, Ui.Db(form).CurrentPockerMachine.Sum);
                 }
                 finally
                 {
@@ -292,13 +292,8 @@ namespace AbacusApp.Tests
             settings.ClearenceTemplate = new[] { 101, 102, 103 }.Select(n => new SettItem { MachineNo = n }).ToList();
             Ui.Field<TextBox>(form, "operatorTextBox").Text = "Tester";
             Ui.Call(form, "CreateClearance");
-            Ui.WaitFor(() => Db(form).CurrentPockerMachine != null);
+            Ui.WaitFor(() => Ui.Db(form).CurrentPockerMachine != null);
             return form;
-        }
-
-        private static DbManager Db(MainForm2 form)
-        {
-            return Ui.Field<DbManager>(form, "dbManager");
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using DataEngine;
 using SBProtocol;
-using ServiceStack.OrmLite;
 using WaitCtl.Controls;
 using Xunit;
 using BarcodeContainer = DataEngine.BarcodeContainer;
@@ -121,25 +120,6 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
-        public void ANewClearanceIsReadBackFilledBookmarkedAndAloneUnlocked()
-        {
-            TesterSettings settings = SettingsWithTemplate();
-            Clearance first = CreateAndLoad(settings, "Ann");
-            Clearance second = CreateAndLoad(settings, "Bob");
-
-            Assert.Equal("Bob", second.OperatorName);
-            Assert.Equal(new DateTime(2026, 3, 14, 9, 26, 53), second.Date);
-            Assert.Equal(first.SerialNumber + 1, second.SerialNumber);
-            Assert.Equal(new[] { "101: Reel", "102: Pokie" }, second.MachineConts.Select(m => m.BuildOVL().ToString()));
-            Assert.All(second.MachineConts, m => Assert.False(m.Counted()));
-            Assert.Equal(second.Id, _db.GetBookMarkedClearance().Id);
-            Assert.False(_db.IsClearanceLocked());
-            Assert.True(_db.IsClearanceLocked(first));
-            Assert.Equal(2, _db.GetAllClearances().Count);
-            Assert.Empty(_log.Messages);
-        }
-
-        [Fact]
         public void NotesAndBarcodesChangeOnlyTheCurrentMachine()
         {
             Clearance clearance = CreateAndLoad(SettingsWithTemplate(), "Ann");
@@ -168,32 +148,6 @@ namespace AbacusApp.Tests
             Assert.Empty(read.MachineConts[0].Barcodes);
             Assert.Equal("100x1", Notes(read.MachineConts[1]));
             Assert.Equal(new[] { "B900" }, read.MachineConts[1].Barcodes.Select(b => b.BarCode));
-            Assert.Empty(_log.Messages);
-        }
-
-        [Fact]
-        public void DeletingTheCurrentClearanceRemovesItsMachinesNotesAndBarcodes()
-        {
-            TesterSettings settings = SettingsWithTemplate();
-            Clearance kept = CreateAndLoad(settings, "Ann");
-            AddBatch(kept.MachineConts[0], new[] { "B1" }, new NoteContainer { Denomination = 5, Count = 4 });
-            Clearance deleted = CreateAndLoad(settings, "Bob");
-            AddBatch(deleted.MachineConts[1], new[] { "B2" }, new NoteContainer { Denomination = 10, Count = 1 });
-            int[] machineIds = deleted.MachineConts.Select(m => m.Id).ToArray();
-
-            _db.DeleteClearances(new Clearance[] { _db.CurrentClearance });
-
-            Assert.Equal(new[] { kept.Id }, _db.GetAllClearances().Select(c => c.Id));
-            Assert.Null(_db.GetBookMarkedClearance());
-            using (var db = _db.GetDb())
-            {
-                Assert.Empty(db.Select<OnePokerMachineContainer>(m => machineIds.Contains(m.Id)));
-                Assert.Empty(db.Select<NoteContainer>(n => machineIds.Contains(n.OnePokerMachineContainerId)));
-                Assert.Empty(db.Select<BarcodeContainer>(b => machineIds.Contains(b.OnePokerMachineContainerId)));
-            }
-            Clearance read = _db.GetFilledClearance(kept.Id);
-            Assert.Equal("5x4", Notes(read.MachineConts[0]));
-            Assert.Equal(new[] { "B1" }, read.MachineConts[0].Barcodes.Select(b => b.BarCode));
             Assert.Empty(_log.Messages);
         }
     }

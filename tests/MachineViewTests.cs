@@ -49,16 +49,11 @@ namespace AbacusApp.Tests
             return Ui.Field<ObjectListView>(form, name);
         }
 
-        internal static DbManager Db(MainForm2 form)
-        {
-            return Ui.Field<DbManager>(form, "dbManager");
-        }
-
         internal static PokerMachineOLVContainer Select(MainForm2 form, int index)
         {
             ObjectListView list = List(form, "machinesListView");
             list.SelectedIndex = index;
-            Ui.WaitFor(() => list.SelectedObject != null && Db(form).CurrentPockerMachine == ((PokerMachineOLVContainer)list.SelectedObject).PrimeObject);
+            Ui.WaitFor(() => list.SelectedObject != null && Ui.Db(form).CurrentPockerMachine == ((PokerMachineOLVContainer)list.SelectedObject).PrimeObject);
             return (PokerMachineOLVContainer)list.SelectedObject;
         }
 
@@ -134,7 +129,7 @@ namespace AbacusApp.Tests
                     CellEditEventArgs edit = new CellEditEventArgs(fifty, Ui.Field<OLVColumn>(form, "countColumn"), 2) { NewValue = 5 };
                     Ui.Call(form, "MachineNotesListView_CellEditFinishing", notes, edit);
 
-                    List<NoteContainer> stored = Db(form).GetCurrentMachineNotes();
+                    List<NoteContainer> stored = Ui.Db(form).GetCurrentMachineNotes();
                     Assert.Equal(5, stored.Where(n => n.Denomination == 50).Sum(n => n.Count));
                     Assert.Equal(1, stored.Where(n => n.Denomination == 20).Sum(n => n.Count));
                     Assert.Equal(270, machine.Sum);
@@ -170,8 +165,8 @@ namespace AbacusApp.Tests
                     Assert.Equal(2, answerer.Seen.Count(s => s == "MessageBoxForm: " + StringLookup.db(-1592508637)));
                     Assert.Equal(0, machine.Sum);
                     Assert.Empty(machine.BarCodes);
-                    Assert.Empty(Db(form).GetBarcodes());
-                    Assert.Equal(0, Db(form).GetCurrentMachineNotes().Sum(n => n.Count));
+                    Assert.Empty(Ui.Db(form).GetBarcodes());
+                    Assert.Equal(0, Ui.Db(form).GetCurrentMachineNotes().Sum(n => n.Count));
                     Assert.Equal(0, List(form, "barcodesListView").GetItemCount());
                     Assert.Equal(Money(0), Ui.Field<TextBox>(form, "totalSumTextBox").Text);
                 }
@@ -209,7 +204,7 @@ namespace AbacusApp.Tests
                     };
                     Ui.Call(form, "AddBarcodeMenuItem_Click", null, EventArgs.Empty);
                     ObjectListView barcodes = List(form, "barcodesListView");
-                    Assert.Equal(new[] { code }, Db(form).GetBarcodes().Select(b => b.BarCode));
+                    Assert.Equal(new[] { code }, Ui.Db(form).GetBarcodes().Select(b => b.BarCode));
                     Assert.Equal(1, machine.TicketsCnt);
                     Assert.Equal(StringLookup.db(-1592510042) + "1", Ui.Field<OLVColumn>(form, "barcodeColumn").Text);
 
@@ -230,7 +225,7 @@ namespace AbacusApp.Tests
                     Assert.Equal(4, shown.Width);
 
                     Ui.Call(form, "DeleteBarcodeMenuItem_Click", null, EventArgs.Empty);
-                    Assert.Empty(Db(form).GetBarcodes());
+                    Assert.Empty(Ui.Db(form).GetBarcodes());
                     Assert.Equal(0, barcodes.GetItemCount());
                     Assert.Equal(0, machine.TicketsCnt);
                 }
@@ -262,7 +257,7 @@ namespace AbacusApp.Tests
 
                     TextBox search = Ui.Field<TextBox>(form, "searchTextBox");
                     search.Text = "102";
-                    Ui.WaitFor(() => Db(form).CurrentPockerMachine.PockerMachineNumber == 102);
+                    Ui.WaitFor(() => Ui.Db(form).CurrentPockerMachine.PockerMachineNumber == 102);
                     OLVListItem found = (OLVListItem)list.SelectedItems[0];
                     Assert.Equal(102, ((PokerMachineOLVContainer)found.RowObject).ID);
                     Assert.True(list.ClientRectangle.IntersectsWith(found.Bounds));
@@ -408,11 +403,11 @@ namespace AbacusApp.Tests
                 {
                     Select(form, 0);
                     Count(form, new[] { 50, 2 });
-                    Clearance first = Db(form).CurrentClearance;
+                    Clearance first = Ui.Db(form).CurrentClearance;
                     // A new clearance is the unlocked one; the first, reopened as Tools > Clearances
                     // does, is locked.
                     NewClearance(form, answerer);
-                    Db(form).BookMarkClearance(first);
+                    Ui.Db(form).BookMarkClearance(first);
                     Ui.Call(form, "LoadBookmarkedClearance");
                     PokerMachineOLVContainer machine = Select(form, 0);
                     Assert.Equal(100, machine.Sum);
@@ -424,7 +419,7 @@ namespace AbacusApp.Tests
                     Ui.Call(form, "ResetMachineButton_Click", null, EventArgs.Empty);
                     Assert.Empty(answerer.Seen);
                     Assert.Equal(100, machine.Sum);
-                    Assert.Equal(100, Db(form).GetCurrentMachineNotes().Sum(n => n.Count * n.Denomination));
+                    Assert.Equal(100, Ui.Db(form).GetCurrentMachineNotes().Sum(n => n.Count * n.Denomination));
                     Assert.Equal(StringLookup.db(-1592508505), Ui.Field<Label>(form, "messageLabel").Text);
                 }
                 finally
@@ -448,7 +443,7 @@ namespace AbacusApp.Tests
                     // Expected cash and tickets per machine, as the expected-values file gives them;
                     // machine 1 has none.
                     int[][] expected = { null, new[] { 200000, 200000 }, new[] { 100, 1 }, new[] { 100, 1 }, new[] { 100, 2 }, new[] { 100, 0 } };
-                    List<OnePokerMachineContainer> machines = Db(form).CurrentClearance.MachineConts;
+                    List<OnePokerMachineContainer> machines = Ui.Db(form).CurrentClearance.MachineConts;
                     for (int i = 1; i < 6; i++)
                     {
                         machines[i].Expected = expected[i][0];

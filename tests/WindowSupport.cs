@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DataEngine;
 using Microsoft.Win32;
 
 namespace AbacusApp.Tests
@@ -76,6 +77,11 @@ namespace AbacusApp.Tests
         public static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        public static DbManager Db(MainForm2 form)
+        {
+            return Field<DbManager>(form, "dbManager");
         }
 
         public static object Call(object owner, string name, params object[] args)

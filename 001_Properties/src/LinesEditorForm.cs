@@ -24,7 +24,6 @@ public class LinesEditorForm : Form
         Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(313, 225) };
         ok.Click += (s, e) => SaveLines();
         Controls.AddRange(new Control[] { _lines, ok, cancel });
-        AcceptButton = null;
         CancelButton = cancel;
         PrintingSettings settings = PrintingSettings.Restore();
         if (settings.lines != null)

@@ -13,11 +13,11 @@ public static class StringLookup
 
     public static string gh(int key)
     {
-        return key.ToString(CultureInfo.InvariantCulture);
+        return db(key);
     }
 
     public static string Decode(int key)
     {
-        return key.ToString(CultureInfo.InvariantCulture);
+        return db(key);
     }
 }
