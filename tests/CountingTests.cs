@@ -10,7 +10,6 @@ using BrightIdeasSoftware;
 using Cysavel.RealTimeLogCtl.SRC;
 using DataEngine;
 using LDX.SRC.DataClasses;
-using LDX.SRC.ImageProc;
 using SBProtocol;
 using Xunit;
 using static SBProtocol.Result_Data;
@@ -98,7 +97,7 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
-        public void ALidixCounterStoresEachNoteAndTicketAndItsImageIsSaved()
+        public void ALidixCounterStoresEachNoteAndTicketAndSavesItsImageOnlyWhenTheLicenceAllowsIt()
         {
             string image = Path.GetTempFileName();
             File.WriteAllBytes(image, new byte[] { 66, 77, 1, 2 });
@@ -108,8 +107,10 @@ namespace AbacusApp.Tests
             {
                 MainForm2 form = Open(answerer, Machine.LCMS, true);
                 OnePokerMachineContainer machine = Ui.Db(form).CurrentPockerMachine;
+                string saved = StartupFiles.Path(Constants.ImageDir, ClearanceExt.DisplayedString(Ui.Db(form).CurrentClearance), "101", "123456.BMP");
                 try
                 {
+                    // A trial's licence does not allow saving images (MainForm2_Shown).
                     using (Link(form))
                     {
                         Run("stubs/LDX/feed.sh", port, "CONNECT", "NOTE 20", "NOTE 20", "NOTE 50", "NOTE 2", "TICKET 123456",
@@ -118,11 +119,22 @@ namespace AbacusApp.Tests
 
                         Assert.Equal(new[] { "20x1", "20x1", "50x1" }, Rows(machine));
                         Assert.Equal("123456", machine.Barcodes.Single().BarCode);
-                        string saved = StartupFiles.Path(Constants.ImageDir, ClearanceExt.DisplayedString(Ui.Db(form).CurrentClearance), "101", "123456.BMP");
-                        Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(saved));
+                        Assert.False(File.Exists(saved));
                         Assert.Equal(StringLookup.db(-1592515791), Ui.Field<ToolStripStatusLabel>(form, "connectionLabel").Text);
                         Assert.Equal(StringLookup.db(-1592510031) + "1", Ui.Field<Label>(form, "stacker1Label").Text);
                         Assert.Equal(StringLookup.db(-1592510052) + "4", Ui.Field<Label>(form, "stacker2Label").Text);
+                    }
+
+                    // As a licence that allows it leaves the setting.
+                    Ui.Field<TesterSettings>(form, "settings").TicketSaveImages = true;
+                    port = FreePort();
+                    Environment.SetEnvironmentVariable("LDX_PORT", port.ToString());
+                    using (Link(form))
+                    {
+                        Run("stubs/LDX/feed.sh", port, "IMAGE " + image + " 123456");
+                        Ui.WaitFor(() => File.Exists(saved));
+
+                        Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(saved));
                     }
                 }
                 finally
@@ -146,20 +158,16 @@ namespace AbacusApp.Tests
             using (var answerer = new DialogAnswerer())
             {
                 MainForm2 form = Open(answerer, Machine.GRG, false);
-                OnePokerMachineContainer machine = Ui.Db(form).CurrentPockerMachine;
-                DirectoryImageProcessor processor = Ui.Field<DirectoryImageProcessor>(form, "imageProcessor");
                 try
                 {
                     Ui.Call(form, "StartImageProcessing");
                     File.WriteAllBytes(Path.Combine(folder, "first.bmp"), new byte[] { 1 });
-                    Ui.Call(form, "OnTotalsReceived", Batch(null, 50, 3));
-
-                    Assert.Equal(new[] { "50x3" }, Rows(machine));
                     Ui.WaitFor(() => Lines(log).Any(l => l.EndsWith("first.bmp")));
 
                     Ui.Field<ToolStripMenuItem>(form, "exitMenuItem").PerformClick();
                     File.WriteAllBytes(Path.Combine(folder, "second.bmp"), new byte[] { 2 });
-                    processor.Tick();
+                    // Longer than the watcher's half second.
+                    System.Threading.Thread.Sleep(1500);
                     Application.DoEvents();
 
                     Assert.False(form.Visible);

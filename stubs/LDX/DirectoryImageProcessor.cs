@@ -1,5 +1,6 @@
-// Stand-in for the LIDIX sorting counter SDK (LDX), image folder watcher: Start remembers a folder,
-// each Tick reports through the log every image file that appeared there since Start.
+// Stand-in for the LIDIX sorting counter SDK (LDX), image folder watcher: Start remembers a folder
+// and watches it by itself until Stop; every half second, and at each Tick the program makes, it
+// reports through the log every image file that appeared there since Start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +17,7 @@ namespace LDX.SRC.ImageProc
         private readonly object _sync = new object();
         private readonly HashSet<string> _seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private string _folder;
+        private System.Threading.Timer _timer;
 
         public DirectoryImageProcessor(ILogLDX log)
         {
@@ -32,6 +34,8 @@ namespace LDX.SRC.ImageProc
                 _folder = path;
                 _seen.Clear();
                 _seen.UnionWith(FindImages());
+                _timer?.Dispose();
+                _timer = new System.Threading.Timer(_ => Tick(), null, 500, 500);
             }
         }
 
@@ -41,6 +45,8 @@ namespace LDX.SRC.ImageProc
             {
                 _folder = null;
                 _seen.Clear();
+                _timer?.Dispose();
+                _timer = null;
             }
         }
 

@@ -5,7 +5,8 @@
 //   NOTE <denomination>              -> a note in Note_Stacker, then Progress(Note_Stacker, count)
 //   TICKET <number> [imagefile]      -> a ticket in Ticket_Stacker, then Progress(Ticket_Stacker, count);
 //                                       a barcode that is not a number is kept as the image file name
-//   IMAGE <file> <ocr>               -> ImageReady(image read from file, with that OCR number)
+//   IMAGE <file> <ocr>               -> ImageReady(image read from file, with that OCR number),
+//                                       only while SaveImages is on
 //   CLEAR <sensor> [<sensor> ...]    -> SysInfoReady(those sensors cleared), e.g. CLEAR S1 S2 S39
 using System;
 using System.Collections.Generic;
@@ -201,6 +202,10 @@ namespace LDX.SRC.Main
         /// </summary>
         private void ReportImage(string line, string[] parts)
         {
+            if (!SaveImages)
+            {
+                return;
+            }
             string last = parts[parts.Length - 1];
             long ocr = long.Parse(last);
             string rest = RestAfter(line, 1);
