@@ -52,7 +52,7 @@ namespace AbacusApp.Tests
         [Fact]
         public void SettingsOkSavesEveryControlToTheDatabaseAndTheWindowAppliesThem()
         {
-            string format = Path.Combine(Path.GetTempPath(), "i7-format.txt");
+            string format = Path.Combine(Path.GetTempPath(), "i7-format.format_file");
             File.WriteAllText(format, "format");
             Ui.FreshStart();
             using (var answerer = new DialogAnswerer())
@@ -114,8 +114,9 @@ namespace AbacusApp.Tests
                     Assert.True(stored.UseBarcode && stored.UseVariants && stored.UseExpectedTicket && stored.Autoscroll && stored.DisplayDeleteClearanceButton);
                     Assert.Equal(software, stored.PokerMachineSoftware);
                     Assert.Equal(2, stored.TicketStackerNumber);
+                    // The name the format is loaded by (FormatFileReader.ReadLocal) finds the copy.
                     Assert.Equal("i7-format", stored.ExpectedFormatFile);
-                    Assert.True(File.Exists(StartupFiles.Path("i7-format.txt")));
+                    Assert.True(File.Exists(StartupFiles.Path(stored.ExpectedFormatFile + ".format_file")));
                     Assert.Equal(Machine.LCMS, stored._Machine);
                     // A trial licence does not allow saving ticket images.
                     Assert.False(imagesEnabled);
@@ -134,7 +135,7 @@ namespace AbacusApp.Tests
                 {
                     form.Dispose();
                     File.Delete(format);
-                    StartupFiles.Delete("i7-format.txt");
+                    StartupFiles.Delete("i7-format.format_file");
                     File.Delete(PrintingSettings.PrintingSettingsFile);
                 }
             }
@@ -207,13 +208,7 @@ namespace AbacusApp.Tests
                 bool openAfterDuplicate = false;
                 int shownRow = -1;
                 int[] keptTemplate = null;
-                // OK as Windows runs it: the button's click handler, then the close its
-                // DialogResult asks for. (Mono asks for the close before the handler runs.)
-                Action ok = () =>
-                {
-                    Ui.Call(dialog, "btnSaveSettings_Click", null, EventArgs.Empty);
-                    dialog.DialogResult = DialogResult.OK;
-                };
+                Action ok = () => Ui.Field<Button>(dialog, "btnSaveSettings").PerformClick();
                 driver.Tick += (s, e) =>
                 {
                     if (!dialog.Visible)
@@ -243,6 +238,61 @@ namespace AbacusApp.Tests
                 Assert.Equal(new[] { "MessageBoxForm: Notification" }, answerer.Seen);
                 Assert.Equal(DialogResult.OK, result);
                 Assert.Equal(new[] { 5, 6, 7 }, settings.ClearenceTemplate.Select(i => i.MachineNo));
+            }
+        }
+
+        [Fact]
+        public void CloseAfterEditingTheTemplateKeepsTheWindowsTemplate()
+        {
+            Ui.FreshStart();
+            using (var answerer = new DialogAnswerer())
+            {
+                MainForm2 form = Ui.StartWindow(answerer);
+                try
+                {
+                    TesterSettings settings = Ui.Field<TesterSettings>(form, "settings");
+                    settings.ClearenceTemplate = new List<SettItem> { new SettItem { MachineNo = 120, MachineName = string.Empty } };
+                    answerer.Answer = f =>
+                    {
+                        Edit(Ui.Field<ObjectListView>(f, "olvmno"), 0, "130");
+                        Ui.Field<Button>(f, "btnclose").PerformClick();
+                        return DialogResult.Cancel;
+                    };
+                    Ui.Call(form, "SettingsMenuItem_Click", null, EventArgs.Empty);
+
+                    Assert.Equal(new[] { 120 }, settings.ClearenceTemplate.Select(i => i.MachineNo));
+                }
+                finally
+                {
+                    form.Dispose();
+                }
+            }
+        }
+
+        [Fact]
+        public void AfterARefusedOkOneClickOnCloseClosesTheDialog()
+        {
+            TesterSettings settings = new TesterSettings
+            {
+                ClearenceTemplate = new[] { 5, 5 }.Select(n => new SettItem { MachineNo = n, MachineName = string.Empty }).ToList()
+            };
+            using (var dialog = new TesterSettingsForm(settings, new TestLog(), null, null))
+            using (var answerer = new DialogAnswerer(dialog) { Answer = f => DialogResult.OK })
+            using (var driver = new Timer { Interval = 100 })
+            {
+                int clicks = 0;
+                driver.Tick += (s, e) =>
+                {
+                    if (dialog.Visible && clicks++ < 3)
+                    {
+                        Ui.Field<Button>(dialog, clicks == 1 ? "btnSaveSettings" : "btnclose").PerformClick();
+                    }
+                };
+                driver.Start();
+
+                Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+                Assert.Equal(2, clicks);
+                Assert.Equal(new[] { 5, 5 }, settings.ClearenceTemplate.Select(i => i.MachineNo));
             }
         }
 

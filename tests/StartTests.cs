@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DataEngine;
@@ -31,6 +32,30 @@ namespace AbacusApp.Tests
                 finally
                 {
                     form.Dispose();
+                }
+            }
+        }
+
+        [Fact]
+        public void AStartWithALicenceFileThatDoesNotLoadRunsAsATrial()
+        {
+            Ui.FreshStart();
+            string licence = StartupFiles.Path("auth", "unreadable.txt");
+            File.WriteAllText(licence, "not a licence");
+            using (var answerer = new DialogAnswerer())
+            {
+                MainForm2 form = Ui.StartWindow(answerer);
+                try
+                {
+                    Assert.Equal("AbacusRegistrationForm: Registration", answerer.Seen.First());
+                    Assert.Equal(10, AbacusRegistrationForm.GetUsesLeft());
+                    Assert.False(Ui.Field<ToolStripMenuItem>(form, "toolsMenuItem").Visible);
+                    Assert.True(form.Visible);
+                }
+                finally
+                {
+                    form.Dispose();
+                    File.Delete(licence);
                 }
             }
         }

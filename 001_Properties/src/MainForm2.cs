@@ -1602,7 +1602,8 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         ShowInfo(StringLookup.db(-1592511881), Color.Blue);
         authCont = AbacusRegistrationForm.LoadXml();
         bool mustRegister = false;
-        if (authCont.IsRegistered)
+        // A licence that does not load (null) counts as none, as in ApplyRegistration.
+        if (authCont != null && authCont.IsRegistered)
         {
             mustRegister = CheckDaysLeft(authCont, mustRegister);
         }
@@ -1619,7 +1620,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             registrationForm.ShowDialog();
         }
         ApplyRegistration();
-        if (!authCont.AllowImageSaving)
+        if (authCont == null || !authCont.AllowImageSaving)
         {
             settings.TicketSaveImages = false;
         }

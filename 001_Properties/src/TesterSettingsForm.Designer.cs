@@ -92,7 +92,6 @@ using JObjSaver;
             // btnSaveSettings
             // 
             this.btnSaveSettings.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnSaveSettings.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnSaveSettings.Location = new System.Drawing.Point(397, 10);
             this.btnSaveSettings.Name = "btnSaveSettings";
             this.btnSaveSettings.Size = new System.Drawing.Size(75, 23);
@@ -247,7 +246,6 @@ using JObjSaver;
             // btnclose
             // 
             this.btnclose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnclose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnclose.Location = new System.Drawing.Point(212, 10);
             this.btnclose.Name = "btnclose";
             this.btnclose.Size = new System.Drawing.Size(75, 23);
@@ -476,7 +474,7 @@ using JObjSaver;
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new System.EventHandler((object a, System.EventArgs e) => {
                            var ofd = new OpenFileDialog();
-                           ofd.Filter = "text files (*.txt)|*.txt";
+                           ofd.Filter = "format files (*.format_file)|*.format_file";
                            ofd.RestoreDirectory = true; 
                            if (ofd.ShowDialog() == DialogResult.OK)
                            {

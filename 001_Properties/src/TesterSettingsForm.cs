@@ -37,8 +37,8 @@ using SBProtocol;
         private DbManager _saving;
         /// <summary>
         /// CheckList sets this to true when it finds a duplicate, and OnFormClosing then cancels
-        /// the close that the OK button's DialogResult starts. A passing check clears it, and so
-        /// does the Close button, whose click is wired to cbmachineSel_GotFocus.
+        /// a close. A passing check clears it, and so does the Close button, whose click is wired
+        /// to cbmachineSel_GotFocus.
         /// </summary>
         private bool showc;
 
@@ -166,7 +166,8 @@ using SBProtocol;
             else
                 this.cmbPokerMachSel.SelectedIndex = 0;
 
-            this.olvmno.Objects = _tesSetting.ClearenceTemplate;
+            // Copies, so that rows edited and then left with Close do not change the settings.
+            this.olvmno.Objects = _tesSetting.ClearenceTemplate?.Select(i => new SettItem { Id = i.Id, TesterSettingsId = i.TesterSettingsId, MachineNo = i.MachineNo, MachineName = i.MachineName, Expected = i.Expected }).ToList();
 
             this.checkBoxscroll.Enabled = _tesSetting.UseVariants;
             this.checkBoxscroll.Checked = _tesSetting.Autoscroll;
@@ -252,8 +253,8 @@ using SBProtocol;
         {
             try
             {
-                // On a duplicate this returns with showc set, so the close that the OK button
-                // starts is cancelled and the user can correct the list.
+                // On a duplicate this returns without a DialogResult, so the dialog stays open and
+                // the user can correct the list.
                 if (!CheckList())
                     return;
 
@@ -287,6 +288,7 @@ using SBProtocol;
                     this._tesSetting.ExpectedFormatFile = txtExpectedFileTicket.Text;
                 else
                     this._tesSetting.ExpectedFormatFile = null;
+                this.DialogResult = DialogResult.OK;
             }
             catch (Exception)
             {
@@ -436,7 +438,7 @@ using SBProtocol;
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             // Cancels only while showc is set. Otherwise the form closes with whatever
-            // DialogResult the button assigned.
+            // DialogResult was assigned.
             if (this.showc)
             {
                 e.Cancel = true;
@@ -497,8 +499,9 @@ using SBProtocol;
         private void cbmachineSel_GotFocus(object sender, EventArgs e)
         {
             // Also handles the Close button's click, clearing showc so that a close blocked
-            // earlier by a duplicate can now go through.
+            // earlier by a duplicate can now go through, and then closing.
             this.showc = false;
+            this.DialogResult = DialogResult.Cancel;
         }
 
         private void olvmno_FormatCell(object sender, FormatCellEventArgs e)

@@ -212,7 +212,8 @@ namespace SBProtocol
 			{
 				authCont = AbacusRegistrationForm.LoadXml();
 				textBoxId.Text = encrID.ToString();
-				if (!authCont.LicLoaded || !authCont.IsRegistered)
+				// A licence that does not load (null) counts as none.
+				if (authCont == null || !authCont.LicLoaded || !authCont.IsRegistered)
 				{
 					StateTxt();
 					ConsumeUse();
