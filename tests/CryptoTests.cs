@@ -76,5 +76,27 @@ namespace AbacusApp.Tests
                 }
             }
         }
+
+        [Fact]
+        public void TheFileCipherTakesACyrillicPassphraseAndReportsAFileItCouldNotWrite()
+        {
+            string a = Temp(), b = Temp();
+            try
+            {
+                XmlDocument doc = Doc();
+                var cipher = new XmlFileCipher();
+                cipher.SetKeyFromPassphrase("пароль архива");
+                cipher.SaveEncryptedXml(doc, a);
+                Assert.Equal(doc.OuterXml, cipher.LoadEncryptedXml(a).OuterXml);
+
+                Assert.ThrowsAny<IOException>(() => cipher.SaveEncryptedXml(doc, Path.Combine(Temp(), "doc.xml")));
+                Assert.ThrowsAny<IOException>(() => cipher.EncryptFile(Temp(), b));
+            }
+            finally
+            {
+                File.Delete(a);
+                File.Delete(b);
+            }
+        }
     }
 }

@@ -19,7 +19,7 @@ internal sealed class XmlFileCipher
     {
         if (passphrase == null || passphrase.Length < 8) throw new Exception(StringTable.dr(35802969));
         byte[] passBytes = new byte[8];
-        new System.Text.UTF8Encoding().GetBytes(passphrase, 0, 8, passBytes, 0);
+        Array.Copy(new System.Text.UTF8Encoding().GetBytes(passphrase), passBytes, 8);
         SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
         byte[] hash = sha1.ComputeHash(passBytes);
         for (int i = 0; i < 8; i++)
@@ -136,6 +136,7 @@ internal sealed class XmlFileCipher
             catch
             {
             }
+            throw;
         }
     }
     public void EncryptFile(string sourceFile, string targetFile)
@@ -197,6 +198,7 @@ internal sealed class XmlFileCipher
             catch
             {
             }
+            throw;
         }
     }
     public void DecryptFile(string sourceFile, string targetFile)
