@@ -117,6 +117,28 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
+        public void UpdateAddsAnEntryTheArchiveLacksAndADayDeletesItsOwnEntry()
+        {
+            StartupFiles.Delete("local.dat", "Secondary");
+            var log = new TestLog();
+            try
+            {
+                Zipper.Update(OneDayClearenceHolder.ZipFileName, "new", new byte[] { 1, 2 });
+                Assert.Equal(new byte[] { 1, 2 }, Zipper.ExtractEntryContent(OneDayClearenceHolder.ZipFileName, "new"));
+
+                OneDayClearenceHolder day = Day(log, 31, new DateTime(2026, 6, 1, 9, 0, 0));
+                new DataStorage(log).Add(day);
+                day.DeleteAssociatedFile();
+                Assert.Equal(new[] { "new" }, Entries(OneDayClearenceHolder.ZipFileName));
+                Assert.Empty(log.Messages);
+            }
+            finally
+            {
+                StartupFiles.Delete("local.dat", "Secondary");
+            }
+        }
+
+        [Fact]
         public void TheAutoSaverSavesAChangedDayOnItsTimer()
         {
             StartupFiles.Delete("local.dat", "Secondary");

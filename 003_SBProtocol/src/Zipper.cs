@@ -16,10 +16,12 @@ namespace SBProtocol
             ZipFile ion;
             if (File.Exists(ZipName)) ion = ZipFile.Read(ZipName);
             else ion = new ZipFile(ZipName);
-            ion.CompressionLevel = Ionic.Zlib.CompressionLevel.None;
-            ion.AddEntry(EntryName,data);
-            ion.Save();
-            ion.Dispose();
+            using (ion)
+            {
+                ion.CompressionLevel = Ionic.Zlib.CompressionLevel.None;
+                ion.AddEntry(EntryName,data);
+                ion.Save();
+            }
         }
 
 
@@ -28,11 +30,13 @@ namespace SBProtocol
             ZipFile ion;
             if (File.Exists(ZipName)) ion = ZipFile.Read(ZipName);
             else ion = new ZipFile(ZipName);
-            ZipEntry ze = ion.Entries.First(a => a.FileName == EntryName);
-            MemoryStream ms = new MemoryStream();
-            ze.Extract(ms);
-            ion.Dispose();
-            return ms.ToArray();
+            using (ion)
+            {
+                ZipEntry ze = ion.Entries.First(a => a.FileName == EntryName);
+                MemoryStream ms = new MemoryStream();
+                ze.Extract(ms);
+                return ms.ToArray();
+            }
         }
 
         public static string[] GetEntries(string ZipName)
@@ -54,9 +58,11 @@ namespace SBProtocol
             ZipFile ion;
             if (File.Exists(ZipName)) ion = ZipFile.Read(ZipName);
             else ion = new ZipFile(ZipName);
-            ion.RemoveEntries(EntriesNames);
-            ion.Save();
-            ion.Dispose();
+            using (ion)
+            {
+                ion.RemoveEntries(EntriesNames.Distinct().Where(ion.ContainsEntry).ToList());
+                ion.Save();
+            }
 
 
         }
@@ -68,12 +74,14 @@ namespace SBProtocol
                 ion = ZipFile.Read(ZipName);
             else
                 ion = new ZipFile(ZipName);
-            ion.RemoveEntry(EntryName);
-            ion.CompressionLevel = Ionic.Zlib.CompressionLevel.None;
-            ion.AddEntry(EntryName, data);
-            ion.Save();
-
-            ion.Dispose();
+            using (ion)
+            {
+                if (ion.ContainsEntry(EntryName))
+                    ion.RemoveEntry(EntryName);
+                ion.CompressionLevel = Ionic.Zlib.CompressionLevel.None;
+                ion.AddEntry(EntryName, data);
+                ion.Save();
+            }
 
 
         }
