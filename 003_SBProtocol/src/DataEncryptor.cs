@@ -111,7 +111,9 @@ namespace SBProtocol
                 // The buffer is sized to the cipher length, which is at least the plain length, so
                 // trailing bytes that are not filled stay zero.
                 byte[] result = new byte[length];
-                decrStream.Read(result, 0, result.Length);
+                int total = 0, readCount;
+                while ((readCount = decrStream.Read(result, total, result.Length - total)) > 0)
+                    total += readCount;
                 return result;
             }
             catch (CryptographicException e)

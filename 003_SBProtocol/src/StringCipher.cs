@@ -63,7 +63,10 @@ namespace SBProtocol
 
             CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
             zeroByte = new byte[cipherTextBytes.Length];
-            decryptedByteCount = cryptoStream.Read(zeroByte, 0, zeroByte.Length);
+            decryptedByteCount = 0;
+            int readCount;
+            while ((readCount = cryptoStream.Read(zeroByte, decryptedByteCount, zeroByte.Length - decryptedByteCount)) > 0)
+                decryptedByteCount += readCount;
             memoryStream.Close();
             cryptoStream.Close();
             result = Encoding.UTF8.GetString(zeroByte, 0, decryptedByteCount);
