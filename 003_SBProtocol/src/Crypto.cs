@@ -40,9 +40,12 @@ namespace SBProtocol
     		des.IV = Encoding.ASCII.GetBytes(StringTable.dr(35800470));
     		CryptoStream cryptostreamDecr = new CryptoStream(fsEncrypted, des.CreateDecryptor(), CryptoStreamMode.Read);
     		StreamReader sr = new StreamReader(cryptostreamDecr);
-    		sr.ReadToEnd();
-    		sr.Close();
-    		fsEncrypted.Close();
+    		try {
+    			sr.ReadToEnd();
+    			sr.Close();
+    		} finally {
+    			fsEncrypted.Close();
+    		}
     	}
     }
 }

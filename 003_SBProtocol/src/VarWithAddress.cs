@@ -35,6 +35,7 @@ namespace SBProtocol
                 Value = default(T);
             }
             var npe = parent_xn.SelectSingleNode(Name);
+            if (npe == null) return null;
             string addr = npe.Attributes["m__addr"].Value.ToString();
             Address = int.Parse(addr);
             return npe;

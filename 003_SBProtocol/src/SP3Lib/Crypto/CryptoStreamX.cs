@@ -41,9 +41,16 @@ namespace SP3Lib.Crypto
             CryptoStream CrStream = new CryptoStream(MyFileStream, cryptProvider.CreateDecryptor(), CryptoStreamMode.Read);
             StreamReader sr = new StreamReader(CrStream);
 
-            string StrVal = sr.ReadToEnd();
-            sr.Close();
-            MyFileStream.Close();
+            string StrVal;
+            try
+            {
+                StrVal = sr.ReadToEnd();
+                sr.Close();
+            }
+            finally
+            {
+                MyFileStream.Close();
+            }
 
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
