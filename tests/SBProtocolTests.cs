@@ -39,6 +39,29 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
+        public void ADaysExpectedAmountsAreReadPastAHeaderRow()
+        {
+            string csv = System.IO.Path.GetTempFileName();
+            File.WriteAllText(csv, "Machine,Cash\n12,500\n13,abc\n");
+            try
+            {
+                using (var answerer = new DialogAnswerer())
+                {
+                    var day = new OneDayClearenceHolder();
+                    day._ClrConts.Add(new ClearenceContainer { Parent = day, ID = 12 });
+                    day._ClrConts.Add(new ClearenceContainer { Parent = day, ID = 13 });
+                    day.LoadExpected(csv, "no_such_layout");
+                    Assert.Equal(new[] { 5, int.MaxValue }, day._ClrConts.Select(c => c.Expected));
+                    Assert.Empty(answerer.Seen);
+                }
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
+        }
+
+        [Fact]
         public void ADaysClearanceIsArchivedListedAndRestored()
         {
             StartupFiles.Delete("local.dat", "Secondary");
@@ -67,6 +90,9 @@ namespace AbacusApp.Tests
                 Assert.Equal("M12", restored.Name);
                 Assert.Equal(3, restored.DemominationCountDict[20]);
                 Assert.Equal(160, restored.Sum);
+                // No expected amount was entered: the difference is the whole sum.
+                Assert.Equal(160, restored.Difference);
+                Assert.Equal(0, listed.GetTotalExpected());
                 Assert.True(File.Exists(OneDayClearenceHolder.ReservedCopyFileName));
             }
             finally

@@ -383,8 +383,8 @@ namespace SBProtocol
             get
             {
                 // Positive when more was counted than expected. Example: Sum 110 and Expected 100
-                // give 10.
-                return Sum - Expected;
+                // give 10; with no expected amount (int.MinValue) it is the whole Sum.
+                return Sum - (Expected == int.MinValue ? 0 : Expected);
             }
             set
             {

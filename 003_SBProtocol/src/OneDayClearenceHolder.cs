@@ -465,7 +465,8 @@ namespace SBProtocol
             int ExpectedTotal = 0;
             foreach (ClearenceContainer cc in _ClrConts)
             {
-                ExpectedTotal += cc.Expected;
+                // int.MinValue marks a machine with no expected amount; it adds nothing.
+                ExpectedTotal += cc.Expected == int.MinValue ? 0 : cc.Expected;
             }
 
             return ExpectedTotal;
@@ -557,7 +558,7 @@ namespace SBProtocol
                         }
 
                         // The key is reset before parsing, so a row whose machine number fails to
-                        // parse is recorded in the catch below under machine 0.
+                        // parse is only counted in the catch below.
                         key = 0;
                         key = (int)long.Parse(browsed[MachineNoColumn]); // may throw an exception
                         int cashInDamns = 0;
@@ -592,10 +593,12 @@ namespace SBProtocol
                     catch (Exception)
                     {
                         Errors++;
-                        if (!dict.ContainsKey(key))
+                        if (key != 0 && !dict.ContainsKey(key))
                         {
                             dict.Add(key, int.MaxValue);
                         }
+
+                        line = file.ReadLine();
                     }
                 }
 
