@@ -95,6 +95,26 @@ namespace AbacusApp.Tests
             sent[12] = 3;
             Exception refused = Assert.ThrowsAny<Exception>(() => protocol.DataReceived(new RxContainer { Data = sent }));
             Assert.Contains("bad checksum", refused.Message);
+
+            // Code 63 (3,15) is no command the program knows.
+            byte[] unknown = FakeCounter.Frame(0xF0, 0xF1, 0, 0, 0, 0, 0, 0, 0, 3, 0x0F, 0, 0);
+            refused = Assert.ThrowsAny<Exception>(() => protocol.DataReceived(new RxContainer { Data = unknown }));
+            Assert.Contains("unknown command code 63", refused.Message);
+        }
+
+        [Fact]
+        public void DisposingAnOpenLinkEndsItsReadThread()
+        {
+            var log = new TestLog();
+            using (var cable = new PtyCable("/dev/ttyUSB87"))
+            {
+                Link(log, new ReceivedCommands(), cable.Device).Dispose();
+                System.Threading.Thread.Sleep(500);
+                int logged;
+                lock (log.Messages) logged = log.Messages.Count;
+                System.Threading.Thread.Sleep(500);
+                lock (log.Messages) Assert.Equal(logged, log.Messages.Count);
+            }
         }
 
         [Fact]

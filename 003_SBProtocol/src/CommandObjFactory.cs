@@ -33,6 +33,7 @@ namespace SBProtocol
                 case SBComms.SETUP_STATE_DATA2: cmd = new Setup_State_Data2(); break;
                 case SBComms.SENSOR_STATUS:  cmd = new Sensor_Status(); break;
                 case SBComms.START_STOP:  cmd = new Start_Stop();  break;
+                default: throw new Exception("unknown command code " + cmdid);
             }
             // The whole frame is passed, so the chosen subclass reads its own fields from the same
             // buffer.

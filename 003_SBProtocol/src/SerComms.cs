@@ -87,6 +87,8 @@ namespace SBProtocol
 
         public void Dispose()
         {
+            // Ends the read thread, which would otherwise keep reading the disposed port.
+            this.exit_threadline = true;
             this.winTLine.Dispose();
             this.Data.Dispose();
         }
@@ -108,7 +110,8 @@ namespace SBProtocol
                         {
                             return;
                         }
-                        byte[] dline = this.dline.ToArray();
+                        byte[] dline;
+                        lock (this.dline) dline = this.dline.ToArray();
                         s = Encoding.ASCII.GetString(dline);
                         List<string> list = new List<string>();
                         int index = s.IndexOf("<BARCODE[");
@@ -230,7 +233,7 @@ namespace SBProtocol
                     if (this.WaitingFor9600Data)
                     {
                         this.SetCommState(CommState.Send_recv);
-                        this.dline.AddRange(dst);
+                        lock (this.dline) this.dline.AddRange(dst);
                         continue;
                     }
                     this.lst_partial_rx.AddRange(dst);
@@ -373,7 +376,7 @@ namespace SBProtocol
                     if (value)
                     {
                         this.BaudRate = 0x2580;
-                        this.dline.Clear();
+                        lock (this.dline) this.dline.Clear();
                         this.winTLine.Start();
                     }
                     else if (this.BaudRate != this.DefaultBaudRate)
