@@ -294,18 +294,21 @@ namespace SBProtocol
 		public void Add(OneDayClearenceHolder one_day_clearance)
 		{
 			string ZipFileName = one_day_clearance.GenerateID();
+			bool added = false;
 			try
 			{
-				// Inserts before saving, so a failing Save leaves the record in memory. Both kinds
-				// of failure are rethrown as a new Exception that names the ID and carries the
+				// Inserts before saving; a failing Save takes the record out of memory again. Both
+				// kinds of failure are rethrown as a new Exception that names the ID and carries the
 				// inner message.
 				dc.MainDict.Add(ZipFileName, one_day_clearance);
+				added = true;
 
 				one_day_clearance.Save();
 				
 			}
 			catch(Exception ex)
 			{
+				if (added) dc.MainDict.Remove(ZipFileName);
                 throw new Exception(string.Format("Ошибка при добавлении записи с идентификатором {0}: {1}", ZipFileName, ex.Message));
 			}
 		}

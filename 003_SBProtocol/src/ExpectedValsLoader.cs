@@ -111,8 +111,8 @@ namespace SBProtocol
 
                         num = 0;
 
-                        // long.Parse throws on a non-numeric machine number, and the catch turns
-                        // that into an int.MaxValue entry under num, which is now 0.
+                        // long.Parse throws on a non-numeric machine number, and the catch then
+                        // only counts the line, as num is now 0.
                         num = (int)(long.Parse(slices[machine_num])) ;
 
                         int fetch = 0;
@@ -146,7 +146,7 @@ namespace SBProtocol
                     catch (Exception)
                     {
                         MaxNumChars++;
-                        if (!rt.ContainsKey(num))
+                        if (num != 0 && !rt.ContainsKey(num))
                         {
                             rt.Add(num, int.MaxValue);
                         }
@@ -161,8 +161,9 @@ namespace SBProtocol
             catch (Exception)
             {
                 // An error outside the per-line handler, such as failing to open the file, returns
-                // whatever was collected so far.
+                // null, so the caller can tell it from a file with no data.
                 MaxNumChars++;
+                rt = null;
 
             }
             finally

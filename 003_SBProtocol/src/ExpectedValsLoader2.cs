@@ -141,11 +141,15 @@ namespace SBProtocol
 
                             {
                                 long tmpVal;
-                                // An unparseable number leaves num at 0, and a value outside the
-                                // int range makes Convert.ToInt32 throw into the catch.
+                                // A row whose machine cell is not a number is skipped, and a value
+                                // outside the int range makes Convert.ToInt32 throw into the catch.
                                 if (long.TryParse(machine_num_IDX, out tmpVal))
                                 {
                                     num = Convert.ToInt32(tmpVal);
+                                }
+                                else
+                                {
+                                    continue;
                                 }
                             }
 
@@ -154,9 +158,8 @@ namespace SBProtocol
                             // it.
                             if (UseExpectedCash)
                             {
-                                // Index 0 is rejected, so the cash column number must be at least
-                                // 2.
-                                if (data_num_val <= 0)
+                                // A column number below 1 is rejected.
+                                if (data_num_val < 0)
                                 {
                                     throw new Exception(string.Format("Неверный формат служебного файла ожидаемых начислений в строке {0}. Столбец ожидаемого количества наличности должен быть больше 0", formatFile));
                                 }
@@ -222,7 +225,7 @@ namespace SBProtocol
 
                             if (UseExpectedTickets)
                             {
-                                if (expected_tickets_idx <= 0)
+                                if (expected_tickets_idx < 0)
                                 {
                                     throw new Exception(string.Format("Неверный формат служебного файла ожидаемых начислений в строке {0}. Столбец ожидаемого количества билетов должен быть больше 0", formatFile));
                                 }
