@@ -109,7 +109,7 @@ namespace AbacusApp.Tests
             using (var cable = new PtyCable("/dev/ttyUSB87"))
             {
                 Link(log, new ReceivedCommands(), cable.Device).Dispose();
-                System.Threading.Thread.Sleep(500);
+                System.Threading.Thread.Sleep(1000);
                 int logged;
                 lock (log.Messages) logged = log.Messages.Count;
                 System.Threading.Thread.Sleep(500);
