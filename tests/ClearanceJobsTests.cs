@@ -369,6 +369,21 @@ namespace AbacusApp.Tests
             });
         }
 
+        /// <summary>Answers the folder dialog with the folder and any other dialog Yes.</summary>
+        private static Func<Form, DialogResult> PickFolder(string folder)
+        {
+            return f =>
+            {
+                FolderBrowserDialog browser = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as FolderBrowserDialog;
+                if (browser != null)
+                {
+                    browser.SelectedPath = folder;
+                    return DialogResult.OK;
+                }
+                return DialogResult.Yes;
+            };
+        }
+
         [Fact]
         public void AnExportWritesTheCountedMachinesInTheLayoutOfTheConfiguredSoftware()
         {
@@ -385,16 +400,7 @@ namespace AbacusApp.Tests
                     Count(form, 101, new string[0], new NoteContainer { Denomination = 20, Count = 3 }, new NoteContainer { Denomination = 50, Count = 2 });
                     Count(form, 103, new[] { "T1" }, new NoteContainer { Denomination = 100, Count = 1 });
                     answerer.Seen.Clear();
-                    answerer.Answer = f =>
-                    {
-                        FolderBrowserDialog browser = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as FolderBrowserDialog;
-                        if (browser != null)
-                        {
-                            browser.SelectedPath = folder;
-                            return DialogResult.OK;
-                        }
-                        return DialogResult.Yes;
-                    };
+                    answerer.Answer = PickFolder(folder);
 
                     Ui.Call(form, "ExportButton_Click", null, EventArgs.Empty);
 
@@ -408,6 +414,37 @@ namespace AbacusApp.Tests
                         "103" + separator + 100.ToString(format).Substring(1)
                     }, File.ReadAllLines(file));
                     Assert.Equal(new[] { Box(-1592508637), "DialogForm: Browse For Folder", Box(-1592517767) }, answerer.Seen);
+                });
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void AFolderExportWhoseFolderDialogIsCancelledOnTheNextCallWritesNothing()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+            string file = folder + StringLookup.db(-1592515307);
+            try
+            {
+                Run((form, answerer) =>
+                {
+                    Settings(form, 101);
+                    NewClearance(form, answerer, "Ann");
+                    Count(form, 101, new string[0], new NoteContainer { Denomination = 20, Count = 1 });
+                    // The transfer keeps its dialogs from one call to the next.
+                    var transfer = new ClearanceTransfer(Ui.Field<ObjectListView>(form, "machinesListView"), Ui.Db(form));
+                    transfer.SetReportType(StringLookup.db(-1592516106));
+                    answerer.Answer = PickFolder(folder);
+                    transfer.ExportFile();
+                    Assert.True(File.Exists(file));
+                    File.Delete(file);
+
+                    answerer.Answer = f => DialogResult.Cancel;
+                    transfer.ExportFile();
+                    Assert.False(File.Exists(file));
                 });
             }
             finally

@@ -228,8 +228,7 @@ public sealed class ClearanceTransfer
 		this.openFileDialog.ReadOnlyChecked = true;
 		this.openFileDialog.ShowReadOnly = false;
 		this.openFileDialog.ValidateNames = true;
-		this.openFileDialog.ShowDialog();
-		bool flag2 = string.IsNullOrEmpty(this.openFileDialog.FileName);
+		bool flag2 = this.openFileDialog.ShowDialog() != DialogResult.OK || string.IsNullOrEmpty(this.openFileDialog.FileName);
 		if (flag2)
 		{
 			return;
@@ -299,6 +298,7 @@ public sealed class ClearanceTransfer
 						}
 						// Expected is the joined field truncated toward zero: "1250.9" gives 1250.
 						pokerMachineOLVContainer2.Expected = (int)Convert.ToDouble(array[1]);
+						expectedTotal += pokerMachineOLVContainer2.Expected;
 					}
 				}
 				text = streamReader.ReadLine();
@@ -365,8 +365,7 @@ public sealed class ClearanceTransfer
 		if (flag3)
 		{
 			this.folderBrowserDialog.Description = StringLookup.db(-1592515114) + this.reportType;
-			this.folderBrowserDialog.ShowDialog();
-			bool flag4 = string.IsNullOrEmpty(this.folderBrowserDialog.SelectedPath);
+			bool flag4 = this.folderBrowserDialog.ShowDialog() != DialogResult.OK || string.IsNullOrEmpty(this.folderBrowserDialog.SelectedPath);
 			if (flag4)
 			{
 				return;
@@ -773,6 +772,7 @@ public sealed class ClearanceTransfer
 				// A failure to open the second file ends the method before any barcode line is
 				// written.
 				MessageBox.Show(StringLookup.db(-1592515229) + copyPath + StringLookup.db(-1592508899) + ex4.Message, StringLookup.db(-1592517938), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				textWriter.Close();
 				return;
 			}
 			// Barcode lines always use the second separator, even for the folder-export type.
@@ -820,6 +820,10 @@ public sealed class ClearanceTransfer
 											// gains thirteen zeros. Longer values are left
 											// unchanged by PadLeft.
 											text3 = barCode.PadLeft(18, '0');
+										}
+										else
+										{
+											continue;
 										}
 									}
 									else
