@@ -183,7 +183,7 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
-        public void OnAMachineHoldingDataOverwriteReplacesItsNotesAndCancelStoresNothing()
+        public void OnAMachineHoldingDataOverwriteAndAMustOverwriteBatchReplaceItsNotesAndCancelStoresNothing()
         {
             using (var answerer = new DialogAnswerer())
             {
@@ -204,9 +204,15 @@ namespace AbacusApp.Tests
                     Assert.Equal(new[] { "10x1" }, Rows(machine));
                     Assert.Equal(new[] { "333" }, machine.Barcodes.Select(b => b.BarCode));
 
+                    // A batch flagged must-overwrite replaces the notes without asking.
+                    ToTalContainer must = Batch(null, 5, 3);
+                    must.MustOverWrite = true;
+                    Ui.Call(form, "OnTotalsReceived", must);
+                    Assert.Equal(new[] { "5x3" }, Rows(machine));
+
                     answerer.Answer = f => DialogResult.Cancel;
                     Ui.Call(form, "OnTotalsReceived", Batch(new[] { "444" }, 100, 1));
-                    Assert.Equal(new[] { "10x1" }, Rows(machine));
+                    Assert.Equal(new[] { "5x3" }, Rows(machine));
                     Assert.Equal(new[] { "333" }, machine.Barcodes.Select(b => b.BarCode));
                     Assert.Null(Ui.Field<ObjectListView>(form, "machinesListView").SelectedObject);
                     Assert.Equal(3, answerer.Seen.Count(s => s.StartsWith("ChoiceDialog")));

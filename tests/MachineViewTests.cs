@@ -126,6 +126,9 @@ namespace AbacusApp.Tests
                     // The count column's aspect is a hidden name, so the list opens no editor of its
                     // own: the edit is handed to the window's handler as the list would hand it.
                     BreakDownCont fifty = notes.Objects.Cast<BreakDownCont>().Single(n => n.Denomination == 50);
+                    // Escape hands the typed value on with Cancel set: nothing is stored.
+                    Ui.Call(form, "MachineNotesListView_CellEditFinishing", notes, new CellEditEventArgs(fifty, Ui.Field<OLVColumn>(form, "countColumn"), 2) { NewValue = 9, Cancel = true });
+                    Assert.Equal(2, Ui.Db(form).GetCurrentMachineNotes().Where(n => n.Denomination == 50).Sum(n => n.Count));
                     CellEditEventArgs edit = new CellEditEventArgs(fifty, Ui.Field<OLVColumn>(form, "countColumn"), 2) { NewValue = 5 };
                     Ui.Call(form, "MachineNotesListView_CellEditFinishing", notes, edit);
 
@@ -394,7 +397,7 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
-        public void ALockedClearanceRefusesNoteEditsAndReset()
+        public void ALockedClearanceRefusesNoteEditsResetAndBarcodeChanges()
         {
             using (var answerer = new DialogAnswerer())
             {
@@ -402,7 +405,7 @@ namespace AbacusApp.Tests
                 try
                 {
                     Select(form, 0);
-                    Count(form, new[] { 50, 2 });
+                    Count(form, new[] { 50, 2 }, "1111222233334444");
                     Clearance first = Ui.Db(form).CurrentClearance;
                     // A new clearance is the unlocked one; the first, reopened as Tools > Clearances
                     // does, is locked.
@@ -417,7 +420,11 @@ namespace AbacusApp.Tests
                     answerer.Seen.Clear();
                     answerer.Answer = f => DialogResult.Yes;
                     Ui.Call(form, "ResetMachineButton_Click", null, EventArgs.Empty);
+                    List(form, "barcodesListView").SelectedIndex = 0;
+                    Ui.Field<ToolStripMenuItem>(form, "deleteBarcodeMenuItem").PerformClick();
+                    Ui.Field<ToolStripMenuItem>(form, "addBarcodeMenuItem").PerformClick();
                     Assert.Empty(answerer.Seen);
+                    Assert.Equal(new[] { "1111222233334444" }, Ui.Db(form).GetBarcodes().Select(b => b.BarCode));
                     Assert.Equal(100, machine.Sum);
                     Assert.Equal(100, Ui.Db(form).GetCurrentMachineNotes().Sum(n => n.Count * n.Denomination));
                     Assert.Equal(StringLookup.db(-1592508505), Ui.Field<Label>(form, "messageLabel").Text);

@@ -491,13 +491,11 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             }
             if (totals.Notes != null)
             {
-                // For MustOverWrite, the current machine's stored notes are read, all notes are
-                // cleared, and the saved rows are written back before the new batch is added.
+                // For MustOverWrite, the current machine's stored notes are cleared before the new
+                // batch is added.
                 if (totals.MustOverWrite)
                 {
-                    List<NoteContainer> currentNotes = dbManager.GetCurrentMachineNotes();
                     ClearNotes();
-                    dbManager.AddNotesBulk(currentNotes.ToArray());
                 }
                 // Only denominations in the built currency list are kept. A note of any
                 // denomination not in that list is dropped without a message.
@@ -989,15 +987,15 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
     }
 
     /// <summary>
-    /// Only an ImageCounter needs the directory processor. It is stopped before starting, so a call
-    /// after a settings change restarts it with the current settings-file path instead of running
-    /// twice.
+    /// Only an ImageCounter needs the directory processor. It is stopped first, so a call after a
+    /// settings change restarts it with the current settings-file path instead of running twice,
+    /// and leaves it stopped for any other device type.
     /// </summary>
     private void StartImageProcessing()
     {
+        imageProcessor.Stop();
         if (settings._Machine == Machine.ImageCounter)
         {
-            imageProcessor.Stop();
             string path = DriveSelectionForm.GetSettingsFilePath();
             imageProcessor.Start(path);
         }
@@ -1520,11 +1518,16 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
     }
 
     /// <summary>
-    /// Adds a hand-typed barcode for the selected machine. Nothing happens without a selection.
-    /// Every machine row is then recomputed before the panels are refreshed.
+    /// Adds a hand-typed barcode for the selected machine. Nothing happens without a selection or
+    /// in a locked clearance. Every machine row is then recomputed before the panels are refreshed.
     /// </summary>
     public void AddBarcode()
     {
+        if (IsClearanceLocked())
+        {
+            ShowMessage(StringLookup.db(-1592508505), Color.Blue);
+            return;
+        }
         CardNumberDialog dialog = new CardNumberDialog();
         if (GetSelectedMachine() == null)
         {
@@ -1573,10 +1576,15 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
     /// <summary>
     /// The barcode is removed from the view and then from the database, and the header count is
-    /// taken from the rows left in the view.
+    /// taken from the rows left in the view. Refused in a locked clearance.
     /// </summary>
     private void DeleteBarcodeMenuItem_Click(object sender, EventArgs e)
     {
+        if (IsClearanceLocked())
+        {
+            ShowMessage(StringLookup.db(-1592508505), Color.Blue);
+            return;
+        }
         if (barcodesListView.SelectedObject == null)
         {
             return;
@@ -1908,6 +1916,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
             RefreshTotals();
             UpdateCountedLabel();
             ResetSearch();
+            machine.Update(null);
             if (settings.UseVariants || settings.UseExpectedTicket)
             {
                 if (settings.Autoscroll)
@@ -1995,12 +2004,12 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
     /// Writes an edited note count back. The edited denomination's count is replaced in the rows on
     /// screen, the rows become NoteContainers, are passed through PutNotesInDenominationBoxes and
     /// Total, and are saved. For example, changing the 20 row from 3 to 5 saves 5 twenty-notes with
-    /// the other rows unchanged. Ignored when no machine is selected.
+    /// the other rows unchanged. Ignored when no machine is selected or the edit is cancelled.
     /// </summary>
     private void MachineNotesListView_CellEditFinishing(object sender, CellEditEventArgs e)
     {
         PokerMachineOLVContainer machine = GetSelectedMachine();
-        if (machine == null)
+        if (machine == null || e.Cancel)
         {
             return;
         }
@@ -3355,7 +3364,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
     /// </summary>
     private void OnConnected(bool connected)
     {
-        SetConnectionText(StringLookup.db(-1592515791));
+        SetConnectionText(connected ? StringLookup.db(-1592515791) : StringLookup.db(-1592513899));
     }
 
     /// <summary>
