@@ -72,11 +72,11 @@ public sealed class ClearancePrinter
 		int line;
 		int difference;
 		
-		Font regularFont = new Font(StringLookup.db(-1592509526), 10f);
-		Font boldFont = new Font(regularFont, FontStyle.Bold);
-		Font titleFont = new Font(StringLookup.db(-1592509526), 14f, FontStyle.Bold);
+		using Font regularFont = new Font(StringLookup.db(-1592509526), 10f);
+		using Font boldFont = new Font(regularFont, FontStyle.Bold);
+		using Font titleFont = new Font(StringLookup.db(-1592509526), 14f, FontStyle.Bold);
 
-		StringFormat rightAlign = new StringFormat();
+		using StringFormat rightAlign = new StringFormat();
 		rightAlign.Alignment = StringAlignment.Far;
 
 		Brush brush = Brushes.Black;
