@@ -296,6 +296,44 @@ namespace AbacusApp.Tests
             }
         }
 
+        [Fact]
+        public void BrowseToAFormatFileBesideTheProgramAndOkWithNoNetworkDriveKeepTheDialogWorking()
+        {
+            string format = StartupFiles.Path("e20-format.format_file");
+            File.WriteAllText(format, "format");
+            TesterSettings settings = new TesterSettings { UseVariants = true, ClearenceTemplate = new List<SettItem>() };
+            using (var dialog = new TesterSettingsForm(settings, new TestLog(), null, null))
+            using (var answerer = new DialogAnswerer(dialog))
+            {
+                // The file already in the program's folder, and OK in the drive dialog, whose list is
+                // empty on a machine without network drives.
+                answerer.Answer = f => f is DriveSelectionForm ? Click(Ui.Field<Button>(f, "okButton")) : MachineViewTests.PickFile(f, format);
+                try
+                {
+                    dialog.Show();
+                    Ui.Field<Button>(dialog, "button1").PerformClick();
+                    Assert.Equal("e20-format", Ui.Field<TextBox>(dialog, "txtExpectedFileTicket").Text);
+                    Assert.Equal("format", File.ReadAllText(format));
+
+                    CheckBox drive = Ui.Field<CheckBox>(dialog, "chkUseMngDrive");
+                    Focus(drive);
+                    drive.Checked = true;
+                    Assert.Contains("DriveSelectionForm: " + StringLookup.db(-1592518291), answerer.Seen);
+                    Assert.Null(DataEngine.SRC.DeviceFactory.AbacusAppGeneralSettings.Instance().NetworkMappedDrive);
+                }
+                finally
+                {
+                    File.Delete(format);
+                }
+            }
+        }
+
+        private static DialogResult Click(Button button)
+        {
+            button.PerformClick();
+            return DialogResult.OK;
+        }
+
         private static void Edit(ObjectListView list, int row, string text)
         {
             list.EditSubItem(list.GetItem(row), 0);

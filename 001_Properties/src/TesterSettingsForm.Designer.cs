@@ -473,15 +473,18 @@ using JObjSaver;
         "ved format");
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new System.EventHandler((object a, System.EventArgs e) => {
-                           var ofd = new OpenFileDialog();
-                           ofd.Filter = "format files (*.format_file)|*.format_file";
-                           ofd.RestoreDirectory = true; 
-                           if (ofd.ShowDialog() == DialogResult.OK)
+                           using (var ofd = new OpenFileDialog())
                            {
-                               var fileName = Path.GetFileName(ofd.FileName);
-                               var fileO = Path.Combine(Application.StartupPath, fileName);
-                               System.IO.File.Copy(ofd.FileName, fileO,true);
-                               txtExpectedFileTicket.Text = Path.GetFileNameWithoutExtension(ofd.FileName);
+                               ofd.Filter = "format files (*.format_file)|*.format_file";
+                               ofd.RestoreDirectory = true; 
+                               if (ofd.ShowDialog() == DialogResult.OK)
+                               {
+                                   var fileName = Path.GetFileName(ofd.FileName);
+                                   var fileO = Path.Combine(Application.StartupPath, fileName);
+                                   if (!string.Equals(Path.GetFullPath(ofd.FileName), Path.GetFullPath(fileO), StringComparison.OrdinalIgnoreCase))
+                                       System.IO.File.Copy(ofd.FileName, fileO,true);
+                                   txtExpectedFileTicket.Text = Path.GetFileNameWithoutExtension(ofd.FileName);
+                               }
                            }
                        });
             // 
@@ -662,13 +665,17 @@ using JObjSaver;
                            this.lblMngDrive.Text = string.Empty;
                            if (ch.Checked)
                            {
-                               var dw = new DriveSelectionForm();
-                               if (dw.ShowDialog() == DialogResult.OK)
+                               using (var dw = new DriveSelectionForm())
                                {
-                                   var d = dw.GetSelectedDrive();
-                                   obj.NetworkMappedDrive = d.Name;
-                                   obj.Save();
-                                   this.lblMngDrive.Text = d.Name;
+                                   if (dw.ShowDialog() == DialogResult.OK && dw.GetSelectedDrive() != null)
+                                   {
+                                       var d = dw.GetSelectedDrive();
+                                       obj.NetworkMappedDrive = d.Name;
+                                       obj.Save();
+                                       this.lblMngDrive.Text = d.Name;
+                                   }
+                                   else
+                                       ch.Checked = false;
                                }
                            }
                            else
