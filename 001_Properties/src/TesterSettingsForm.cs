@@ -155,10 +155,10 @@ using SBProtocol;
             checkBoxVariant.Checked = _tesSetting.UseVariants;
             checkBoxexpectedticket.Checked = _tesSetting.UseExpectedTicket;
 
-            // At load these controls follow only UseVariants, while the click handlers on either
-            // ticket checkbox enable them when either one is checked.
-            this.txtExpectedFileTicket.Enabled = _tesSetting.UseVariants;
-            this.button1.Enabled = _tesSetting.UseVariants;
+            // As with the click handlers on either ticket checkbox, these controls are enabled when
+            // either one is checked.
+            this.txtExpectedFileTicket.Enabled = _tesSetting.UseVariants || _tesSetting.UseExpectedTicket;
+            this.button1.Enabled = _tesSetting.UseVariants || _tesSetting.UseExpectedTicket;
             this.checkBoxDelClear.Checked = _tesSetting.DisplayDeleteClearanceButton;
 
             if (_tesSetting.PokerMachineSoftware != null)
@@ -169,7 +169,7 @@ using SBProtocol;
             // Copies, so that rows edited and then left with Close do not change the settings.
             this.olvmno.Objects = _tesSetting.ClearenceTemplate?.Select(i => new SettItem { Id = i.Id, TesterSettingsId = i.TesterSettingsId, MachineNo = i.MachineNo, MachineName = i.MachineName, Expected = i.Expected }).ToList();
 
-            this.checkBoxscroll.Enabled = _tesSetting.UseVariants;
+            this.checkBoxscroll.Enabled = _tesSetting.UseVariants || _tesSetting.UseExpectedTicket;
             this.checkBoxscroll.Checked = _tesSetting.Autoscroll;
             this.txtExpectedFileTicket.Text = _tesSetting.ExpectedFormatFile;
 
@@ -274,6 +274,7 @@ using SBProtocol;
                 this._tesSetting.DisplayDeleteClearanceButton = checkBoxDelClear.Checked;
 
                 this._tesSetting.PokerMachineSoftware = (string)cmbPokerMachSel.SelectedItem;
+                this._tesSetting.TicketStackerNumber = cmbTSNo.SelectedIndex;
 
                 // TicketSaveImages is written only when the authorisation allows image saving;
                 // otherwise the stored value stays as it was.
@@ -540,9 +541,9 @@ using SBProtocol;
 
         private void checkBoxBar_CheckedChanged(object sender, EventArgs e)
         {
-            // Recomputes visibility from the machine stored in the settings, not from the current
-            // selection in cmbMachines.
-            this.MachineTypeVisiask(_tesSetting._Machine);
+            // Recomputes visibility from the machine selected in cmbMachines, which Setting_Load
+            // sets to the stored one.
+            this.MachineTypeVisiask((Machine)cmbMachines.SelectedItem);
             if (this.checkBoxBar.Focused)
             {
                 // The stacker selector follows the checkbox only when the user changes the
