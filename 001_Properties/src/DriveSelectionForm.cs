@@ -37,9 +37,9 @@ public sealed class DriveSelectionForm : Form
 		AbacusAppGeneralSettings abacusAppGeneralSettings = BaseSettings<AbacusAppGeneralSettings>.Instance();
 		if (abacusAppGeneralSettings.NetworkMappedDrive != null)
 		{
-			// Looks up the saved drive by its root name, for example Z:\, in a fresh drive list;
-			// FirstOrDefault yields null when that drive is no longer mapped.
-			DriveInfo driveInfo = (from a in GetNetworkDrives()
+			// Looks up the saved drive by its root name, for example Z:\, in the list the combo box
+			// shows; FirstOrDefault yields null when that drive is no longer mapped.
+			DriveInfo driveInfo = (from a in (List<DriveInfo>)driveComboBox.DataSource
 								   where a.Name == abacusAppGeneralSettings.NetworkMappedDrive
 								   select a).FirstOrDefault();
 			driveComboBox.SelectedItem = driveInfo;
