@@ -82,10 +82,12 @@ public sealed class GradientPanel : Panel
 	protected override void OnPaintBackground(PaintEventArgs e)
 	{
 		base.OnPaintBackground(e);
-		if (drawGradient)
+		if (drawGradient && Width > 0 && Height > 0)
 		{
-			LinearGradientBrush brush = new LinearGradientBrush(new Rectangle(0, 0, Width, Height), startColor, endColor, gradientMode);
-			e.Graphics.FillRectangle(brush, 0, 0, Width, Height);
+			using (LinearGradientBrush brush = new LinearGradientBrush(new Rectangle(0, 0, Width, Height), startColor, endColor, gradientMode))
+			{
+				e.Graphics.FillRectangle(brush, 0, 0, Width, Height);
+			}
 			// The line sits at a fixed y of 197 pixels whatever the panel's height.
 			int num = 197;
 			e.Graphics.DrawLine(Pens.Blue, 0, num, Width, num);
