@@ -1,6 +1,6 @@
 /*
  * Prompts for a card number. On each edit, the trimmed text is rechecked and its length is shown.
- * isValid is set only when the text parses as a long and is exactly 16 characters long, and OK
+ * isValid is set only when the text is all digits and exactly 16 characters long, and OK
  * closes the form with DialogResult.OK only when isValid is set.
  */
 using System;
@@ -98,7 +98,7 @@ public sealed class CardNumberDialog : Form
 				try
 				{
 					this.lengthLabel.ForeColor = Color.Black;
-					long.Parse(text);
+					long.Parse(text, System.Globalization.NumberStyles.None);
 					this.lengthLabel.Text = text.Length.ToString();
 					bool flag2 = text.Length == 16;
 					if (flag2)

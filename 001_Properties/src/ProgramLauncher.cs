@@ -21,17 +21,19 @@ public sealed class ProgramLauncher
 		Waiter.Wait(() =>
 		{
 			string text = Path.Combine(Application.StartupPath, programFileName);
-			Process process = new Process
+			using (Process process = new Process
 			{
 				StartInfo =
 				{
 					FileName = text,
 					WindowStyle = ProcessWindowStyle.Normal
 				}
-			};
-			process.Start();
-			// WaitForExit keeps the delegate running until the child process ends.
-			process.WaitForExit();
+			})
+			{
+				process.Start();
+				// WaitForExit keeps the delegate running until the child process ends.
+				process.WaitForExit();
+			}
 		}, null, 100);
 	}
 }

@@ -63,9 +63,11 @@ public sealed class SelectionOverlay : IDecoration, IOverlay
 		// own edges.
 		rect.Inflate(0, 1);
 
-		var path = this.GetRoundedRect(rect, 10.0f);
-
-		g.DrawPath(new Pen(Color.Blue, 2.0f), path);
+		using (var path = this.GetRoundedRect(rect, 10.0f))
+		using (var pen = new Pen(Color.Blue, 2.0f))
+		{
+			g.DrawPath(pen, path);
+		}
 	}
 
 	//Returns rounded rect instead of regular right angle rect
