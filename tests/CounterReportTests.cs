@@ -149,6 +149,20 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
+        public void TheDifferenceOfTwoTalliesLeavesBothAsTheyWere()
+        {
+            Func<int[], ToTalContainer> tally = pairs => new ToTalContainer { Notes = Enumerable.Range(0, pairs.Length / 2)
+                .Select(i => new Result_Data.DenominationContainer { Denomination = pairs[2 * i], NotesCount = pairs[2 * i + 1] }).ToList() };
+            ToTalContainer before = tally(new[] { 50, 2, 50, 1 });
+            ToTalContainer after = tally(new[] { 50, 5, 20, 1, 20, 2 });
+
+            Assert.Equal("50x2 20x3", Notes(ToTalContainer.Dif(before, after)));
+            Assert.Equal("50x2 20x3", Notes(ToTalContainer.Dif(before, after)));
+            Assert.Equal(150, before.NotesTotal);
+            Assert.Equal(310, after.NotesTotal);
+        }
+
+        [Fact]
         public void NotesAreMergedIntoTheCurrencysDenominationBoxes()
         {
             List<NoteContainer> boxes = DBEngine.Util.PutNotesInDenominationBoxes(new List<NoteContainer>

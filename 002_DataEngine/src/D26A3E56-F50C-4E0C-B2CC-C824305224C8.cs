@@ -140,7 +140,7 @@ namespace DataEngine
 						notesCount = barCodes.Count;
 						arg2 = notesCount.ToString();
 					}
-					result = arg + arg2 + " Bar codes" + " / €" + NotesTotal;
+					result = arg + " / " + arg2 + " Bar codes";
 				}
 				return result;
 			}
@@ -152,9 +152,8 @@ namespace DataEngine
 
 		/// <summary>
 		/// Merges entries by denomination while holding a lock on this container. For example,
-		/// [50×2, 20×1, 50×3] becomes [50×5, 20×1]. The first entry for each denomination is reused
-		/// and its count grows, so this container's own entries change too. _WithErrors is not
-		/// carried over.
+		/// [50×2, 20×1, 50×3] becomes [50×5, 20×1]. Each denomination gets a new entry, so this
+		/// container's own entries stay as they are. _WithErrors is not carried over.
 		/// </summary>
 		public ToTalContainer Optimize()
 		{
@@ -171,7 +170,7 @@ namespace DataEngine
 					{
 						if (!totalNotes.ContainsKey(note.Denomination))
 						{
-							totalNotes.Add(note.Denomination, note);
+							totalNotes.Add(note.Denomination, new DenominationContainer { Denomination = note.Denomination, NotesCount = note.NotesCount });
 						}
 						else
 						{
@@ -213,8 +212,7 @@ namespace DataEngine
 		/// <summary>
 		/// Result holds new count minus old count for each denomination. For example, old {50×2}
 		/// and new {50×5, 20×1} give {50×3, 20×1}. A denomination found only in old is added with
-		/// its count negated. Both inputs are optimized first, which also merges their own entries
-		/// in place.
+		/// its count negated. Both inputs are optimized first; their own entries stay as they are.
 		/// </summary>
 		public static ToTalContainer Dif(ToTalContainer tc_old, ToTalContainer tc_new)
 		{
@@ -240,7 +238,7 @@ namespace DataEngine
 				}
 				else
 				{
-					// The new tally's entry object is reused here, not copied.
+					// The entry of new_contents, a merged copy of the new tally, is added as it is.
 					result.Notes.Add(note);
 				}
 			});
