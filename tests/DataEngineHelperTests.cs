@@ -54,6 +54,23 @@ namespace AbacusApp.Tests
         }
 
         [Fact]
+        public void AnImageNameIsReadyToWriteInItsMachinesNewFolder()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "img-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                string name = DBEngine.Util.GenerateImageFileName(root, "Clearance 1", 12, "A1", false);
+
+                Assert.Equal(Path.Combine(root, DataEngine.Constants.ImageDir, "Clearance 1", "12", "A1.JPG"), name);
+                File.WriteAllBytes(name, new byte[] { 1 });
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void TheExtraSettingsDialogSavesAndRestoresACommandConfiguration()
         {
             string file = Path.GetTempFileName();

@@ -195,8 +195,7 @@ namespace DataEngine
 
         /// <summary>
         /// Needs the current machine; without it, or on any exception, the error is logged and null
-        /// is returned. Whether the name is for BMP follows _LDXFormat. Unlike the two-argument
-        /// overload, this one does not create the target folder.
+        /// is returned. Whether the name is for BMP follows _LDXFormat.
         /// </summary>
         public string GenerateFileName(string barCode)
         {

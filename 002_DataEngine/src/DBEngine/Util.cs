@@ -37,7 +37,7 @@ namespace DBEngine
             // The layout is root\ImageDir\DisplayedString\MachineNumber, and a null mappedDrive
             // falls back to the application's startup folder.
             string folderNameWithProperPath = Path.Combine(mappedDrive ?? Application.StartupPath, Constants.ImageDir, DisplayedString, MachineNumber.ToString());
-            string folge = Path.GetDirectoryName(folderNameWithProperPath);
+            string folge = folderNameWithProperPath;
             dir = folge;
             if (!Directory.Exists(dir))
             {
