@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using DataEngine;
 using SBProtocol;
 using WaitCtl.Controls;
@@ -98,6 +99,26 @@ namespace AbacusApp.Tests
             Assert.Equal(13, _db.GetMachines().Count);
             Assert.True(_db.TestIfSettingsExists());
             Assert.Empty(_log.Messages);
+        }
+
+        [Fact]
+        public void ADeletionThatFailsIsLoggedAndClosesItsWaitDialog()
+        {
+            // No tables yet, so the deletion fails on the wait dialog's task.
+            bool hung = false;
+            using (var owner = new Form())
+            using (new System.Threading.Timer(_ => owner.BeginInvoke(new Action(() =>
+            {
+                hung = true;
+                Application.OpenForms.OfType<WaitForm>().ToList().ForEach(f => f.Close());
+            })), null, 20000, System.Threading.Timeout.Infinite))
+            {
+                owner.Show();
+                new DBManagerGUI(_log, owner, _db).DeleteClearances(new List<Clearance> { new Clearance { Id = 1 } });
+            }
+
+            Assert.False(hung);
+            Assert.Contains(_log.Messages, m => m.StartsWith(Abacus.Common.MessClass.Error + ": " + DataEngine.Constants.Exception_Occurred));
         }
 
         [Fact]

@@ -120,9 +120,19 @@ namespace DataEngine
                 this._frm.WaitAction = new Action<DialogResult, int, Keys>(this.WaitClosingResult);
                 Task.Factory.StartNew(delegate
                 {
-                    this.StartInTask();
-                    // _Stop is read only after StartInTask returns. A cancel during the job gives
-                    // the canceled message, otherwise the complete message is shown.
+                    try
+                    {
+                        this.StartInTask();
+                    }
+                    catch (Exception exception2)
+                    {
+                        // A failed job is logged and ends as canceled, so the dialog still closes.
+                        this._Stop = true;
+                        this._ilog.AddMessage(MessClass.Error, Constants.Exception_Occurred + exception2.Message + Constants.StackTrace_is + exception2.StackTrace);
+                    }
+                    // _Stop is read only after StartInTask returns or fails. A cancel or a failure
+                    // during the job gives the canceled message, otherwise the complete message is
+                    // shown.
                     if (this._Stop)
                     {
                         this._progress(Actions.canceled, 100, null);
