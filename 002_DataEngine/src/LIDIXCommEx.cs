@@ -55,12 +55,18 @@ namespace DataEngine
                     if (SI.IsSensorCleared(Sensor.S1))
                     {
                         var LastSResults = lsc.GetResultData(Stackers.Ticket_Stacker);
-                        currlistTEMP.AddRange(LastSResults);
+                        lock (currlistTEMP)
+                        {
+                            currlistTEMP.AddRange(LastSResults);
+                        }
                     }
                     if (SI.IsSensorCleared(Sensor.S2))
                     {
                         var LastfdResults = lsc.GetResultData(Stackers.Note_Stacker);
-                        currlistTEMP.AddRange(LastfdResults);
+                        lock (currlistTEMP)
+                        {
+                            currlistTEMP.AddRange(LastfdResults);
+                        }
                     }
 
                     // Handle runs off this thread after TimeToWait, so any S1 or S2 results
@@ -105,35 +111,38 @@ namespace DataEngine
                 TT.Notes = new List<DenominationContainer>();
                 // Tickets and notes are split here. A batch of two tickets and three notes gives
                 // two barcodes and three note entries.
-                currlistTEMP.ForEach(a =>
+                lock (currlistTEMP)
                 {
-                    if (a.IsTicket)
+                    currlistTEMP.ForEach(a =>
                     {
-
-                        // A ticket's barcode is normally its denomination as text. A negative
-                        // denomination instead takes the image file name without folder or
-                        // extension, so -1 with "D:\img\00123.jpg" gives "00123".
-                        string barcode = a.Denomination.ToString();
-                        //SO I CAN USE NEGATIVE VALUES FOR DENOMINATION
-                        if (a.Denomination < 0)
+                        if (a.IsTicket)
                         {
-                            barcode = Path.GetFileNameWithoutExtension(a.ImageFileName);
+
+                            // A ticket's barcode is normally its denomination as text. A negative
+                            // denomination instead takes the image file name without folder or
+                            // extension, so -1 with "D:\img\00123.jpg" gives "00123".
+                            string barcode = a.Denomination.ToString();
+                            //SO I CAN USE NEGATIVE VALUES FOR DENOMINATION
+                            if (a.Denomination < 0)
+                            {
+                                barcode = Path.GetFileNameWithoutExtension(a.ImageFileName);
+                            }
+
+                            TT.BarCodes.Add(barcode);
                         }
+                        else
+                        {
+                            // Each note becomes its own entry with count 1 and its denomination cut to
+                            // int, so three 20 notes give three entries, not one entry with count 3.
+                            DenominationContainer dc = new DenominationContainer() { Denomination = (int)a.Denomination, NotesCount = 1 };
+                            TT.Notes.Add(dc);
+                        }
+                    });
 
-                        TT.BarCodes.Add(barcode);
-                    }
-                    else
-                    {
-                        // Each note becomes its own entry with count 1 and its denomination cut to
-                        // int, so three 20 notes give three entries, not one entry with count 3.
-                        DenominationContainer dc = new DenominationContainer() { Denomination = (int)a.Denomination, NotesCount = 1 };
-                        TT.Notes.Add(dc);
-                    }
-                });
-
-                // The buffer is cleared before the callback runs and lsc.Clear runs after it. An
-                // exception thrown by the callback skips lsc.Clear and is only logged.
-                currlistTEMP.Clear();
+                    // The buffer is cleared before the callback runs and lsc.Clear runs after it. An
+                    // exception thrown by the callback skips lsc.Clear and is only logged.
+                    currlistTEMP.Clear();
+                }
                 _DataReady?.Invoke(TT);
                 lsc.Clear();
             }
