@@ -106,6 +106,7 @@ namespace DataEngine
 				// stays null when nothing is bookmarked or that ID is absent from the list.
 				flrm.Selected = chosen_desc;
 				flrm.ShowDialog();
+				flrm.Dispose();
 			}
 			catch ( Exception exc )
 			{

@@ -586,7 +586,10 @@ namespace DataEngine
             {
                 // True only if the Clearance table exists; any error is logged and reported as
                 // false.
-                return GetFactory().OpenDbConnection().TableExists<Clearance>();
+                using (var db = GetFactory().OpenDbConnection())
+                {
+                    return db.TableExists<Clearance>();
+                }
             }
             catch (Exception ex)
             {
