@@ -76,7 +76,7 @@ public sealed class ChoiceDialog : Form
 		this.btnOpenExistingJob.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		this.btnOpenExistingJob.Font = new System.Drawing.Font(StringLookup.db(-1592514316), 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.btnOpenExistingJob.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
-		this.btnOpenExistingJob.Image = ImageResources.GetBitmap19();
+		this.btnOpenExistingJob.Image = ImageResources.GetOpenExistingJobBitmap();
 		this.btnOpenExistingJob.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 		this.btnOpenExistingJob.Location = new System.Drawing.Point(12, 170);
 		this.btnOpenExistingJob.Name = StringLookup.db(-1592516022);
@@ -92,7 +92,7 @@ public sealed class ChoiceDialog : Form
 		this.btnRes.DialogResult = System.Windows.Forms.DialogResult.OK;
 		this.btnRes.Font = new System.Drawing.Font(StringLookup.db(-1592514316), 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.btnRes.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
-		this.btnRes.Image = ImageResources.GetBitmap35();
+		this.btnRes.Image = ImageResources.GetResumeBitmap();
 		this.btnRes.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 		this.btnRes.Location = new System.Drawing.Point(12, 118);
 		this.btnRes.Name = StringLookup.db(-1592518451);
@@ -112,7 +112,7 @@ public sealed class ChoiceDialog : Form
 		this.btnMoreDetail.DialogResult = System.Windows.Forms.DialogResult.OK;
 		this.btnMoreDetail.Font = new System.Drawing.Font(StringLookup.db(-1592514316), 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.btnMoreDetail.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
-		this.btnMoreDetail.Image = ImageResources.GetBitmap32();
+		this.btnMoreDetail.Image = ImageResources.GetMoreDetailBitmap();
 		this.btnMoreDetail.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 		this.btnMoreDetail.Location = new System.Drawing.Point(12, 66);
 		this.btnMoreDetail.Name = StringLookup.db(-1592518549);
@@ -129,7 +129,7 @@ public sealed class ChoiceDialog : Form
 		this.btnNewJob.DialogResult = System.Windows.Forms.DialogResult.OK;
 		this.btnNewJob.Font = new System.Drawing.Font(StringLookup.db(-1592514316), 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.btnNewJob.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
-		this.btnNewJob.Image = ImageResources.GetBitmap17();
+		this.btnNewJob.Image = ImageResources.GetNewJobBitmap();
 		this.btnNewJob.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 		this.btnNewJob.Location = new System.Drawing.Point(12, 14);
 		this.btnNewJob.Name = StringLookup.db(-1592516702);

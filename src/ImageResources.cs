@@ -73,7 +73,7 @@ internal sealed class ImageResources
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592516898), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap08()
+	internal static Bitmap GetDeleteClearanceBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517082), resourceCulture);
 	}
@@ -83,7 +83,7 @@ internal sealed class ImageResources
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517118), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap10()
+	internal static Bitmap GetNewClearanceBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517023), resourceCulture);
 	}
@@ -103,12 +103,12 @@ internal sealed class ImageResources
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517230), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap14()
+	internal static Bitmap GetRestoreOrderBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517123), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap15()
+	internal static Bitmap GetSelectionBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517173), resourceCulture);
 	}
@@ -118,7 +118,7 @@ internal sealed class ImageResources
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517166), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap17()
+	internal static Bitmap GetNewJobBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517342), resourceCulture);
 	}
@@ -128,12 +128,12 @@ internal sealed class ImageResources
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517328), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap19()
+	internal static Bitmap GetOpenExistingJobBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517347), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap20()
+	internal static Bitmap GetExportBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517265), resourceCulture);
 	}
@@ -153,17 +153,17 @@ internal sealed class ImageResources
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517290), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap24()
+	internal static Bitmap GetImportBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517446), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap25()
+	internal static Bitmap GetLogoBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517499), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap26()
+	internal static Bitmap GetPrintBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517486), resourceCulture);
 	}
@@ -188,17 +188,17 @@ internal sealed class ImageResources
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517422), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap31()
+	internal static Bitmap GetReserveBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517593), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap32()
+	internal static Bitmap GetMoreDetailBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517576), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap33()
+	internal static Bitmap GetResetMachineBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517622), resourceCulture);
 	}
@@ -208,7 +208,7 @@ internal sealed class ImageResources
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517631), resourceCulture);
 	}
 
-	internal static Bitmap GetBitmap35()
+	internal static Bitmap GetResumeBitmap()
 	{
 		return (Bitmap)GetResourceManager().GetObject(StringLookup.db(-1592517611), resourceCulture);
 	}

@@ -2369,7 +2369,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
         importButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
         importButton.Enabled = false;
-        importButton.Image = ImageResources.GetBitmap24();
+        importButton.Image = ImageResources.GetImportBitmap();
         importButton.ImageTransparentColor = Color.Magenta;
         importButton.Name = StringLookup.db(-1592510787);
         importButton.Size = new Size(28, 28);
@@ -2384,7 +2384,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
         exportButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
         exportButton.Enabled = false;
-        exportButton.Image = ImageResources.GetBitmap20();
+        exportButton.Image = ImageResources.GetExportBitmap();
         exportButton.ImageTransparentColor = Color.Magenta;
         exportButton.Margin = new Padding(5, 1, 0, 2);
         exportButton.Name = StringLookup.db(-1592510829);
@@ -2394,7 +2394,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
         printButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
         printButton.Enabled = false;
-        printButton.Image = ImageResources.GetBitmap26();
+        printButton.Image = ImageResources.GetPrintBitmap();
         printButton.ImageTransparentColor = Color.Magenta;
         printButton.Margin = new Padding(5, 1, 0, 2);
         printButton.Name = StringLookup.db(-1592510753);
@@ -2403,7 +2403,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         printButton.Click += PrintButton_Click;
 
         newClearanceButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-        newClearanceButton.Image = ImageResources.GetBitmap10();
+        newClearanceButton.Image = ImageResources.GetNewClearanceBitmap();
         newClearanceButton.ImageTransparentColor = Color.Magenta;
         newClearanceButton.Margin = new Padding(5, 1, 0, 2);
         newClearanceButton.Name = StringLookup.db(-1592510921);
@@ -2413,7 +2413,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
         deleteClearanceButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
         deleteClearanceButton.Enabled = false;
-        deleteClearanceButton.Image = ImageResources.GetBitmap08();
+        deleteClearanceButton.Image = ImageResources.GetDeleteClearanceBitmap();
         deleteClearanceButton.ImageTransparentColor = Color.Magenta;
         deleteClearanceButton.Margin = new Padding(5, 1, 0, 2);
         deleteClearanceButton.Name = StringLookup.db(-1592510871);
@@ -2423,7 +2423,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
         reserveButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
         reserveButton.Enabled = false;
-        reserveButton.Image = ImageResources.GetBitmap31();
+        reserveButton.Image = ImageResources.GetReserveBitmap();
         reserveButton.ImageTransparentColor = Color.Magenta;
         reserveButton.Margin = new Padding(5, 1, 0, 2);
         reserveButton.Name = StringLookup.db(-1592511060);
@@ -2433,7 +2433,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
         resetMachineButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
         resetMachineButton.Enabled = false;
-        resetMachineButton.Image = ImageResources.GetBitmap33();
+        resetMachineButton.Image = ImageResources.GetResetMachineBitmap();
         resetMachineButton.ImageTransparentColor = Color.Magenta;
         resetMachineButton.Margin = new Padding(5, 1, 0, 2);
         resetMachineButton.Name = StringLookup.db(-1592511076);
@@ -2443,7 +2443,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
         selectionButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
         selectionButton.Enabled = false;
-        selectionButton.Image = ImageResources.GetBitmap15();
+        selectionButton.Image = ImageResources.GetSelectionBitmap();
         selectionButton.ImageTransparentColor = Color.Magenta;
         selectionButton.Margin = new Padding(25, 1, 0, 2);
         selectionButton.Name = StringLookup.db(-1592511018);
@@ -2454,7 +2454,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
 
         restoreOrderButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
         restoreOrderButton.Enabled = false;
-        restoreOrderButton.Image = ImageResources.GetBitmap14();
+        restoreOrderButton.Image = ImageResources.GetRestoreOrderBitmap();
         restoreOrderButton.ImageTransparentColor = Color.Magenta;
         restoreOrderButton.Margin = new Padding(10, 1, 0, 2);
         restoreOrderButton.Name = StringLookup.db(-1592511201);
@@ -2776,7 +2776,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         stacker1Label.Visible = false;
 
         logoPictureBox.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-        logoPictureBox.Image = ImageResources.GetBitmap25();
+        logoPictureBox.Image = ImageResources.GetLogoBitmap();
         logoPictureBox.Location = new Point(757, 10);
         logoPictureBox.Name = StringLookup.db(-1592512773);
         logoPictureBox.Size = new Size(210, 27);
