@@ -89,8 +89,8 @@ public sealed class GradientPanel : Panel
 				e.Graphics.FillRectangle(brush, 0, 0, Width, Height);
 			}
 			// The line sits at a fixed y of 197 pixels whatever the panel's height.
-			int num = 197;
-			e.Graphics.DrawLine(Pens.Blue, 0, num, Width, num);
+			int lineY = 197;
+			e.Graphics.DrawLine(Pens.Blue, 0, lineY, Width, lineY);
 		}
 	}
 

@@ -20,12 +20,12 @@ public sealed class ProgramLauncher
 	{
 		Waiter.Wait(() =>
 		{
-			string text = Path.Combine(Application.StartupPath, programFileName);
+			string programPath = Path.Combine(Application.StartupPath, programFileName);
 			using (Process process = new Process
 			{
 				StartInfo =
 				{
-					FileName = text,
+					FileName = programPath,
 					WindowStyle = ProcessWindowStyle.Normal
 				}
 			})

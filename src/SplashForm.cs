@@ -53,7 +53,7 @@ public sealed class SplashForm : Form
 			FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location);
 			copyrightLabel.Text = versionInfo.LegalCopyright;
 		}
-		catch (Exception _)
+		catch (Exception)
 		{
 		}
 	}
@@ -66,13 +66,13 @@ public sealed class SplashForm : Form
 			return;
 		}
 		TimeSpan timeSpan = DateTime.Now - startTime;
-		double num = timeSpan.TotalSeconds / durationSeconds;
-		double num2 = num * 100.0;
-		if (num2 < 100.0)
+		double elapsedShare = timeSpan.TotalSeconds / durationSeconds;
+		double elapsedPercent = elapsedShare * 100.0;
+		if (elapsedPercent < 100.0)
 		{
 			// The bar shows the remaining share of the duration: 1.5 s into a 3 s run gives 50
 			// percent elapsed and a value of 50.
-			progressBar.Value = 100 - (int)num2;
+			progressBar.Value = 100 - (int)elapsedPercent;
 			return;
 		}
 		progressBar.Value = 0;
@@ -98,7 +98,7 @@ public sealed class SplashForm : Form
 			linkLabel.LinkVisited = true;
 			Process.Start(linkLabel.Text);
 		}
-		catch (Exception _)
+		catch (Exception)
 		{
 		}
 	}

@@ -38,9 +38,9 @@ public sealed partial class TcpMessenger
 			byte[] bytes = Encoding.UTF8.GetBytes(message);
 			// Each frame is a 4-byte length that counts the type byte plus the UTF-8 payload, then
 			// the type byte, then the payload: "hi" gives a length of 3.
-			byte[] bytes2 = BitConverter.GetBytes(bytes.Length + 1);
+			byte[] lengthBytes = BitConverter.GetBytes(bytes.Length + 1);
 			NetworkStream stream = client.GetStream();
-			stream.Write(bytes2, 0, bytes2.Length);
+			stream.Write(lengthBytes, 0, lengthBytes.Length);
 			stream.WriteByte((byte)type);
 			stream.Write(bytes, 0, bytes.Length);
 		}

@@ -32,9 +32,9 @@ using SBProtocol;
         private AuthCont _auth;
 
         /// <summary>
-        /// The _saving
+        /// The database manager passed in by the caller.
         /// </summary>
-        private DbManager _saving;
+        private DbManager _dbManager;
         /// <summary>
         /// CheckList sets this to true when it finds a duplicate, and OnFormClosing then cancels
         /// a close. A passing check clears it, and so does the Close button, whose click is wired
@@ -47,12 +47,12 @@ using SBProtocol;
         
         }
 
-        public TesterSettingsForm(TesterSettings setting, ILog log,AuthCont auth,DbManager saving)
+        public TesterSettingsForm(TesterSettings setting, ILog log,AuthCont auth,DbManager dbManager)
         {
             this._tesSetting = setting;
             this._log = log;
             this._auth = auth;
-            _saving = saving;
+            _dbManager = dbManager;
 
            
 
@@ -482,16 +482,16 @@ using SBProtocol;
                 {
                     var item = olvmno.Items[i] as OLVListItem;
 
-                    var item2 = item.RowObject as SettItem;
-                    if (item2._MachineNo <= 0)
+                    var row = item.RowObject as SettItem;
+                    if (row._MachineNo <= 0)
                         continue;
 
-                    if (itemsproc.Contains(item2._MachineNo))
+                    if (itemsproc.Contains(row._MachineNo))
                     {
                         return i;
                     }
 
-                    itemsproc.Add(item2._MachineNo);
+                    itemsproc.Add(row._MachineNo);
                 }
             }
             return -1;
