@@ -186,7 +186,6 @@ public sealed class ClearancePrinter
 			totalDifference = StringLookup.db(-1592509670) + Math.Abs(difference).ToString(StringLookup.db(-1592509506));
 		else
 			totalDifference = difference.ToString(StringLookup.db(-1592509506));
-		string totalDifferenceText = totalDifference;
 		if (useVariants)
 		{
 			clearance.BuildTotalBreakDown(out total);
@@ -194,7 +193,7 @@ public sealed class ClearancePrinter
 			gr.DrawLine(Pens.Black, colExpected - 80, top + (line - 1) * 20, colExpected, top + (line - 1) * 20);
 			gr.DrawLine(Pens.Black, colDiscrep - 80, top + (line - 1) * 20, colDiscrep, top + (line - 1) * 20);
 			gr.DrawString(totalExpected.ToString(StringLookup.db(-1592509506)), boldFont, brush, colExpected, (float)(top + 5 + (line - 1) * 20), rightAlign);
-			gr.DrawString(totalDifferenceText, boldFont, brush, colDiscrep, (float)(top + 5 + (line - 1) * 20), rightAlign);
+			gr.DrawString(totalDifference, boldFont, brush, colDiscrep, (float)(top + 5 + (line - 1) * 20), rightAlign);
 		}
 
 		if (line > 35)

@@ -54,8 +54,7 @@ public sealed class DriveSelectionForm : Form
 	public static bool IsNetworkDriveAvailable(out string driveName)
 	{
 		driveName = string.Empty;
-		string networkMappedDrive = BaseSettings<AbacusAppGeneralSettings>.Instance().NetworkMappedDrive;
-		driveName = networkMappedDrive;
+		driveName = BaseSettings<AbacusAppGeneralSettings>.Instance().NetworkMappedDrive;
 		string name = driveName;
 
 		if (string.IsNullOrEmpty(driveName))

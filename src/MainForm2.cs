@@ -3354,8 +3354,7 @@ public sealed class MainForm2 : GenericSavForm, ILog, ILogLDX
         }
         IEnumerable<PokerMachineOLVContainer> machines = machinesListView.Objects.Cast<PokerMachineOLVContainer>();
         int counted = machines.Count(m => m.Counted);
-        string text = StringLookup.db(-1592515799) + counted.ToString() + StringLookup.db(-1592515783) + machines.Count().ToString();
-        countedLabel.Text = text;
+        countedLabel.Text = StringLookup.db(-1592515799) + counted.ToString() + StringLookup.db(-1592515783) + machines.Count().ToString();
     }
 
     /// <summary>

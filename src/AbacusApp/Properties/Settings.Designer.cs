@@ -9,6 +9,6 @@ namespace AbacusApp.Properties
 	[GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "15.9.0.0")]
 	internal sealed class Settings : ApplicationSettingsBase
 	{
-		public static Settings Default { get; } = (Settings)SettingsBase.Synchronized((SettingsBase)new Settings());
+		public static Settings Default { get; } = (Settings)SettingsBase.Synchronized(new Settings());
 	}
 }
