@@ -99,8 +99,7 @@ public sealed class ClearanceTransfer
 			return false;
 		}
 		bool result;
-		bool flag = a is short || a is int || a is long || a is decimal || a is float || a is double || a is bool;
-		if (flag)
+		if (a is short || a is int || a is long || a is decimal || a is float || a is double || a is bool)
 		{
 			result = true;
 		}
@@ -212,8 +211,7 @@ public sealed class ClearanceTransfer
 		this.openFileDialog.CheckPathExists = true;
 		// The same report-type test chooses the dialog texts here and the parsing rule for each
 		// line below.
-		bool flag = this.reportType == StringLookup.db(-1592516290);
-		if (flag)
+		if (this.reportType == StringLookup.db(-1592516290))
 		{
 			this.openFileDialog.DefaultExt = StringLookup.db(-1592514912);
 			this.openFileDialog.Filter = StringLookup.db(-1592514890);
@@ -228,8 +226,7 @@ public sealed class ClearanceTransfer
 		this.openFileDialog.ReadOnlyChecked = true;
 		this.openFileDialog.ShowReadOnly = false;
 		this.openFileDialog.ValidateNames = true;
-		bool flag2 = this.openFileDialog.ShowDialog() != DialogResult.OK || string.IsNullOrEmpty(this.openFileDialog.FileName);
-		if (flag2)
+		if (this.openFileDialog.ShowDialog() != DialogResult.OK || string.IsNullOrEmpty(this.openFileDialog.FileName))
 		{
 			return;
 		}
@@ -237,75 +234,70 @@ public sealed class ClearanceTransfer
 		{
 			FileInfo fileInfo = new FileInfo(this.openFileDialog.FileName);
 			streamReader = fileInfo.OpenText();
-			string text = streamReader.ReadLine();
-			while (text != null)
+			string line = streamReader.ReadLine();
+			while (line != null)
 			{
-				string[] array = text.Split(new char[]
+				string[] fields = line.Split(new char[]
 				{
 					','
 				});
-				bool flag3 = this.reportType == StringLookup.db(-1592516290);
-				if (flag3)
+				if (this.reportType == StringLookup.db(-1592516290))
 				{
 					// The non-short-circuit & evaluates both tests, so field 11 is always indexed.
 					// A line with fewer than twelve fields therefore throws here.
-					bool flag4 = ClearanceTransfer.IsNumeric(array[0]) & ClearanceTransfer.IsNumeric(array[11]);
-					if (flag4)
+					if (ClearanceTransfer.IsNumeric(fields[0]) & ClearanceTransfer.IsNumeric(fields[11]))
 					{
-						int num = Convert.ToInt32(array[0]);
+						int machineNumber = Convert.ToInt32(fields[0]);
 						// Each row wraps a new container tied to the current clearance Id. ID and
 						// Registered are set after the row has been added to the view.
 						PokerMachineOLVContainer pokerMachineOLVContainer = OnePokerMachineContainerEx.BuildOVL(new OnePokerMachineContainer
 						{
 							ClearanceId = this.dbManager.CurrentClearance.Id,
-							PockerMachineNumber = num
+							PockerMachineNumber = machineNumber
 						});
 						this.listView.AddObject(pokerMachineOLVContainer);
-						pokerMachineOLVContainer.ID = num;
+						pokerMachineOLVContainer.ID = machineNumber;
 						// The cast applies before the division, so field 11 is truncated to an int
 						// and then divided as an integer by 100: for example "12345.6" becomes
 						// 12345, then 123.
-						pokerMachineOLVContainer.Registered = (int)Convert.ToDouble(array[11]) / 100;
+						pokerMachineOLVContainer.Registered = (int)Convert.ToDouble(fields[11]) / 100;
 						importedCount++;
 					}
 				}
 				else
 				{
-					bool flag5 = array.Length > 2;
-					if (flag5)
+					if (fields.Length > 2)
 					{
 						// Appends the third field to the second before the numeric test, so an
 						// amount split by a comma is read whole: "1" and "250" from "1,250" become
 						// "1250".
-						array[1] += array[2];
+						fields[1] += fields[2];
 					}
-					bool flag6 = ClearanceTransfer.IsNumeric(array[0]) & ClearanceTransfer.IsNumeric(array[1]);
-					if (flag6)
+					if (ClearanceTransfer.IsNumeric(fields[0]) & ClearanceTransfer.IsNumeric(fields[1]))
 					{
-						int num2 = Convert.ToInt32(array[0]);
-						PokerMachineOLVContainer pokerMachineOLVContainer2 = OnePokerMachineContainerEx.BuildOVL(new OnePokerMachineContainer
+						int machineNumber = Convert.ToInt32(fields[0]);
+						PokerMachineOLVContainer pokerMachineOLVContainer = OnePokerMachineContainerEx.BuildOVL(new OnePokerMachineContainer
 						{
 							ClearanceId = this.dbManager.CurrentClearance.Id,
-							PockerMachineNumber = num2
+							PockerMachineNumber = machineNumber
 						});
-						this.listView.AddObject(pokerMachineOLVContainer2);
-						pokerMachineOLVContainer2.ID = num2;
+						this.listView.AddObject(pokerMachineOLVContainer);
+						pokerMachineOLVContainer.ID = machineNumber;
 						// Field 11 is read only when the line has at least twelve fields; shorter
 						// lines leave Registered as the container built it.
-						if (array.Length > 11)
+						if (fields.Length > 11)
 						{
-							pokerMachineOLVContainer2.Registered = (int)Convert.ToDouble(array[11]) / 100;
+							pokerMachineOLVContainer.Registered = (int)Convert.ToDouble(fields[11]) / 100;
 						}
 						// Expected is the joined field truncated toward zero: "1250.9" gives 1250.
-						pokerMachineOLVContainer2.Expected = (int)Convert.ToDouble(array[1]);
-						expectedTotal += pokerMachineOLVContainer2.Expected;
+						pokerMachineOLVContainer.Expected = (int)Convert.ToDouble(fields[1]);
+						expectedTotal += pokerMachineOLVContainer.Expected;
 					}
 				}
-				text = streamReader.ReadLine();
+				line = streamReader.ReadLine();
 			}
 			// Only this report type reports the number of rows added and marks the import as done.
-			bool flag7 = this.reportType == StringLookup.db(-1592516290);
-			if (flag7)
+			if (this.reportType == StringLookup.db(-1592516290))
 			{
 				MessageBox.Show(importedCount.ToString() + StringLookup.db(-1592515002), StringLookup.db(-1592515150), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				this.importDone = true;
@@ -324,8 +316,7 @@ public sealed class ClearanceTransfer
 		finally
 		{
 			// Closes the reader on every path, including after an exception.
-			bool flag8 = streamReader != null;
-			if (flag8)
+			if (streamReader != null)
 			{
 				streamReader.Close();
 			}
