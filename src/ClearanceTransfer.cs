@@ -337,11 +337,9 @@ public sealed class ClearanceTransfer
 		{
 			// The question is asked at most once. After the first Yes, confirmed skips every later
 			// uncounted row, and a No returns before any file is opened.
-			bool flag = !current.Counted && !confirmed;
-			if (flag)
+			if (!current.Counted && !confirmed)
 			{
-				bool flag2 = MessageBox.Show(StringLookup.db(-1592511652) + current.ID.ToString() + StringLookup.db(-1592511869), StringLookup.db(-1592508637), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes;
-				if (flag2)
+				if (MessageBox.Show(StringLookup.db(-1592511652) + current.ID.ToString() + StringLookup.db(-1592511869), StringLookup.db(-1592508637), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 				{
 					return;
 				}
@@ -352,12 +350,10 @@ public sealed class ClearanceTransfer
 		string text = null;
 		// One report type writes to a looked-up file name appended to a chosen folder; every other
 		// type asks for a file through the save dialog.
-		bool flag3 = this.reportType == StringLookup.db(-1592516106);
-		if (flag3)
+		if (this.reportType == StringLookup.db(-1592516106))
 		{
 			this.folderBrowserDialog.Description = StringLookup.db(-1592515114) + this.reportType;
-			bool flag4 = this.folderBrowserDialog.ShowDialog() != DialogResult.OK || string.IsNullOrEmpty(this.folderBrowserDialog.SelectedPath);
-			if (flag4)
+			if (this.folderBrowserDialog.ShowDialog() != DialogResult.OK || string.IsNullOrEmpty(this.folderBrowserDialog.SelectedPath))
 			{
 				return;
 			}
@@ -383,8 +379,7 @@ public sealed class ClearanceTransfer
 			this.saveFileDialog.FileName = string.Empty;
 			// One report type suggests a fixed file name and starting folder; the others suggest
 			// the clearance's displayed name.
-			bool flag5 = this.reportType == StringLookup.db(-1592516286);
-			if (flag5)
+			if (this.reportType == StringLookup.db(-1592516286))
 			{
 				this.saveFileDialog.FileName = StringLookup.db(-1592515437);
 				this.saveFileDialog.InitialDirectory = StringLookup.db(-1592515338);
@@ -395,13 +390,11 @@ public sealed class ClearanceTransfer
 			}
 			// Cancel ends the export before any file is created. OverwritePrompt means an existing
 			// file is replaced only after the user agrees.
-			bool flag6 = this.saveFileDialog.ShowDialog() == DialogResult.Cancel;
-			if (flag6)
+			if (this.saveFileDialog.ShowDialog() == DialogResult.Cancel)
 			{
 				return;
 			}
-			bool flag7 = string.IsNullOrEmpty(this.saveFileDialog.FileName);
-			if (flag7)
+			if (string.IsNullOrEmpty(this.saveFileDialog.FileName))
 			{
 				return;
 			}
@@ -417,8 +410,7 @@ public sealed class ClearanceTransfer
 			}
 		}
 		// Three report types start the file with the clearance date on its own line.
-		bool flag8 = this.reportType == StringLookup.db(-1592516106) | this.reportType == StringLookup.db(-1592516331) | this.reportType == StringLookup.db(-1592516225);
-		if (flag8)
+		if (this.reportType == StringLookup.db(-1592516106) | this.reportType == StringLookup.db(-1592516331) | this.reportType == StringLookup.db(-1592516225))
 		{
 			textWriter.WriteLine(this.ClearanceDate.ToString(StringLookup.db(-1592515362)));
 		}
@@ -426,8 +418,7 @@ public sealed class ClearanceTransfer
 		// another for every other type. That second string is the one FormatAmount strips from
 		// amounts.
 		string text2 = null;
-		bool flag9 = this.reportType == StringLookup.db(-1592516106);
-		if (flag9)
+		if (this.reportType == StringLookup.db(-1592516106))
 		{
 			text2 = StringLookup.db(-1592515542);
 		}
@@ -437,8 +428,7 @@ public sealed class ClearanceTransfer
 		}
 		string text3 = null;
 		// Only this report type writes a heading line before the machine lines.
-		bool flag10 = this.reportType == StringLookup.db(-1592516286);
-		if (flag10)
+		if (this.reportType == StringLookup.db(-1592516286))
 		{
 			text3 = StringLookup.db(-1592515550);
 			text3 += StringLookup.db(-1592515483);
