@@ -347,7 +347,7 @@ public sealed class ClearanceTransfer
 			}
 		}
 		TextWriter textWriter = null;
-		string text = null;
+		string filePath = null;
 		// One report type writes to a looked-up file name appended to a chosen folder; every other
 		// type asks for a file through the save dialog.
 		if (this.reportType == StringLookup.db(-1592516106))
@@ -359,14 +359,14 @@ public sealed class ClearanceTransfer
 			}
 			// The looked-up name is appended directly to the selected path, so any path separator
 			// must be part of that string.
-			text = this.folderBrowserDialog.SelectedPath + StringLookup.db(-1592515307);
+			filePath = this.folderBrowserDialog.SelectedPath + StringLookup.db(-1592515307);
 			try
 			{
-				textWriter = File.CreateText(text);
+				textWriter = File.CreateText(filePath);
 			}
 			catch (Exception ex)
 			{
-				MessageBox.Show(StringLookup.db(-1592515229) + text + StringLookup.db(-1592515106) + ex.Message, StringLookup.db(-1592510105), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(StringLookup.db(-1592515229) + filePath + StringLookup.db(-1592515106) + ex.Message, StringLookup.db(-1592510105), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
 		}
@@ -398,14 +398,14 @@ public sealed class ClearanceTransfer
 			{
 				return;
 			}
-			text = this.saveFileDialog.FileName;
+			filePath = this.saveFileDialog.FileName;
 			try
 			{
-				textWriter = File.CreateText(text);
+				textWriter = File.CreateText(filePath);
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				MessageBox.Show(StringLookup.db(-1592515229) + text + StringLookup.db(-1592508899) + ex2.Message, StringLookup.db(-1592510105), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(StringLookup.db(-1592515229) + filePath + StringLookup.db(-1592508899) + ex.Message, StringLookup.db(-1592510105), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
 		}
@@ -442,71 +442,71 @@ public sealed class ClearanceTransfer
 			{
 				List<BreakDownCont> list = OnePokerMachineContainerEx.BuildBreakDowns(machine);
 				int sum = machine.Sum;
-				string text4 = this.FormatAmount(sum);
+				string sumText = this.FormatAmount(sum);
 				text3 = null;
-				// num to num5 hold the note counts for 5, 10, 20, 50 and 100. A breakdown with any
+				// fives to hundreds hold the note counts for 5, 10, 20, 50 and 100. A breakdown with any
 				// other denomination is ignored, and a repeated denomination keeps only its last
 				// count.
-				int num = 0;
-				int num2 = 0;
-				int num3 = 0;
-				int num4 = 0;
-				int num5 = 0;
+				int fives = 0;
+				int tens = 0;
+				int twenties = 0;
+				int fifties = 0;
+				int hundreds = 0;
 				foreach (BreakDownCont breakDownCont in list)
 				{
 					int denomination = breakDownCont.Denomination;
 					switch (denomination)
 					{
 					case 5:
-						num = breakDownCont.Count;
+						fives = breakDownCont.Count;
 						break;
 					case 10:
-						num2 = breakDownCont.Count;
+						tens = breakDownCont.Count;
 						break;
 					case 20:
-						num3 = breakDownCont.Count;
+						twenties = breakDownCont.Count;
 						break;
 					case 50:
-						num4 = breakDownCont.Count;
+						fifties = breakDownCont.Count;
 						break;
 					case 100:
-						num5 = breakDownCont.Count;
+						hundreds = breakDownCont.Count;
 						break;
 					}
 				}
-				string text5 = num5.ToString();
-				string text6 = num.ToString();
-				string text7 = num2.ToString();
-				string text8 = num3.ToString();
-				string text9 = num4.ToString();
-				string text10 = machine.PockerMachineNumber.ToString();
+				string hundredsText = hundreds.ToString();
+				string fivesText = fives.ToString();
+				string tensText = tens.ToString();
+				string twentiesText = twenties.ToString();
+				string fiftiesText = fifties.ToString();
+				string machineNumberText = machine.PockerMachineNumber.ToString();
 				string name = machine.PokerMachineName;
 				string type = this.reportType;
-				// Each branch below is one report layout. text4, the formatted Sum, appears twice
+				// Each branch below is one report layout. sumText, the formatted Sum, appears twice
 				// in several layouts, and unused slots get one looked-up filler string.
 				if (type == StringLookup.db(-1592516129))
 				{
 					text3 = string.Concat(new string[]
 					{
-						text10,
+						machineNumberText,
 						text2,
 						this.ClearanceSerial,
 						text2,
 						this.ClearanceDate.ToString(StringLookup.db(-1592517708)),
 						text2,
-						text4,
+						sumText,
 						text2,
-						text4,
+						sumText,
 						text2,
-						text6,
+						fivesText,
 						text2,
-						text7,
+						tensText,
 						text2,
-						text8,
+						twentiesText,
 						text2,
-						text9,
+						fiftiesText,
 						text2,
-						text5,
+						hundredsText,
 						text2,
 						StringLookup.db(-1592513608),
 						text2,
@@ -527,35 +527,35 @@ public sealed class ClearanceTransfer
 				{
 					// Machine number, formatted sum and total note count: for example, 3 fives and
 					// 2 tens give 5 in the last field.
-					text3 = text10 + text2 + text4 + text2 + (num + num2 + num3 + num4 + num5).ToString();
+					text3 = machineNumberText + text2 + sumText + text2 + (fives + tens + twenties + fifties + hundreds).ToString();
 				}
 				else if (type == StringLookup.db(-1592516274))
 				{
 					text3 = string.Concat(new string[]
 					{
-						text10,
+						machineNumberText,
 						text2,
 						this.ClearanceSerial,
 						text2,
 						this.ClearanceDate.ToString(StringLookup.db(-1592517708)),
 						text2,
-						text4,
+						sumText,
 						text2,
-						text4,
+						sumText,
 						text2,
 						operatorName,
 						text2,
 						DateTime.Now.ToString(StringLookup.db(-1592517658)),
 						text2,
-						text6,
+						fivesText,
 						text2,
-						text7,
+						tensText,
 						text2,
-						text8,
+						twentiesText,
 						text2,
-						text9,
+						fiftiesText,
 						text2,
-						text5,
+						hundredsText,
 						text2,
 						StringLookup.db(-1592513608),
 						text2,
@@ -572,23 +572,23 @@ public sealed class ClearanceTransfer
 				{
 					// Starts with serial, date, machine number and name. Then come the counts from
 					// 5 up to 100, the sum twice, the operator and the current time.
-					text3 = this.ClearanceSerial + text2 + this.ClearanceDate.ToString(StringLookup.db(-1592517708)) + text2 + text10 + text2 + name + text2;
+					text3 = this.ClearanceSerial + text2 + this.ClearanceDate.ToString(StringLookup.db(-1592517708)) + text2 + machineNumberText + text2 + name + text2;
 					text3 = string.Concat(new string[]
 					{
 						text3,
-						text6,
+						fivesText,
 						text2,
-						text7,
+						tensText,
 						text2,
-						text8,
+						twentiesText,
 						text2,
-						text9,
+						fiftiesText,
 						text2,
-						text5,
+						hundredsText,
 						text2,
-						text4,
+						sumText,
 						text2,
-						text4,
+						sumText,
 						text2,
 						operatorName,
 						text2,
@@ -599,25 +599,25 @@ public sealed class ClearanceTransfer
 				{
 					text3 = string.Concat(new string[]
 					{
-						text10,
+						machineNumberText,
 						text2,
 						this.ClearanceSerial,
 						text2,
 						this.ClearanceDate.ToString(StringLookup.db(-1592517708)),
 						text2,
-						text4,
+						sumText,
 						text2,
-						text4,
+						sumText,
 						text2,
-						text6,
+						fivesText,
 						text2,
-						text7,
+						tensText,
 						text2,
-						text8,
+						twentiesText,
 						text2,
-						text9,
+						fiftiesText,
 						text2,
-						text5,
+						hundredsText,
 						text2,
 						StringLookup.db(-1592513608),
 						text2,
@@ -638,10 +638,10 @@ public sealed class ClearanceTransfer
 				{
 					// After the machine number, two filler fields precede the five counts and ten
 					// follow them. The line ends with a last filler and no trailing separator.
-					text3 = StringLookup.db(-1592514798) + text2 + StringLookup.db(-1592517685) + text10 + text2;
+					text3 = StringLookup.db(-1592514798) + text2 + StringLookup.db(-1592517685) + machineNumberText + text2;
 					text3 = text3 + StringLookup.db(-1592513608) + text2;
 					text3 = text3 + StringLookup.db(-1592513608) + text2;
-					text3 = text3 + text6 + text2 + text7 + text2 + text8 + text2 + text9 + text2 + text5 + text2;
+					text3 = text3 + fivesText + text2 + tensText + text2 + twentiesText + text2 + fiftiesText + text2 + hundredsText + text2;
 					for (int i = 0; i < 10; i++)
 					{
 						text3 = text3 + StringLookup.db(-1592513608) + text2;
@@ -658,41 +658,41 @@ public sealed class ClearanceTransfer
 						text2,
 						this.ClearanceDate.ToString(StringLookup.db(-1592517666)),
 						text2,
-						text10,
+						machineNumberText,
 						text2,
 						StringLookup.db(-1592517675),
 						text2,
-						(num * 5).ToString(),
+						(fives * 5).ToString(),
 						text2,
 						StringLookup.db(-1592517843),
 						text2,
-						(num2 * 10).ToString(),
+						(tens * 10).ToString(),
 						text2,
 						StringLookup.db(-1592517854),
 						text2,
-						(num3 * 20).ToString(),
+						(twenties * 20).ToString(),
 						text2,
 						StringLookup.db(-1592517829),
 						text2,
-						(num4 * 50).ToString(),
+						(fifties * 50).ToString(),
 						text2,
 						StringLookup.db(-1592517840),
 						text2,
-						(num5 * 100).ToString()
+						(hundreds * 100).ToString()
 					});
 				}
 				else
 				{
 					// Any unmatched report type writes only the machine number and the formatted
 					// sum.
-					text3 = text10 + text2 + text4;
+					text3 = machineNumberText + text2 + sumText;
 				}
 				textWriter.WriteLine(text3);
 			}
 		}
 		textWriter.Flush();
 		textWriter.Close();
-		MessageBox.Show(StringLookup.db(-1592517882) + text + StringLookup.db(-1592517867) + this.reportType + StringLookup.db(-1592517783), StringLookup.db(-1592517767), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+		MessageBox.Show(StringLookup.db(-1592517882) + filePath + StringLookup.db(-1592517867) + this.reportType + StringLookup.db(-1592517783), StringLookup.db(-1592517767), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 		// The copy reuses the save dialog, so its filter, title and suggested name are reset
 		// before it is shown again.
 		if (this.saveCopy)
@@ -725,34 +725,34 @@ public sealed class ClearanceTransfer
 			{
 				return;
 			}
-			text = this.saveFileDialog.FileName;
+			filePath = this.saveFileDialog.FileName;
 			StreamWriter copyWriter = null;
 			// copyPath is the chosen name with one looked-up string replaced by another. If the
 			// name does not contain that string, both paths are equal and no second file is
 			// written.
-			string copyPath = text.Replace(StringLookup.db(-1592517916), StringLookup.db(-1592517893));
+			string copyPath = filePath.Replace(StringLookup.db(-1592517916), StringLookup.db(-1592517893));
 			try
 			{
 				// textWriter is reused for the barcode file; the report file was closed above.
-				textWriter = File.CreateText(text);
+				textWriter = File.CreateText(filePath);
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
-				MessageBox.Show(StringLookup.db(-1592515229) + text + StringLookup.db(-1592508899) + ex3.Message, StringLookup.db(-1592517938), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(StringLookup.db(-1592515229) + filePath + StringLookup.db(-1592508899) + ex.Message, StringLookup.db(-1592517938), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
 			try
 			{
-				if (copyPath != text)
+				if (copyPath != filePath)
 				{
 					copyWriter = new StreamWriter(copyPath);
 				}
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
 				// A failure to open the second file ends the method before any barcode line is
 				// written.
-				MessageBox.Show(StringLookup.db(-1592515229) + copyPath + StringLookup.db(-1592508899) + ex4.Message, StringLookup.db(-1592517938), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(StringLookup.db(-1592515229) + copyPath + StringLookup.db(-1592508899) + ex.Message, StringLookup.db(-1592517938), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				textWriter.Close();
 				return;
 			}
@@ -853,12 +853,12 @@ public sealed class ClearanceTransfer
 				{
 					copyWriter.Close();
 				}
-				MessageBox.Show(StringLookup.db(-1592517882) + text + StringLookup.db(-1592517867) + this.reportType + StringLookup.db(-1592517783), StringLookup.db(-1592518062), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(StringLookup.db(-1592517882) + filePath + StringLookup.db(-1592517867) + this.reportType + StringLookup.db(-1592517783), StringLookup.db(-1592518062), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
-			catch (Exception ex5)
+			catch (Exception ex)
 			{
 				// An error while writing barcode lines is shown with its message only.
-				MessageBox.Show(StringLookup.db(-1592518216) + ex5.Message);
+				MessageBox.Show(StringLookup.db(-1592518216) + ex.Message);
 			}
 		}
 	}
