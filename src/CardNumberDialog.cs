@@ -33,8 +33,7 @@ public sealed class CardNumberDialog : Form
 
 	private void OkButton_Click(object sender, EventArgs e)
 	{
-		bool flag = this.isValid;
-		if (flag)
+		if (this.isValid)
 		{
 			base.DialogResult = DialogResult.OK;
 			base.Close();
@@ -56,8 +55,7 @@ public sealed class CardNumberDialog : Form
 
 	protected override void Dispose(bool disposing)
 	{
-		bool flag = disposing && this.components != null;
-		if (flag)
+		if (disposing && this.components != null)
 		{
 			this.components.Dispose();
 		}
@@ -86,8 +84,7 @@ public sealed class CardNumberDialog : Form
 		this.numberTextBox.TextChanged += delegate(object sender, EventArgs e)
 		{
 			this.isValid = false;
-			bool flag = this.numberTextBox.Text == null;
-			if (flag)
+			if (this.numberTextBox.Text == null)
 			{
 				this.lengthLabel.Text = StringLookup.db(-1592513608);
 				this.lengthLabel.ForeColor = Color.Blue;
@@ -100,8 +97,7 @@ public sealed class CardNumberDialog : Form
 					this.lengthLabel.ForeColor = Color.Black;
 					long.Parse(text, System.Globalization.NumberStyles.None);
 					this.lengthLabel.Text = text.Length.ToString();
-					bool flag2 = text.Length == 16;
-					if (flag2)
+					if (text.Length == 16)
 					{
 						this.lengthLabel.ForeColor = Color.Red;
 						this.lengthLabel.Text = text.Length.ToString() + StringLookup.db(-1592516038);
