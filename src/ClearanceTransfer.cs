@@ -426,13 +426,13 @@ public sealed class ClearanceTransfer
 		{
 			text2 = StringLookup.db(-1592508899);
 		}
-		string text3 = null;
+		string line = null;
 		// Only this report type writes a heading line before the machine lines.
 		if (this.reportType == StringLookup.db(-1592516286))
 		{
-			text3 = StringLookup.db(-1592515550);
-			text3 += StringLookup.db(-1592515483);
-			textWriter.WriteLine(text3);
+			line = StringLookup.db(-1592515550);
+			line += StringLookup.db(-1592515483);
+			textWriter.WriteLine(line);
 		}
 		// Iterates the clearance's stored machine containers rather than the view rows, and writes
 		// only those that Counted accepts.
@@ -443,7 +443,7 @@ public sealed class ClearanceTransfer
 				List<BreakDownCont> list = OnePokerMachineContainerEx.BuildBreakDowns(machine);
 				int sum = machine.Sum;
 				string sumText = this.FormatAmount(sum);
-				text3 = null;
+				line = null;
 				// fives to hundreds hold the note counts for 5, 10, 20, 50 and 100. A breakdown with any
 				// other denomination is ignored, and a repeated denomination keeps only its last
 				// count.
@@ -486,7 +486,7 @@ public sealed class ClearanceTransfer
 				// in several layouts, and unused slots get one looked-up filler string.
 				if (type == StringLookup.db(-1592516129))
 				{
-					text3 = string.Concat(new string[]
+					line = string.Concat(new string[]
 					{
 						machineNumberText,
 						text2,
@@ -527,11 +527,11 @@ public sealed class ClearanceTransfer
 				{
 					// Machine number, formatted sum and total note count: for example, 3 fives and
 					// 2 tens give 5 in the last field.
-					text3 = machineNumberText + text2 + sumText + text2 + (fives + tens + twenties + fifties + hundreds).ToString();
+					line = machineNumberText + text2 + sumText + text2 + (fives + tens + twenties + fifties + hundreds).ToString();
 				}
 				else if (type == StringLookup.db(-1592516274))
 				{
-					text3 = string.Concat(new string[]
+					line = string.Concat(new string[]
 					{
 						machineNumberText,
 						text2,
@@ -572,10 +572,10 @@ public sealed class ClearanceTransfer
 				{
 					// Starts with serial, date, machine number and name. Then come the counts from
 					// 5 up to 100, the sum twice, the operator and the current time.
-					text3 = this.ClearanceSerial + text2 + this.ClearanceDate.ToString(StringLookup.db(-1592517708)) + text2 + machineNumberText + text2 + name + text2;
-					text3 = string.Concat(new string[]
+					line = this.ClearanceSerial + text2 + this.ClearanceDate.ToString(StringLookup.db(-1592517708)) + text2 + machineNumberText + text2 + name + text2;
+					line = string.Concat(new string[]
 					{
-						text3,
+						line,
 						fivesText,
 						text2,
 						tensText,
@@ -597,7 +597,7 @@ public sealed class ClearanceTransfer
 				}
 				else if (type == StringLookup.db(-1592516440))
 				{
-					text3 = string.Concat(new string[]
+					line = string.Concat(new string[]
 					{
 						machineNumberText,
 						text2,
@@ -638,21 +638,21 @@ public sealed class ClearanceTransfer
 				{
 					// After the machine number, two filler fields precede the five counts and ten
 					// follow them. The line ends with a last filler and no trailing separator.
-					text3 = StringLookup.db(-1592514798) + text2 + StringLookup.db(-1592517685) + machineNumberText + text2;
-					text3 = text3 + StringLookup.db(-1592513608) + text2;
-					text3 = text3 + StringLookup.db(-1592513608) + text2;
-					text3 = text3 + fivesText + text2 + tensText + text2 + twentiesText + text2 + fiftiesText + text2 + hundredsText + text2;
+					line = StringLookup.db(-1592514798) + text2 + StringLookup.db(-1592517685) + machineNumberText + text2;
+					line = line + StringLookup.db(-1592513608) + text2;
+					line = line + StringLookup.db(-1592513608) + text2;
+					line = line + fivesText + text2 + tensText + text2 + twentiesText + text2 + fiftiesText + text2 + hundredsText + text2;
 					for (int i = 0; i < 10; i++)
 					{
-						text3 = text3 + StringLookup.db(-1592513608) + text2;
+						line = line + StringLookup.db(-1592513608) + text2;
 					}
-					text3 += StringLookup.db(-1592513608);
+					line += StringLookup.db(-1592513608);
 				}
 				else if (type == StringLookup.db(-1592516470))
 				{
 					// Writes each denomination's value rather than its count, each after a
 					// looked-up label: for example, 4 twenties give 80 in the twenty field.
-					text3 = string.Concat(new string[]
+					line = string.Concat(new string[]
 					{
 						this.ClearanceDate.ToString(StringLookup.db(-1592517708)),
 						text2,
@@ -685,9 +685,9 @@ public sealed class ClearanceTransfer
 				{
 					// Any unmatched report type writes only the machine number and the formatted
 					// sum.
-					text3 = machineNumberText + text2 + sumText;
+					line = machineNumberText + text2 + sumText;
 				}
-				textWriter.WriteLine(text3);
+				textWriter.WriteLine(line);
 			}
 		}
 		textWriter.Flush();
@@ -761,11 +761,11 @@ public sealed class ClearanceTransfer
 			// Every report type except these two starts both files with a heading line.
 			if (!(this.reportType == StringLookup.db(-1592516290)) && !(this.reportType == StringLookup.db(-1592516372)))
 			{
-				text3 = StringLookup.db(-1592518105);
-				textWriter.WriteLine(text3);
+				line = StringLookup.db(-1592518105);
+				textWriter.WriteLine(line);
 				if (copyWriter != null)
 				{
-					copyWriter.WriteLine(text3);
+					copyWriter.WriteLine(line);
 				}
 			}
 			try
@@ -778,7 +778,7 @@ public sealed class ClearanceTransfer
 				{
 					if (container != null)
 					{
-						text3 = null;
+						line = null;
 						if (container.BarCodes != null)
 						{
 							foreach (BarcodeContainer barcode in container.BarCodes)
@@ -790,7 +790,7 @@ public sealed class ClearanceTransfer
 									{
 										// The machine number is formatted with a looked-up pattern
 										// and then joined to the barcode.
-										text3 = ((GenericOLVWrapper<OnePokerMachineContainer>)container).PrimeObject.PockerMachineNumber.ToString(StringLookup.db(-1592518030)) + text2 + barcode.BarCode;
+										line = ((GenericOLVWrapper<OnePokerMachineContainer>)container).PrimeObject.PockerMachineNumber.ToString(StringLookup.db(-1592518030)) + text2 + barcode.BarCode;
 									}
 									else if (this.reportType == StringLookup.db(-1592516372))
 									{
@@ -800,7 +800,7 @@ public sealed class ClearanceTransfer
 											// Pads to 18 characters with leading zeros, so "12345"
 											// gains thirteen zeros. Longer values are left
 											// unchanged by PadLeft.
-											text3 = barCode.PadLeft(18, '0');
+											line = barCode.PadLeft(18, '0');
 										}
 										else
 										{
@@ -811,7 +811,7 @@ public sealed class ClearanceTransfer
 									{
 										// Other report types write serial, date, machine number,
 										// row name and barcode.
-										text3 = string.Concat(new string[]
+										line = string.Concat(new string[]
 										{
 											clearance.SerialNumber.ToString(),
 											text2,
@@ -826,10 +826,10 @@ public sealed class ClearanceTransfer
 									}
 									// The same line goes to the second file when it is open, so
 									// both files get identical content.
-									textWriter.WriteLine(text3);
+									textWriter.WriteLine(line);
 									if (copyWriter != null)
 									{
-										copyWriter.WriteLine(text3);
+										copyWriter.WriteLine(line);
 									}
 								}
 							}
@@ -840,11 +840,11 @@ public sealed class ClearanceTransfer
 				{
 					// Trailer line: a looked-up label and the barcode count, formatted with the
 					// same pattern as the machine numbers.
-					text3 = StringLookup.db(-1592518050) + text2 + barcodeCount.ToString(StringLookup.db(-1592518030));
-					textWriter.WriteLine(text3);
+					line = StringLookup.db(-1592518050) + text2 + barcodeCount.ToString(StringLookup.db(-1592518030));
+					textWriter.WriteLine(line);
 					if (copyWriter != null)
 					{
-						copyWriter.WriteLine(text3);
+						copyWriter.WriteLine(line);
 					}
 				}
 				textWriter.Flush();
