@@ -2,9 +2,9 @@
  * Edits a TesterSettings object in place through a dialog. Setting_Load copies its values into the
  * controls, and btnSaveSettings_Click writes them back once CheckList finds no repeated machine
  * number. The list olvmno holds SettItem rows that can be added as ranges, inserted, deleted and
- * dragged into a new order. Saving reads those rows in their displayed order. MachineTypeVisiask
+ * dragged into a new order. Saving reads those rows in their displayed order. ShowMachineTypeControls
  * decides which controls are shown for the machine type, the barcode option and the authorisation,
- * and the showc flag links the save check to OnFormClosing so a failed check keeps the dialog
+ * and the blockClose flag links the save check to OnFormClosing so a failed check keeps the dialog
  * open.
  */
 using System;
@@ -40,7 +40,7 @@ using SBProtocol;
         /// a close. A passing check clears it, and so does the Close button, whose click is wired
         /// to cbmachineSel_GotFocus.
         /// </summary>
-        private bool showc;
+        private bool blockClose;
 
         public TesterSettingsForm() :this(null,null,null,null)
         {
@@ -71,7 +71,7 @@ using SBProtocol;
             ditems.Add("Marco Point 218");
             this.cmbPokerMachSel.DataSource = ditems;
             this.toolTip2.SetToolTip(olvmno, "Please drag row to reorder sequence.");
-            // Starts disabled; only MachineTypeVisiask enables it, and only when the barcode
+            // Starts disabled; only ShowMachineTypeControls enables it, and only when the barcode
             // option and the image-saving permission are both present.
             this.checkBoxImage.Enabled = false;
             this.openFileDialog1.Filter = "text files (*.txt)|*.txt|All files (*.*)|*.*";
@@ -94,7 +94,7 @@ using SBProtocol;
         /// selector and keeps the image checkbox visible. Every other machine shows the port
         /// selector and hides the image checkbox.
         /// </summary>
-        private void MachineTypeVisiask(Machine machine)
+        private void ShowMachineTypeControls(Machine machine)
         {
             lblMachineNo.Visible = false;
             cbmachineSel.Visible = false;
@@ -200,7 +200,7 @@ using SBProtocol;
             var mngDrive = BaseSettings<AbacusAppGeneralSettings>.Instance().NetworkMappedDrive;
             chkUseMngDrive.Checked = mngDrive != null;
             lblMngDrive.Text = mngDrive;
-            this.MachineTypeVisiask(_tesSetting._Machine);
+            this.ShowMachineTypeControls(_tesSetting._Machine);
         }
 
         /// <summary>
@@ -438,9 +438,9 @@ using SBProtocol;
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            // Cancels only while showc is set. Otherwise the form closes with whatever
+            // Cancels only while blockClose is set. Otherwise the form closes with whatever
             // DialogResult was assigned.
-            if (this.showc)
+            if (this.blockClose)
             {
                 e.Cancel = true;
             }
@@ -455,7 +455,7 @@ using SBProtocol;
             var stat = GetDuplicatedItemStatus();
             if (stat == -1)
             {
-                this.showc = false;
+                this.blockClose = false;
                 return true;
             }
 
@@ -463,7 +463,7 @@ using SBProtocol;
             olvmno.SelectedIndex = stat;
             olvmno.Refresh();
             MessageBox.Show("There is duplicate machine number in the list.", "Notification", MessageBoxButtons.OK, MessageBoxIcon.Error);
-            this.showc = true;
+            this.blockClose = true;
             return false;
         }
 
@@ -499,9 +499,9 @@ using SBProtocol;
 
         private void cbmachineSel_GotFocus(object sender, EventArgs e)
         {
-            // Also handles the Close button's click, clearing showc so that a close blocked
+            // Also handles the Close button's click, clearing blockClose so that a close blocked
             // earlier by a duplicate can now go through, and then closing.
-            this.showc = false;
+            this.blockClose = false;
             this.DialogResult = DialogResult.Cancel;
         }
 
@@ -536,14 +536,14 @@ using SBProtocol;
                 return;
 
             var sel = (Machine)selected;
-            this.MachineTypeVisiask(sel);
+            this.ShowMachineTypeControls(sel);
         }
 
         private void checkBoxBar_CheckedChanged(object sender, EventArgs e)
         {
             // Recomputes visibility from the machine selected in cmbMachines, which Setting_Load
             // sets to the stored one.
-            this.MachineTypeVisiask((Machine)cmbMachines.SelectedItem);
+            this.ShowMachineTypeControls((Machine)cmbMachines.SelectedItem);
             if (this.checkBoxBar.Focused)
             {
                 // The stacker selector follows the checkbox only when the user changes the
