@@ -92,7 +92,7 @@ namespace DataEngine
                     {
                         continue;
                     }
-                    TimeSpan span = (TimeSpan)(DateTime.Now - this._LastCharRxDateTime);
+                    TimeSpan span = DateTime.Now - this._LastCharRxDateTime;
                     // If more than 500 ms have passed since the previous read while a report is in
                     // progress, the partial report and this read's bytes are dropped and a message
                     // is logged. The next read then starts a fresh report.
@@ -108,8 +108,7 @@ namespace DataEngine
                         this._LastCharRxDateTime = DateTime.Now;
                         for (num = 0; num < len; num++)
                         {
-                            byte item = buffer[num];
-                            this._BuffList.Add(item);
+                            this._BuffList.Add(buffer[num]);
                         }
                         // When the trailing bytes mark the end of a report, it is parsed at once
                         // instead of waiting for the timer.
@@ -160,7 +159,6 @@ namespace DataEngine
 
         private void tim_Tick()
         {
-            TimeSpan span;
             try
             {
                 // Only a report in progress is checked. After 500 ms of silence, whatever was
@@ -169,8 +167,7 @@ namespace DataEngine
                 {
                     return;
                 }
-                TimeSpan span2 = (TimeSpan)(DateTime.Now - this._LastCharRxDateTime);
-                span = span2;
+                TimeSpan span = DateTime.Now - this._LastCharRxDateTime;
                 if (span.TotalMilliseconds > this._MaxResponseTimeAllowed)
                 {
                     this.ConvertToNotesAndBarcodes();
@@ -195,8 +192,7 @@ namespace DataEngine
         {
             get
             {
-                BasePrtComms comms = this;
-                return comms._BusyProcessingData;
+                return _BusyProcessingData;
             }
             set
             {
@@ -219,35 +215,34 @@ namespace DataEngine
             {
                 return result;
             }
-            bool flag = false;
-            bool flag2 = false;
+            bool startTagFound = false;
+            bool dotFound = false;
             for (num = 0; num < lines.Length; num++)
             {
                 string str = lines[num];
-                if (!flag)
+                if (!startTagFound)
                 {
                     if (str.IndexOf(Constants.Barcode_Start_Tag) != -1)
                     {
-                        flag = true;
+                        startTagFound = true;
                     }
                 }
-                else if (!flag2)
+                else if (!dotFound)
                 {
                     if (str.IndexOf(".") != -1)
                     {
-                        flag2 = true;
+                        dotFound = true;
                     }
                 }
                 else
                 {
-                    string[] textArray3 = str.Split(new string[]
+                    string[] fields = str.Split(new string[]
                     {
                         "%%"
                     }, StringSplitOptions.RemoveEmptyEntries);
-                    if ((textArray3 != null) && (textArray3.Length == 2))
+                    if ((fields != null) && (fields.Length == 2))
                     {
-                        string item = textArray3[1];
-                        result.Add(item);
+                        result.Add(fields[1]);
                     }
                 }
             }
@@ -256,7 +251,7 @@ namespace DataEngine
 
         protected virtual void ConvertToNotesAndBarcodes()
         {
-            string[] strArray;
+            string[] pieces;
             // Set for the whole parse so the receive loop discards reads meanwhile; the finally
             // block clears it even when parsing throws.
             this.BusyProcessingData = true;
@@ -265,12 +260,12 @@ namespace DataEngine
                 byte[] bytes = this._BuffList.ToArray();
                 // The ASCII text is cut at every Total_Start_Tag and Density_Start_Tag, dropping
                 // empty pieces. Fewer than three pieces is logged as a corrupt buffer and dropped.
-                strArray = Encoding.ASCII.GetString(bytes).Split(new string[]
+                pieces = Encoding.ASCII.GetString(bytes).Split(new string[]
                 {
                     Constants.Total_Start_Tag,
                     Constants.Density_Start_Tag
                 }, StringSplitOptions.RemoveEmptyEntries);
-                if ((strArray == null) || (strArray.Length < 3))
+                if ((pieces == null) || (pieces.Length < 3))
                 {
                     this._Control.AddMessage(MessClass.Message, Constants.Conversion_error_byte_buffer_is_corrupt);
                     this._BuffList.Clear();
@@ -278,23 +273,23 @@ namespace DataEngine
                 else
                 {
                     List<string> barCodes = null;
-                    string str2 = strArray[2];
+                    string thirdPiece = pieces[2];
                     bool BMixMode = false;
                     // Barcodes are parsed only when the third piece contains Barcodes_Found_Tag.
                     // That also switches DoNotes to mixed mode; otherwise BarCodes stays null.
-                    if (str2.IndexOf(Constants.Barcodes_Found_Tag) != -1)
+                    if (thirdPiece.IndexOf(Constants.Barcodes_Found_Tag) != -1)
                     {
-                        barCodes = this.DoBarcode(strArray);
+                        barCodes = this.DoBarcode(pieces);
                         BMixMode = true;
                     }
-                    List<DenominationContainer> notes = this.DoNotes(strArray, BMixMode);
-                    ToTalContainer obj2 = new ToTalContainer {
+                    List<DenominationContainer> notes = this.DoNotes(pieces, BMixMode);
+                    ToTalContainer totalContainer = new ToTalContainer {
                         BarCodes = barCodes,
                         Notes = notes
                     };
                     if (this.RxDataIntern != null)
                     {
-                        this.RxDataIntern(obj2);
+                        this.RxDataIntern(totalContainer);
                     }
                     this._BuffList.Clear();
                 }
@@ -322,50 +317,50 @@ namespace DataEngine
         {
             int num;
             List<DenominationContainer> list = new List<DenominationContainer>();
-            bool flag = false;
-            bool flag2 = false;
+            bool countingStarted = false;
+            bool noteRowFound = false;
             for (num = 0; num < lines.Length; num++)
             {
                 string str = lines[num];
-                if (!flag)
+                if (!countingStarted)
                 {
                     if (str.IndexOf(Constants.Counting_Start_Tag) != -1)
                     {
-                        flag = true;
+                        countingStarted = true;
                     }
                     continue;
                 }
-                int num3 = -1;
+                int markerIndex = -1;
                 if (BMixMode)
                 {
-                    num3 = str.IndexOf(Constants.Note_Count_Start_Tag);
+                    markerIndex = str.IndexOf(Constants.Note_Count_Start_Tag);
                 }
                 else
                 {
-                    num3 = str.IndexOf(".");
+                    markerIndex = str.IndexOf(".");
                 }
-                if ((num3 != -1) && flag2)
+                if ((markerIndex != -1) && noteRowFound)
                 {
                     break;
                 }
-                if (num3 == -1)
+                if (markerIndex == -1)
                 {
                     // A row has two "%%" fields: the first, with Constants.Deno removed, is the
                     // denomination, and the second is the count. For example, the Deno text
                     // followed by 50, then 12, gives 12 notes of 50. A row without two numeric
                     // fields throws, which ConvertToNotesAndBarcodes catches.
-                    string[] textArray = str.Split(new string[]
+                    string[] fields = str.Split(new string[]
                     {
                         "%%"
                     }, StringSplitOptions.RemoveEmptyEntries);
-                    int num2 = int.Parse(textArray[0].Replace(Constants.Deno, string.Empty));
-                    int num4 = int.Parse(textArray[1]);
+                    int denomination = int.Parse(fields[0].Replace(Constants.Deno, string.Empty));
+                    int count = int.Parse(fields[1]);
                     DenominationContainer item = new DenominationContainer {
-                        Denomination = num2,
-                        NotesCount = num4
+                        Denomination = denomination,
+                        NotesCount = count
                     };
                     list.Add(item);
-                    flag2 = true;
+                    noteRowFound = true;
                 }
             }
             return list;
@@ -375,13 +370,11 @@ namespace DataEngine
         {
             get
             {
-                BasePrtComms comms = this;
-                return comms._SerialPort.BaudRate;
+                return _SerialPort.BaudRate;
             }
             set
             {
-                BasePrtComms comms = this;
-                comms._SerialPort.BaudRate = value;
+                _SerialPort.BaudRate = value;
             }
         }
 
@@ -391,9 +384,8 @@ namespace DataEngine
         /// </summary>
         public void Set(string portname, int baudrate)
         {
-            BasePrtComms comms = this;
-            comms._SerialPort.BaudRate = baudrate;
-            comms._SerialPort.PortName = portname;
+            _SerialPort.BaudRate = baudrate;
+            _SerialPort.PortName = portname;
         }
 
         /// <summary>
@@ -402,23 +394,20 @@ namespace DataEngine
         /// </summary>
         public bool Open()
         {
-            bool _SerOpen;
-            Exception exception;
+            bool opened;
             try
             {
                 _SerialPort.Open();
-                BasePrtComms comms = this;
-                comms._SerOpen = true;
-                _SerOpen = true;
+                this._SerOpen = true;
+                opened = true;
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                exception = exception1;
                 _Control.AddMessage(MessClass.Message, Constants.Error_opening_serial_port + exception.Message);
                 this._SerOpen = false;
-                _SerOpen = false;
+                opened = false;
             }
-            return _SerOpen;
+            return opened;
         }
 
         public void Close()
@@ -430,11 +419,10 @@ namespace DataEngine
 
         public void Dispose()
         {
-            BasePrtComms comms = this;
             // Ends the receive loop, which would otherwise keep reading the disposed port.
-            comms._Stop = true;
-            comms._SerialPort.Dispose();
-            comms._tim.Dispose();
+            _Stop = true;
+            _SerialPort.Dispose();
+            _tim.Dispose();
         }
     }
 
