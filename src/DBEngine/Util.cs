@@ -25,28 +25,21 @@ namespace DBEngine
         /// </summary>
         public static string GenerateImageFileName(string mappedDrive, Clearance c, int MachineNumber, string barCode, bool bmp = true)
         {
-            string dir = mappedDrive;
-            Clearance clear = c;
-            return GenerateImageFileName(dir, clear.DisplayedString(), MachineNumber, barCode, bmp);
+            return GenerateImageFileName(mappedDrive, c.DisplayedString(), MachineNumber, barCode, bmp);
         }
 
         public static string GenerateImageFileName(string mappedDrive, string DisplayedString, int MachineNumber, string barCode, bool bmp = true)
         {
-            string dir;
-            string str;
             // The layout is root\ImageDir\DisplayedString\MachineNumber, and a null mappedDrive
             // falls back to the application's startup folder.
             string folderNameWithProperPath = Path.Combine(mappedDrive ?? Application.StartupPath, Constants.ImageDir, DisplayedString, MachineNumber.ToString());
-            string folge = folderNameWithProperPath;
-            dir = folge;
-            if (!Directory.Exists(dir))
+            if (!Directory.Exists(folderNameWithProperPath))
             {
-                Directory.CreateDirectory(dir);
+                Directory.CreateDirectory(folderNameWithProperPath);
             }
             string format = bmp ? ".BMP" : ".JPG";
-            str = format;
             // For machine 12, barcode "A1" and bmp false, the result ends in "\12\A1.JPG".
-            return Path.Combine(folderNameWithProperPath, barCode + str);
+            return Path.Combine(folderNameWithProperPath, barCode + format);
         }
 
         public static bool CheckImageFileExists(string mappedDrive, Clearance c, int MachineNumber, string barCode)
@@ -56,16 +49,16 @@ namespace DBEngine
             string NewFileName = GenerateImageFileName(mappedDrive, c, MachineNumber, barCode, true);
             string path = Path.GetDirectoryName(NewFileName);
             string filenameWithoutExtension = Path.GetFileNameWithoutExtension(NewFileName);
-            bool flag = false;
+            bool exists = false;
             if (File.Exists(Path.Combine(path,filenameWithoutExtension + Constants.BMP_)))
             {
-                flag = true;
+                exists = true;
             }
-            if (!flag && File.Exists(Path.Combine(path,filenameWithoutExtension + Constants.JPG_)))
+            if (!exists && File.Exists(Path.Combine(path,filenameWithoutExtension + Constants.JPG_)))
             {
-                flag = true;
+                exists = true;
             }
-            return flag;
+            return exists;
         }
 
         public static List<NoteContainer> PutNotesInDenominationBoxes(List<NoteContainer> list)
@@ -80,12 +73,12 @@ namespace DBEngine
             // add up, so {50,2} and {50,3} give box 50 a count of 5. Denominations with no box are
             // dropped.
             list.ForEach(delegate (NoteContainer a) {
-                NoteContainer noteContainer2 = result.Where<NoteContainer>(delegate (NoteContainer b) {
+                NoteContainer box = result.Where<NoteContainer>(delegate (NoteContainer b) {
                     return b.Denomination == a.Denomination;
                 }).FirstOrDefault<NoteContainer>();
-                if (noteContainer2 != null)
+                if (box != null)
                 {
-                    noteContainer2.Count += a.Count;
+                    box.Count += a.Count;
                 }
             });
             return result;

@@ -39,8 +39,7 @@ namespace DataEngine
         {
             get
             {
-                BaseAsyncGUI base2 = this;
-                return base2._titleText;
+                return _titleText;
             }
             set
             {
@@ -108,11 +107,9 @@ namespace DataEngine
 
         public void Start()
         {
-            Exception exception;
             try
             {
-                BaseAsyncGUI base2 = this;
-                base2._Stop = false;
+                this._Stop = false;
                 // The form is created before the task starts, so _progress never runs before _frm
                 // is set.
                 this._frm = new WaitForm(false);
@@ -124,11 +121,11 @@ namespace DataEngine
                     {
                         this.StartInTask();
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
                         // A failed job is logged and ends as canceled, so the dialog still closes.
                         this._Stop = true;
-                        this._ilog.AddMessage(MessClass.Error, Constants.Exception_Occurred + exception2.Message + Constants.StackTrace_is + exception2.StackTrace);
+                        this._ilog.AddMessage(MessClass.Error, Constants.Exception_Occurred + exception.Message + Constants.StackTrace_is + exception.StackTrace);
                     }
                     // _Stop is read only after StartInTask returns or fails. A cancel or a failure
                     // during the job gives the canceled message, otherwise the complete message is
@@ -147,9 +144,8 @@ namespace DataEngine
                 this._frm.ShowCancel(true);
                 this._frm.ShowDialog();
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                exception = exception1;
                 this._ilog.AddMessage(MessClass.Message, Constants.Exception_Occurred + exception.Message + Constants.StackTrace_is + exception.StackTrace);
             }
         }

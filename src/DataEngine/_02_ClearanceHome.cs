@@ -44,8 +44,7 @@ using DBEngine;
         {
             get
             {
-                BarcodeContainer a = this;
-                return a._Id;
+                return _Id;
             }
             set
             {
@@ -63,8 +62,7 @@ using DBEngine;
         {
             get
             {
-                BarcodeContainer a = this;
-                return a._OnePokerMachineContainerId;
+                return _OnePokerMachineContainerId;
             }
             set
             {
