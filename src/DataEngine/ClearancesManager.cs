@@ -57,7 +57,7 @@ namespace DataEngine
 				var last_cl_id = _dbManager.GetBookMarkedClearance();
 				// When no clearance is unlocked, -1 is compared instead, so IsUnlocked stays false
 				// for every descriptor whose ID is not -1.
-				var cur_cl_id = _dbManager.GetUnolckedClearanceId() ?? -1;
+				var cur_cl_id = _dbManager.GetUnlockedClearanceId() ?? -1;
 				//Now convert to list of descriptor
 				var lst_Desc = lst.Select( a => new Descriptor
 				{

@@ -37,9 +37,9 @@ namespace DataEngine
 						{
 							// The percentage is taken before the current item is deleted, so four
 							// items report 0, 25, 50 and 75%.
-							var dnam = (double)( (double)i++ / (double)_lst.Count) * 100;
-							var dstr = $"{(int)dnam}% complete. {i} items of {_lst.Count} have been processed.";
-							_progress?.Invoke( Actions.running, (int)dnam, dstr );
+							var percent = (double)i++ / _lst.Count * 100;
+							var message = $"{(int)percent}% complete. {i} items of {_lst.Count} have been processed.";
+							_progress?.Invoke( Actions.running, (int)percent, message );
 						}
 						db.Delete<Clearance>( it );
 					}

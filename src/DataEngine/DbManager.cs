@@ -125,7 +125,7 @@ namespace DataEngine
             // Uses the CurrentClearance property, so a null CurrentClearance counts as locked.
             return IsClearanceLocked(CurrentClearance);
         }
-        public int? GetUnolckedClearanceId()
+        public int? GetUnlockedClearanceId()
         {
             using (var db = GetDb())
             {
@@ -314,8 +314,7 @@ namespace DataEngine
         /// <param name="conn"></param>
         public void EnforceForeignKeys(IDbConnection conn)
         {
-            var connection = conn;
-            int result = connection.ExecuteSql("PRAGMA foreign_keys=ON");
+            conn.ExecuteSql("PRAGMA foreign_keys=ON");
         }
 
         /// <summary>
@@ -439,9 +438,9 @@ namespace DataEngine
         using (GetDb())
         {
             var clears = GetAllClearances();
-            Clearance lastClereance = clears.OrderBy(a => a.SerialNumber).LastOrDefault();
-            if (lastClereance != null)
-                return lastClereance.SerialNumber;
+            Clearance lastClearance = clears.OrderBy(a => a.SerialNumber).LastOrDefault();
+            if (lastClearance != null)
+                return lastClearance.SerialNumber;
         }
         return -1;
     }

@@ -81,11 +81,7 @@ namespace DataEngine
                         processed++;
                         // Copied to a local so that the null check and the call see the same
                         // delegate.
-                        Action<Actions, int, string> progress = _progress;
-                        if (progress != null)
-                        {
-                            progress.Invoke(Actions.running, (int)percent, null);
-                        }
+                        _progress?.Invoke(Actions.running, (int)percent, null);
 
                         Clearance clearance = _dBManager.CreateClearance(holder.ClrTime, holder.ClearenceID, holder.OperatorName, null);
                         _ilog.AddMessage(Abacus.Common.MessClass.Info, string.Format(StringLookup.gh(-2144078924), processed, holder.DisplayedString));

@@ -126,7 +126,7 @@ namespace DataEngine
 
         public override void Open()
         {
-            bool b = _ml2.Open();
+            _ml2.Open();
         }
 
         public void SetPort(string port)

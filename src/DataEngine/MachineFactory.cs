@@ -98,12 +98,11 @@ namespace DataEngine
         /// </summary>
         private string SetFileName(long BarCode, bool BWrite)
         {
-            string file = null, fn = null;
+            string file = null;
             try
             {
                 string newName = RemoveLeadingZeros(BarCode);
-                fn = GenerateFileName(newName);
-                file = fn;
+                file = GenerateFileName(newName);
             }
             catch (Exception ex)
             {
@@ -114,16 +113,13 @@ namespace DataEngine
 
         private string RemoveLeadingZeros(long BarCode)
         {
-            int bc;
             // A zero or negative barcode gets "Undefined" plus a random number from 0 to
             // 999999999, such as "Undefined48211". A positive barcode is returned as plain decimal
             // text, so 1234 gives "1234".
             if (BarCode <= 0)
             {
-                string s = "Undefined";
                 int x = _r.Next(1000000000);
-                bc = x;
-                return s + bc.ToString();
+                return "Undefined" + x.ToString();
             }
             return BarCode.ToString();
         }
@@ -207,10 +203,10 @@ namespace DataEngine
                     _ilg.AddMessage(Abacus.Common.MessClass.Error, "can not create filename, null express machine");
                     return null;
                 }
-                string d = JObjSaver.BaseSettings<DataEngine.SRC.DeviceFactory.AbacusAppGeneralSettings>.Instance().NetworkMappedDrive;
+                string mappedDrive = JObjSaver.BaseSettings<DataEngine.SRC.DeviceFactory.AbacusAppGeneralSettings>.Instance().NetworkMappedDrive;
 
-                string tmp1 = ClearanceExt.DisplayedString(_DbManager.CurrentClearance);
-                fileName = DBEngine.Util.GenerateImageFileName(d, tmp1, _DbManager.CurrentPockerMachine.PockerMachineNumber, barCode, _LDXFormat == LDXImageFormat.BMP);
+                string displayedString = ClearanceExt.DisplayedString(_DbManager.CurrentClearance);
+                fileName = DBEngine.Util.GenerateImageFileName(mappedDrive, displayedString, _DbManager.CurrentPockerMachine.PockerMachineNumber, barCode, _LDXFormat == LDXImageFormat.BMP);
             }
             catch (Exception ex)
             {
@@ -238,15 +234,15 @@ namespace DataEngine
                     _ilg.AddMessage(Abacus.Common.MessClass.Error, "can not create filename, null express machine");
                     return null;
                 }
-                string d = JObjSaver.BaseSettings<DataEngine.SRC.DeviceFactory.AbacusAppGeneralSettings>.Instance().NetworkMappedDrive;
+                string mappedDrive = JObjSaver.BaseSettings<DataEngine.SRC.DeviceFactory.AbacusAppGeneralSettings>.Instance().NetworkMappedDrive;
 
-                string tmp1 = ClearanceExt.DisplayedString(_DbManager.CurrentClearance);
-                fileName = DBEngine.Util.GenerateImageFileName(d, tmp1, _DbManager.CurrentPockerMachine.PockerMachineNumber, barCode, isBmp);
+                string displayedString = ClearanceExt.DisplayedString(_DbManager.CurrentClearance);
+                fileName = DBEngine.Util.GenerateImageFileName(mappedDrive, displayedString, _DbManager.CurrentPockerMachine.PockerMachineNumber, barCode, isBmp);
 
-                string tmp2 = Path.GetDirectoryName(fileName);
-                if(Directory.Exists(tmp2)==false)
+                string directory = Path.GetDirectoryName(fileName);
+                if(Directory.Exists(directory)==false)
                 {
-                    Directory.CreateDirectory(tmp2);
+                    Directory.CreateDirectory(directory);
                 }
             }
             catch (Exception ex)

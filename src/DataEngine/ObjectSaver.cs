@@ -70,8 +70,7 @@ namespace DataEngine
             try
             {
                 st = new FileStream(DefaultFileName, FileMode.Open);
-                T obj = new UniversalSerializer(st).Deserialize<T>();
-                result = obj;
+                result = new UniversalSerializer(st).Deserialize<T>();
             }
             catch (Exception)
             {

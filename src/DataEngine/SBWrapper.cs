@@ -13,15 +13,15 @@ namespace DataEngine
     /// </summary>
     public class SBWrapper : DeviceCommunicator
     {
-        PrtComms sj;
+        PrtComms _prtComms;
 
         public SBWrapper(Abacus.Common.ILog ilg, Action<ToTalContainer> DataReady) : base(ilg, DataReady)
         {
-            sj = new PrtComms(_ilg);
-            sj.RxData += Sj_RxData;
+            _prtComms = new PrtComms(_ilg);
+            _prtComms.RxData += PrtComms_RxData;
         }
 
-        private void Sj_RxData(ToTalContainer obj)
+        private void PrtComms_RxData(ToTalContainer obj)
         {
             _DataReady?.Invoke(obj);
         }
@@ -30,37 +30,37 @@ namespace DataEngine
         {
             get
             {
-                return sj.BusyProcessingData;
+                return _prtComms.BusyProcessingData;
             }
             set
             {
-                sj.BusyProcessingData = value;
+                _prtComms.BusyProcessingData = value;
             }
         }
 
         public PrtComms GetPrtComms()
         {
-            return sj;
+            return _prtComms;
         }
 
         public override void Simulate(SimulateRequest sr)
         {
-            sj.Simulate(sr);
+            _prtComms.Simulate(sr);
         }
 
         public override void Open()
         {
-            var op = sj.Open();
+            _prtComms.Open();
         }
 
         public override void Dispose()
         {
-            if (sj != null)
+            if (_prtComms != null)
             {
                 // Unsubscribing before disposing stops the disposed link from calling back into
                 // this wrapper.
-                sj.RxData -= Sj_RxData;
-                sj.Dispose();
+                _prtComms.RxData -= PrtComms_RxData;
+                _prtComms.Dispose();
             }
         }
     }
