@@ -25,12 +25,12 @@ namespace DataEngine
         /// </summary>
         DateTime start;
         DateTime end;
-        int num;
+        int count;
         public void CreateClearances(DateTime start, DateTime end, int number)
         {
             this.start = start;
             this.end = end;
-            this.num = number;
+            this.count = number;
             Start();
         }
         public override void StartInTask()
@@ -39,7 +39,7 @@ namespace DataEngine
             // Hours between consecutive clearances: a 240-hour range with number 24 gives 10 hours
             // and 24 clearances. With number 0 the step is infinite, so TimeSpan.FromHours throws
             // and the catch below logs it.
-            var stepsp = span.TotalHours / num;
+            var stepHours = span.TotalHours / count;
 
             var macs = _dBManager.GetMachines();
 
@@ -87,10 +87,10 @@ namespace DataEngine
                                 db.SaveAll(a.Barcodes);
                                 db.SaveAll(a.Notes);
                             });
-                            date = date + TimeSpan.FromHours(stepsp);
+                            date = date + TimeSpan.FromHours(stepHours);
                             // it counts the clearances already made, so progress starts at 0 and
-                            // reaches (num-1)/num*100 on the last pass.
-                            var progress = (double)it++ / num * 100;
+                            // reaches (count-1)/count*100 on the last pass.
+                            var progress = (double)it++ / count * 100;
                             _progress(Actions.running, (int)progress, null);
                         }
                         trns.Commit();

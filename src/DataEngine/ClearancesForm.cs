@@ -202,17 +202,17 @@ namespace DataEngine
             if (FRoots == null || FRoots.Count == 0)
                 return false;
 
-            DateTime p = FRoots.Min(a => a.Date);
-            DateTime q = FRoots.Max(a => a.Date);
+            DateTime earliest = FRoots.Min(a => a.Date);
+            DateTime latest = FRoots.Max(a => a.Date);
 
-            int s = p.Date.Year;
-            int t = q.Date.Year;
+            int firstYear = earliest.Date.Year;
+            int lastYear = latest.Date.Year;
 
             var exitForLoops = false;
 
             // The range runs from the earliest report's year to the latest report's year and stops
             // at today. A day after today sets exitForLoops, which ends all three loops.
-            for (int year = s; year <= t; year++)
+            for (int year = firstYear; year <= lastYear; year++)
             {
                 if (exitForLoops)
                     break;
@@ -381,7 +381,6 @@ namespace DataEngine
                 // children, then the tree is pruned and the images are recomputed.
                 if (MouseIsOverControl(pbDel) && FDraggedNode != null)
                 {
-                    var d = FDraggedNode.Tag;
                     FDraggedNode.Remove();
                     RemoveEmptyNodes();
                     TestForUnlocked();
@@ -669,16 +668,16 @@ namespace DataEngine
             // Tags the day node's reports as leaves, then clears the day's DateTag so that only
             // descriptor leaves carry tags afterwards.
             var tag = tn.Tag as DateTag;
-            var month = FRoots.Where(r => r.Date.Year == tag.Year && r.Date.Month == tag.Month && r.Date.Day == tag.Day);
+            var dayReports = FRoots.Where(r => r.Date.Year == tag.Year && r.Date.Month == tag.Month && r.Date.Day == tag.Day);
             tn.Tag = null;
 
-            month.ToList().ForEach(sm =>
+            dayReports.ToList().ForEach(report =>
             {
-                var tnv = new TreeNode((sm.Tag != null) ? sm.Tag.ToString() : sm.ToString()) { Tag = sm};
-                tn.Nodes.Add(tnv);
+                var reportNode = new TreeNode((report.Tag != null) ? report.Tag.ToString() : report.ToString()) { Tag = report};
+                tn.Nodes.Add(reportNode);
                 // This back-reference lets OnPaste remove a report's node directly from the
                 // descriptor.
-                sm.treeNode = tnv;
+                report.treeNode = reportNode;
             });
         }
 
