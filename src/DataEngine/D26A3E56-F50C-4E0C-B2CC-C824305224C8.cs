@@ -113,8 +113,7 @@ namespace DataEngine
 			}
 			foreach (DenominationContainer note in Notes)
 			{
-				int num = ((note.NotesCount > 0) ? (-note.NotesCount) : note.NotesCount);
-				note.NotesCount = num;
+				note.NotesCount = ((note.NotesCount > 0) ? (-note.NotesCount) : note.NotesCount);
 				note.Denomination = Math.Abs(note.Denomination);
 			}
 		}
@@ -124,23 +123,10 @@ namespace DataEngine
 			// Any exception while building the text falls back to the default type name.
 			try
 			{
-				int notesCount = NotesCount;
-				string result = notesCount.ToString() + " / €" + NotesTotal;
+				string result = NotesCount.ToString() + " / €" + NotesTotal;
 				if (BarCodes != null)
 				{
-					string arg = result;
-					List<string> barCodes = BarCodes;
-					object arg2;
-					if (barCodes == null)
-					{
-						arg2 = null;
-					}
-					else
-					{
-						notesCount = barCodes.Count;
-						arg2 = notesCount.ToString();
-					}
-					result = arg + " / " + arg2 + " Bar codes";
+					result = result + " / " + BarCodes.Count.ToString() + " Bar codes";
 				}
 				return result;
 			}
@@ -157,12 +143,8 @@ namespace DataEngine
 		/// </summary>
 		public ToTalContainer Optimize()
 		{
-			ToTalContainer toTalContainer = this;
-			bool lockTaken = default(bool);
-			ToTalContainer result;
-			try
+			lock (this)
 			{
-				Monitor.Enter(toTalContainer, ref lockTaken);
 				Dictionary<int, DenominationContainer> totalNotes = new Dictionary<int, DenominationContainer>();
 				if (Notes != null)
 				{
@@ -178,21 +160,12 @@ namespace DataEngine
 						}
 					});
 				}
-				ToTalContainer toTalContainer2 = new ToTalContainer
+				return new ToTalContainer
 				{
 					BarCodes = ((BarCodes != null) ? new List<string>(BarCodes) : null),
 					Notes = totalNotes.Values.ToList()
 				};
-				result = toTalContainer2;
 			}
-			finally
-			{
-				if (lockTaken)
-				{
-					Monitor.Exit(toTalContainer);
-				}
-			}
-			return result;
 		}
 
 		/// <summary>
@@ -225,16 +198,16 @@ namespace DataEngine
 			ToTalContainer new_contents = tc_new.Optimize();
 			new_contents.Notes.ForEach(delegate(DenominationContainer note)
 			{
-				DenominationContainer denominationContainer = old_contents.Notes.Where((DenominationContainer old) => old.Denomination == note.Denomination).FirstOrDefault();
-				if (denominationContainer != null)
+				DenominationContainer oldNote = old_contents.Notes.Where((DenominationContainer old) => old.Denomination == note.Denomination).FirstOrDefault();
+				if (oldNote != null)
 				{
-					int num = note.NotesCount - denominationContainer.NotesCount;
-					DenominationContainer denominationContainer2 = new DenominationContainer
+					int countDifference = note.NotesCount - oldNote.NotesCount;
+					DenominationContainer difference = new DenominationContainer
 					{
 						Denomination = note.Denomination,
-						NotesCount = num
+						NotesCount = countDifference
 					};
-					result.Notes.Add(denominationContainer2);
+					result.Notes.Add(difference);
 				}
 				else
 				{
@@ -279,13 +252,13 @@ namespace DataEngine
 		{
 			nodesWithStates.Clear();
 			GetNodeState = nodeStateGetter;
-			foreach (TreeNode item in tnc)
+			foreach (TreeNode root in tnc)
 			{
-				Process(item);
+				Process(root);
 			}
-			foreach (TreeNode item2 in tnc)
+			foreach (TreeNode root in tnc)
 			{
-				DoProcess(item2);
+				DoProcess(root);
 			}
 			foreach (NodeStateInfo value in nodesWithStates.Values)
 			{
@@ -295,14 +268,14 @@ namespace DataEngine
 
 		private void Process(TreeNode tn)
 		{
-			TreeNodeState invoke = GetNodeState(tn);
+			TreeNodeState state = GetNodeState(tn);
 			NodeStateInfo nodeStateInfo = new NodeStateInfo();
 			nodeStateInfo.SetNode(tn);
-			nodeStateInfo.SetOriginalState(invoke);
+			nodeStateInfo.SetOriginalState(state);
 			// Only leaves get a state here. Parents keep None until DoProcess fills them in.
 			if (tn.Nodes.Count == 0)
 			{
-				nodeStateInfo.SetState(invoke);
+				nodeStateInfo.SetState(state);
 			}
 			nodesWithStates.Add(tn, nodeStateInfo);
 			foreach (TreeNode node in tn.Nodes)
@@ -335,14 +308,14 @@ namespace DataEngine
 		{
 			if (tn != null)
 			{
-				int num = 0;
+				int nesting = 0;
 				TreeNode treeNode = tn.Parent;
 				while (treeNode != null)
 				{
 					treeNode = treeNode.Parent;
-					num++;
+					nesting++;
 				}
-				return num;
+				return nesting;
 			}
 			return -1;
 		}
@@ -376,15 +349,15 @@ namespace DataEngine
 			{
 				return;
 			}
-			int num = 0;
-			int num2 = 0;
+			int stateACount = 0;
+			int stateBCount = 0;
 			foreach (TreeNode node in tn.Nodes)
 			{
-				NodeStateInfo nodeStateInfo2 = null;
+				NodeStateInfo childInfo = null;
 				while (true)
 				{
-					nodeStateInfo2 = nodesWithStates[node];
-					if (nodeStateInfo2.GetState() != TreeNodeState.None)
+					childInfo = nodesWithStates[node];
+					if (childInfo.GetState() != TreeNodeState.None)
 					{
 						break;
 					}
@@ -392,13 +365,13 @@ namespace DataEngine
 					// None ends up as StateA, because 0 of 0 children match.
 					DoProcess(node);
 				}
-				switch (nodeStateInfo2.GetState())
+				switch (childInfo.GetState())
 				{
 				case TreeNodeState.StateA:
-					num++;
+					stateACount++;
 					break;
 				case TreeNodeState.StateB:
-					num2++;
+					stateBCount++;
 					break;
 				}
 			}
@@ -406,11 +379,11 @@ namespace DataEngine
 			// becomes StateB. Any other mix becomes StateA_B, e.g. two StateA children and one
 			// StateB child. A StateA_B child counts toward neither, so it always makes its parent
 			// StateA_B.
-			if (num == tn.Nodes.Count)
+			if (stateACount == tn.Nodes.Count)
 			{
 				nodeStateInfo.SetState(TreeNodeState.StateA);
 			}
-			else if (num2 == tn.Nodes.Count)
+			else if (stateBCount == tn.Nodes.Count)
 			{
 				nodeStateInfo.SetState(TreeNodeState.StateB);
 			}
