@@ -1,32 +1,10 @@
 /*
- * Provides a base for background jobs that use the database and show the wait dialog. It also
- * defines the OrmLite row that links a barcode and its image file name to a poker machine
+ * Defines the OrmLite row that links a barcode and its image file name to a poker machine
  * container.
  */
 namespace DataEngine
 {
-    using Abacus.Common;
     using ServiceStack.DataAnnotations;
-    using ServiceStack.OrmLite;
-    using System;
-    using System.Windows.Forms;
-    using System.Linq.Expressions;
-using DBEngine;
-    using SBProtocol;
-    using Label = LDX.Controls.Label;
-
-    public class AsyncDBWithGUI : BaseAsyncGUI
-    {
-        /// <summary>
-        /// Kept for derived classes, since this class never reads it itself.
-        /// </summary>
-        protected DbManager _dBManager;
-
-        public AsyncDBWithGUI(ILog ilog, Control ctl, DbManager dBManager) : base(ilog, ctl)
-        {
-            this._dBManager = dBManager;
-        }
-    }
 
     public class BarcodeContainer
     {

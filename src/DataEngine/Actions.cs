@@ -1,0 +1,10 @@
+namespace DataEngine
+{
+	public enum Actions
+	{
+		running,
+		canceled,
+		complete,
+		fileNotFound
+	}
+}

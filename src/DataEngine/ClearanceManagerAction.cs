@@ -1,0 +1,8 @@
+namespace DataEngine
+{
+	public enum ClearanceManagerAction
+	{
+		Save,
+		Select
+	}
+}
