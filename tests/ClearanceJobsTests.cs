@@ -314,7 +314,7 @@ namespace AbacusApp.Tests
                 bool closedAfterSave = false;
                 answerer.Answer = f => f is ClearancesForm ? WorkOn(answerer, f, () =>
                 {
-                    Ui.Call(f, "OnPaste", null, EventArgs.Empty);
+                    Ui.Call(f, "OnRemoveReports", null, EventArgs.Empty);
                     Ui.Call(f, "OnEnd", null, EventArgs.Empty);
                     closedAfterSave = !f.Visible;
                     if (!closedAfterSave)

@@ -1,7 +1,7 @@
 /*
  * Shows a set of report descriptors as a year, month and day tree, with the descriptors as leaves,
  * and lets the user prune year-old ones before handing the result back. On load, CreateCalendar
- * builds every day from the earliest year up to today, ChangeMonth hangs each descriptor under its
+ * builds every day from the earliest year up to today, AttachDayReports hangs each descriptor under its
  * day, and RemoveEmptyNodes prunes the branches left empty. TestForUnlocked then sets each node's
  * image through Update, and removals, by button or by dropping on the bin picture, are checked
  * against that image and the one-year age rule. The caller receives outcomes through the Act
@@ -155,7 +155,7 @@ namespace DataEngine
             List<TreeNode> nodes = new List<TreeNode>();
 
             // The cast assumes every tagged node holds a Descriptor, which holds only once
-            // ChangeMonth has cleared the day tags.
+            // AttachDayReports has cleared the day tags.
             foreach (TreeNode node in nodeList.OrderBy(a => ((Descriptor)a.Tag).Date))
             {
                 nodes.Add(node);
@@ -250,7 +250,7 @@ namespace DataEngine
                         TreeNode nodeDay = new TreeNode($"{day}");
                         nodeMonth.Nodes.Add(nodeDay);
                         // Each day node is marked with a DateTag so DetectEvaluationClearances can
-                        // find it and ChangeMonth can match reports to it.
+                        // find it and AttachDayReports can match reports to it.
                         nodeDay.Tag = new DateTag { Year = year, Month = month, Day = day };
                     }
                 }
@@ -268,7 +268,7 @@ namespace DataEngine
             // day nodes carrying a DateTag.
             var triState = new TreeTriStateProcessor(tv.Nodes);
             var nodesWithData = triState.CollectNodesWithTags();
-            nodesWithData.ForEach(cn => ChangeMonth(cn));
+            nodesWithData.ForEach(cn => AttachDayReports(cn));
         }
 
         /// <summary>
@@ -303,13 +303,13 @@ namespace DataEngine
                     return;
 
                 // The order matters: reports must be attached before pruning, otherwise every day
-                // would be removed; images must be set before ExpandNodes and Record, because
-                // Record reads image index 1.
+                // would be removed; images must be set before ExpandNodes and UpdateRemoveButton,
+                // because UpdateRemoveButton reads image index 1.
                 DetectEvaluationClearances();
                 RemoveEmptyNodes();
                 TestForUnlocked();
                 ExpandNodes();
-                Record();
+                UpdateRemoveButton();
             }
             catch (Exception e2)
             {
@@ -317,7 +317,7 @@ namespace DataEngine
             }
         }
 
-        private void Record()
+        private void UpdateRemoveButton()
         {
             // The remove button is enabled only when at least one checked report is older than a
             // year.
@@ -425,7 +425,7 @@ namespace DataEngine
             Act(this, ClearanceManagerAction.Select);
         }
 
-        private void OnPaste(object sender, EventArgs e)
+        private void OnRemoveReports(object sender, EventArgs e)
         {
             try
             {
@@ -435,13 +435,13 @@ namespace DataEngine
                     if (MessageBox.Show(LanguageString.Remove_report, LanguageString.Are_you_sure, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation) == DialogResult.Yes)
                     {
                         // Each descriptor is removed through the treeNode reference set in
-                        // ChangeMonth. Only Yes removes anything; the refresh that follows runs
+                        // AttachDayReports. Only Yes removes anything; the refresh that follows runs
                         // whatever the answer.
                         descriptors.ForEach(d => d.treeNode.Remove());
                     }
                     RemoveEmptyNodes();
                     TestForUnlocked();
-                    Record();
+                    UpdateRemoveButton();
                     bSave.Enabled = true;
                 }
             }
@@ -586,7 +586,7 @@ namespace DataEngine
             this.bPaste.Text = "sRemove reports from current selection";
             this.bPaste.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             this.bPaste.UseVisualStyleBackColor = true;
-            this.bPaste.Click += new System.EventHandler(this.OnPaste);
+            this.bPaste.Click += new System.EventHandler(this.OnRemoveReports);
             // 
             // bSave
             // 
@@ -663,7 +663,7 @@ namespace DataEngine
         /// Add the descriptors of the day as leaf nodes.
         /// </summary>
         /// <param name="tn"></param>
-        void ChangeMonth(TreeNode tn)
+        void AttachDayReports(TreeNode tn)
         {
             // Tags the day node's reports as leaves, then clears the day's DateTag so that only
             // descriptor leaves carry tags afterwards.
@@ -675,7 +675,7 @@ namespace DataEngine
             {
                 var reportNode = new TreeNode((report.Tag != null) ? report.Tag.ToString() : report.ToString()) { Tag = report};
                 tn.Nodes.Add(reportNode);
-                // This back-reference lets OnPaste remove a report's node directly from the
+                // This back-reference lets OnRemoveReports remove a report's node directly from the
                 // descriptor.
                 report.treeNode = reportNode;
             });
