@@ -704,8 +704,7 @@ namespace DataEngine
                 {
                     // Settings are single-row; only the first row is returned, with its
                     // references.
-                    var sets = db.LoadSelect<GRGSettings>().FirstNonDefault();
-                    return sets;
+                    return db.LoadSelect<GRGSettings>().FirstNonDefault();
                 }
             }
             catch (Exception ex)
@@ -744,8 +743,7 @@ namespace DataEngine
             {
                 using (var db = GetDb())
                 {
-                    var sets = db.LoadSelect<TesterSettings>().FirstNonDefault();
-                    return sets;
+                    return db.LoadSelect<TesterSettings>().FirstNonDefault();
                 }
             }
             catch (Exception ex)

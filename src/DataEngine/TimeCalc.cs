@@ -19,10 +19,9 @@ namespace DataEngine
 
         public int GetMs()
         {
-            var res = (DateTime.Now - start).TotalMilliseconds;
             // Fractions are truncated, so 12.9 ms reads as 12; without a prior Tick, timing starts
             // from DateTime.MinValue.
-            return (int)res;
+            return (int)(DateTime.Now - start).TotalMilliseconds;
         }
     }
 }
