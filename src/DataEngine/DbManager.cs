@@ -125,7 +125,7 @@ namespace DataEngine
             // Uses the CurrentClearance property, so a null CurrentClearance counts as locked.
             return IsClearanceLocked(CurrentClearance);
         }
-        public int? GetUnolckedClearanceId()
+        public int? GetUnlockedClearanceId()
         {
             using (var db = GetDb())
             {
@@ -314,8 +314,7 @@ namespace DataEngine
         /// <param name="conn"></param>
         public void EnforceForeignKeys(IDbConnection conn)
         {
-            var connection = conn;
-            int result = connection.ExecuteSql("PRAGMA foreign_keys=ON");
+            conn.ExecuteSql("PRAGMA foreign_keys=ON");
         }
 
         /// <summary>
@@ -439,9 +438,9 @@ namespace DataEngine
         using (GetDb())
         {
             var clears = GetAllClearances();
-            Clearance lastClereance = clears.OrderBy(a => a.SerialNumber).LastOrDefault();
-            if (lastClereance != null)
-                return lastClereance.SerialNumber;
+            Clearance lastClearance = clears.OrderBy(a => a.SerialNumber).LastOrDefault();
+            if (lastClearance != null)
+                return lastClearance.SerialNumber;
         }
         return -1;
     }
@@ -705,8 +704,7 @@ namespace DataEngine
                 {
                     // Settings are single-row; only the first row is returned, with its
                     // references.
-                    var sets = db.LoadSelect<GRGSettings>().FirstNonDefault();
-                    return sets;
+                    return db.LoadSelect<GRGSettings>().FirstNonDefault();
                 }
             }
             catch (Exception ex)
@@ -745,8 +743,7 @@ namespace DataEngine
             {
                 using (var db = GetDb())
                 {
-                    var sets = db.LoadSelect<TesterSettings>().FirstNonDefault();
-                    return sets;
+                    return db.LoadSelect<TesterSettings>().FirstNonDefault();
                 }
             }
             catch (Exception ex)
