@@ -31,11 +31,11 @@ namespace SBProtocol
             XmlAttribute xa;
             XmlNode curNode = XMLBase.SaveObject(Value, Name, xn, typeof(bool));
 
-            xa = curNode.OwnerDocument.CreateAttribute(Abacus.Misc.MiscFunctions.bronzenSourceStr6);
+            xa = curNode.OwnerDocument.CreateAttribute(Abacus.Misc.MiscFunctions.AddressAttributeName);
             xa.Value = this.Address.ToString();
             curNode.Attributes.Append(xa);
 
-            xa = curNode.OwnerDocument.CreateAttribute(Abacus.Misc.MiscFunctions.bronzenSourceStr7);
+            xa = curNode.OwnerDocument.CreateAttribute(Abacus.Misc.MiscFunctions.BitNumberAttributeName);
             xa.Value = this.BitNumber.ToString();
             curNode.Attributes.Append(xa);
 
@@ -54,12 +54,12 @@ namespace SBProtocol
             XmlNode xn = parent_xn.SelectSingleNode(Name);
 
             XmlAttribute xa;
-            xa = xn.Attributes[Abacus.Misc.MiscFunctions.bronzenSourceStr6];
+            xa = xn.Attributes[Abacus.Misc.MiscFunctions.AddressAttributeName];
 
             string addressStr = xa.Value.ToString();
             this.Address = int.Parse(addressStr);
 
-            xa = xn.Attributes[Abacus.Misc.MiscFunctions.bronzenSourceStr7];
+            xa = xn.Attributes[Abacus.Misc.MiscFunctions.BitNumberAttributeName];
 
 
 

@@ -5,7 +5,7 @@ namespace Abacus.Misc
         /// <summary>
         /// XML attribute names under which BitFlagWithAddress keeps its address and bit number.
         /// </summary>
-        public static string bronzenSourceStr6 = "Address";
-        public static string bronzenSourceStr7 = "BitNumber";
+        public static string AddressAttributeName = "Address";
+        public static string BitNumberAttributeName = "BitNumber";
     }
 }
