@@ -1,9 +1,5 @@
-using System.Management;
-
 namespace SBProtocol
 {
-    public enum ScannerState { None, Scanning, DeviceFound, Failed, Error, Info }
-
     public class ExpectedValuesContainer
     {
         public int ExpectedCash;

@@ -1,0 +1,6 @@
+using System.Management;
+
+namespace SBProtocol
+{
+    public enum ScannerState { None, Scanning, DeviceFound, Failed, Error, Info }
+}
