@@ -46,9 +46,7 @@ namespace SBProtocol
                     throw new Exception("does not validate, bad checksum");
                 }
 
-                BaseCommand bc = this.cmdFact.CreateResponseCommand(rxc.Data);
-
-                return bc;
+                return this.cmdFact.CreateResponseCommand(rxc.Data);
             }
             catch (Exception x)
             {
@@ -64,10 +62,7 @@ namespace SBProtocol
 
         public void Send(BaseCommand bc)
         {
-            byte[] pkt = bc.FromObjToBytes();
-            byte[] pkt2 = AttachCheckSum(pkt);
-
-            this.SComms.SendRaw(pkt2);
+            this.SComms.SendRaw(AttachCheckSum(bc.FromObjToBytes()));
         }
 
 

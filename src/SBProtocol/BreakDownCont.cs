@@ -18,8 +18,7 @@ namespace SBProtocol
         {
             get
             {
-                int amt = this.Denomination * this.Count;
-                return amt;
+                return this.Denomination * this.Count;
             }
         }
 

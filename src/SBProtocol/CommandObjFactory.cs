@@ -16,8 +16,7 @@ namespace SBProtocol
             // converted before being cast to SBComms.
             ushort cmdid = BaseCommand.FromBCDToUInt16(barr, 9);
 
-            SBComms sbcmd = (SBComms)cmdid;
-            switch (sbcmd)
+            switch ((SBComms)cmdid)
             {
                 case SBComms.DEVICE_SET_LIVE:  cmd = new Device_Set_Live(); break;
                 case SBComms.CD_ERROR:  cmd = new Cd_Error(); break;

@@ -51,14 +51,7 @@ namespace SBProtocol
         /// </summary>
         public override string ToString()
         {
-            FUNC tmp_setup_parameter;
-
-            string pv = base.ToString();
-            tmp_setup_parameter = Param;
-
-            string tmp_str = pv + tmp_setup_parameter.ToString();
-
-            return tmp_str;
+            return base.ToString() + Param.ToString();
         }
 
     }

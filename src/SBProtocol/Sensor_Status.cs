@@ -20,8 +20,7 @@ namespace SBProtocol
         {
             get
             {
-                int Number = (int) BaseCommand.FromBCDToUInt16(Data, 0x13);
-                return (SB_ERRORS) Number;
+                return (SB_ERRORS) BaseCommand.FromBCDToUInt16(Data, 0x13);
             }
         }
 

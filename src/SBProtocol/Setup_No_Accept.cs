@@ -14,8 +14,7 @@ namespace SBProtocol
 
         public override string ToString()
         {
-            FUNC param = this.Param;
-            return (base.ToString() + param);
+            return base.ToString() + this.Param;
         }
 
         public FUNC Param
