@@ -30,8 +30,8 @@ namespace SBProtocol
         }
         public static ushort ToggleBit(ushort BitNum, ushort InpVal)
         {
-            bool b4 = CheckBit(BitNum, InpVal);
-            return SetBitOnOff(BitNum, !b4, InpVal);
+            bool wasOn = CheckBit(BitNum, InpVal);
+            return SetBitOnOff(BitNum, !wasOn, InpVal);
         }
 
         public static bool CheckBit(ushort BitNum, ushort InpVal)

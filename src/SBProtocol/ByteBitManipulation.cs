@@ -14,10 +14,8 @@ namespace SBProtocol
 
         public static bool GetBit(ushort byt, int index)
         {
-            int mask = index;
-            ushort chkBit = (ushort)(1 << mask);
-            int rsult = byt & chkBit;
-            return rsult != 0;
+            ushort chkBit = (ushort)(1 << index);
+            return (byt & chkBit) != 0;
         }
 
 
@@ -26,24 +24,18 @@ namespace SBProtocol
 
             // create the mask
 
-            int mask = index;
-
-
             // For an index of 8 or more the cast leaves a zero mask, so this returns false and the
             // byte SetBit returns its input unchanged.
-            byte chkBit = (byte)(1 << mask);
+            byte chkBit = (byte)(1 << index);
 
 
 
-            int rsult = byt & chkBit;
-
-            return rsult != 0;
+            return (byt & chkBit) != 0;
         }
 
         public static byte SetBit(byte byt, int index, bool value)
         {
-            int mask = index;
-            byte chkBit = (byte)(1 << mask);
+            byte chkBit = (byte)(1 << index);
             if (value)
             {
                 return (byte)(byt | chkBit);
@@ -52,8 +44,7 @@ namespace SBProtocol
         }
         public static ushort SetBit(ushort byt, int index, bool value)
         {
-            int mask = index;
-            ushort chkBit = (ushort)(1 << mask);
+            ushort chkBit = (ushort)(1 << index);
             if (value)
             {
                 return (ushort)(byt | chkBit);
