@@ -2,9 +2,9 @@ namespace SBProtocol
 {
     public class AustraliaCurrencyContainer : CurrencyContainer
     {
-        public override int GetValue(int DemomIndex)
+        public override int GetValue(int DenomIndex)
         {
-            switch (DemomIndex)
+            switch (DenomIndex)
             {
                 case 0: return 5;
                 case 1: return 10;

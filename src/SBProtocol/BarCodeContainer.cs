@@ -74,24 +74,18 @@ namespace SBProtocol
 
         public void CheckImageFileExists(ClearenceContainer parentCC)
         {
-            string fldrPath = null;
-
-
             string fnImage = parentCC.GenerateImageFileName(BarCode,true);
             string imageFolder = Path.GetDirectoryName(fnImage);
-            string imageFileLeftChey = Path.GetFileNameWithoutExtension(fnImage);
-            fldrPath = imageFolder;
-
-            string fileLeft = imageFileLeftChey;
+            string imageBaseName = Path.GetFileNameWithoutExtension(fnImage);
 
 
             // Reset first, so an earlier true is cleared when neither file is found now.
             ImageExists = false;
-            if (System.IO.File.Exists(Path.Combine(fldrPath, fileLeft + ".jpg")))
+            if (System.IO.File.Exists(Path.Combine(imageFolder, imageBaseName + ".jpg")))
             {
                 ImageExists = true;
             }
-            else if (System.IO.File.Exists(Path.Combine(fldrPath, fileLeft + ".gif")))
+            else if (System.IO.File.Exists(Path.Combine(imageFolder, imageBaseName + ".gif")))
             {
                 ImageExists = true;
             }

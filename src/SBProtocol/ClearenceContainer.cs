@@ -150,12 +150,10 @@ namespace SBProtocol
         {
             string fext;
             OneDayClearenceHolder odc = GetParent();
-            int Cntid;
-            Cntid = ID;
             // Layout is startup folder, then the parent's DisplayedString, then the numeric
             // cassette ID. Example: ID 3, barCode "X1" and bmp true give
             // <startup>\<DisplayedString>\3\X1.bmp.
-            string camImagesFolder = Application.StartupPath + "\\" + odc.DisplayedString + "\\"+Cntid;
+            string camImagesFolder = Application.StartupPath + "\\" + odc.DisplayedString + "\\"+ID;
             // The flag only picks the extension; false gives .tiff.
             if (bmp)
                 fext = ".bmp";
@@ -174,8 +172,8 @@ namespace SBProtocol
             {
                 // The placeholder barcode is only there to build a full path whose directory is
                 // the cassette's image folder.
-                string fold_dirPath = GenerateImageFileName("aaa", true);
-                string dirPath = Path.GetDirectoryName(fold_dirPath);
+                string placeholderPath = GenerateImageFileName("aaa", true);
+                string dirPath = Path.GetDirectoryName(placeholderPath);
 
                 // With no folder there are no stored images, so nothing is deleted.
                 if (!Directory.Exists(dirPath)) return;
@@ -201,19 +199,19 @@ namespace SBProtocol
                     if (action == ItemAction.Remove)
                     {
                         // Баркод удален через ListBox: удаляем файл его изображения.
-                        string fold_filename = dirPath + "\\" + fileName + ".tiff";
+                        string imagePath = dirPath + "\\" + fileName + ".tiff";
                         // Tries .tiff first and then .bmp, the two extensions
                         // GenerateImageFileName can produce.
-                        if (File.Exists(fold_filename))
+                        if (File.Exists(imagePath))
                         {
-                            File.Delete(fold_filename);
+                            File.Delete(imagePath);
                         }
                         else
                         {
-                            fold_filename = dirPath + "\\" + fileName + ".bmp";
-                            if (File.Exists(fold_filename))
+                            imagePath = dirPath + "\\" + fileName + ".bmp";
+                            if (File.Exists(imagePath))
                             {
-                                File.Delete(fold_filename);
+                                File.Delete(imagePath);
                             }
                         }
                     }
@@ -337,14 +335,12 @@ namespace SBProtocol
         {
             get
             {
-                int Denom;
                 int cnt = 0;
                 // цикл по номиналам = размер ассоциативного массива.
                 foreach (int denom in m_DemominationCountDict.Keys)
                 {
-                    Denom = denom;
                     // Example: {5: 10, 20: 3} gives 5*10 + 20*3 = 110.
-                    cnt += m_DemominationCountDict[Denom] * Denom;
+                    cnt += m_DemominationCountDict[denom] * denom;
                 }
                 return cnt;
             }

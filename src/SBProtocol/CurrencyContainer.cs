@@ -14,7 +14,7 @@ namespace SBProtocol
 {
     public class CurrencyContainer
     {
-        public virtual int GetValue(int DemomIndex) { return 0; }
+        public virtual int GetValue(int DenomIndex) { return 0; }
 
         public virtual int TotalCount { get {return 0; } }
         public List<int> GetBuildDenominationsList()

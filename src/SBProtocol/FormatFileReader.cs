@@ -24,9 +24,9 @@ namespace SBProtocol
 	{
 		private int first_row;
 		private int cash_column;
-		private int total_ticketr;
+		private int total_tickets_column;
 
-		private int MasinCountColumn;
+		private int machine_number_column;
 		private int expected_ticket_column;
 		
 		
@@ -67,11 +67,11 @@ namespace SBProtocol
         {
             set
             {
-                MasinCountColumn = value;
+                machine_number_column = value;
             }
             get
             {
-                return MasinCountColumn; 
+                return machine_number_column; 
             }
         }
 
@@ -103,11 +103,11 @@ namespace SBProtocol
         {
             set
             {
-                total_ticketr = value;
+                total_tickets_column = value;
             }
             get
             {
-                return total_ticketr;
+                return total_tickets_column;
             }
         }
 

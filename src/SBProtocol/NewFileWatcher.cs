@@ -38,8 +38,8 @@ namespace SBProtocol
                 fsw.Filter = "*.*";
                 // Removing the handler before adding it keeps a single subscription when the
                 // directory is set more than once.
-                fsw.Changed -= new FileSystemEventHandler(FsychangeHandler);
-                fsw.Changed += new FileSystemEventHandler(FsychangeHandler);
+                fsw.Changed -= new FileSystemEventHandler(FswChangedHandler);
+                fsw.Changed += new FileSystemEventHandler(FswChangedHandler);
 
                 fsw.EnableRaisingEvents = true;
             }
@@ -51,7 +51,7 @@ namespace SBProtocol
             }
         }
 
-        void FsychangeHandler(Object sender, FileSystemEventArgs e)
+        void FswChangedHandler(Object sender, FileSystemEventArgs e)
         {
             string fileName = e.FullPath;
             // Paths without an extension, such as most directories, are ignored.
@@ -96,7 +96,7 @@ namespace SBProtocol
         {
             try
             {
-                fsw.Changed -= new FileSystemEventHandler(FsychangeHandler);
+                fsw.Changed -= new FileSystemEventHandler(FswChangedHandler);
             }
             catch { }
             try

@@ -37,10 +37,10 @@ namespace SBProtocol
             try
             {
                 List<ItemType> NewItems = masterItems.ToList();
-                List<ItemType> SlowList = slaveItems.ToList();
+                List<ItemType> SlaveList = slaveItems.ToList();
                 //get all master master items
                 var MasterIdentities = from a in NewItems select GetId(a);
-                var SlaveIdentities = from a in SlowList select GetId(a);
+                var SlaveIdentities = from a in SlaveList select GetId(a);
                 //list of ids that should remain when done
                 var ItemsCommon = MasterIdentities.Intersect(SlaveIdentities);
                 var ItemsChanged = MasterIdentities.Except(ItemsCommon);
@@ -50,7 +50,7 @@ namespace SBProtocol
                                   where ItemsChanged.Contains(GetId(a))
                                   select a).ToList();
                 //old Items, that are gone now
-                var OldItems = from a in SlowList
+                var OldItems = from a in SlaveList
                                where ItemsRemoved.Contains(GetId(a))
                                select a;
                 if (act != null)//so if Remove, then remove

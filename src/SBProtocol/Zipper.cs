@@ -48,9 +48,9 @@ namespace SBProtocol
             var att = from a in ion.Entries select a.FileName;
 
 
-            var myTempFiles = att.ToArray();
+            var entryNames = att.ToArray();
             ion.Dispose();
-            return myTempFiles;
+            return entryNames;
         }
 
         public static void RemoveEntries(string ZipName, params string[] EntriesNames)
