@@ -21,8 +21,8 @@ namespace SBProtocol
         private bool nrxStarted;
         private int nSerialError;
         private int nSerialSpeed = 500;
-        private List<byte> nTrx = new List<byte>();
-        private bool NZ_APP;
+        private List<byte> remainder_rx = new List<byte>();
+        private bool packetStarted;
         private BaseProtocol oBaseProtocol;
         private ISBDataReceived oCbDataReceived;
         private ILog oLog;
@@ -100,7 +100,7 @@ namespace SBProtocol
                 string s = null;
                 if (this.GetCommState() == CommState.Send_recv)
                 {
-                    TimeSpan span = (TimeSpan) (DateTime.Now - this.Last_receive_time);
+                    TimeSpan span = DateTime.Now - this.Last_receive_time;
                     if (span.TotalMilliseconds > 200.0)
                     {
                         this.winTLine.Stop();
@@ -110,9 +110,9 @@ namespace SBProtocol
                         {
                             return;
                         }
-                        byte[] dline;
-                        lock (this.dline) dline = this.dline.ToArray();
-                        s = Encoding.ASCII.GetString(dline);
+                        byte[] buffered;
+                        lock (this.dline) buffered = this.dline.ToArray();
+                        s = Encoding.ASCII.GetString(buffered);
                         List<string> list = new List<string>();
                         int index = s.IndexOf("<BARCODE[");
                         if (index == -1)
@@ -133,13 +133,13 @@ namespace SBProtocol
                         string input = s.Substring(startIndex, s.Length - startIndex);
                         string[] separator = new string[] { ">\n" };
                         string[] lines = input.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-                        string[] chArray2 = new string[] { "[" };
-                        foreach (string str2 in lines)
+                        string[] bracket = new string[] { "[" };
+                        foreach (string entry in lines)
                         {
-                            string[] strArray3 = str2.Split(chArray2, StringSplitOptions.RemoveEmptyEntries);
-                            if ((strArray3 != null) && (strArray3.Length == 2))
+                            string[] parts = entry.Split(bracket, StringSplitOptions.RemoveEmptyEntries);
+                            if ((parts != null) && (parts.Length == 2))
                             {
-                                list.Add(strArray3[1]);
+                                list.Add(parts[1]);
                             }
                         }
                         this._BarcodesRx(list);
@@ -159,20 +159,20 @@ namespace SBProtocol
 
         public bool Open()
         {
-            bool flag2;
+            bool opened;
             try
             {
                 this.Data.Open();
                 this.nrxStarted = true;
-                flag2 = true;
+                opened = true;
             }
             catch (Exception exception)
             {
                 this.oLog.AddMessage(MessClass.Error, "serial.Open: " + exception.Message);
                 this.nrxStarted = false;
-                flag2 = false;
+                opened = false;
             }
-            return flag2;
+            return opened;
         }
 
         private void Data_ErrorReceived(object sender, SerialErrorReceivedEventArgs e)
@@ -181,11 +181,10 @@ namespace SBProtocol
 
         private void ParseData()
         {
-            BaseCommand Data;
+            BaseCommand received;
             try
             {
-                BaseCommand command = this.oBaseProtocol.DataReceived(this.Parser);
-                Data = command;
+                received = this.oBaseProtocol.DataReceived(this.Parser);
             }
             catch (Exception exception)
             {
@@ -194,7 +193,7 @@ namespace SBProtocol
             }
             try
             {
-                this.oCbDataReceived.DataReceived(Data);
+                this.oCbDataReceived.DataReceived(received);
             }
             catch (Exception exception2)
             {
@@ -220,7 +219,7 @@ namespace SBProtocol
                     if (elapsed.TotalMilliseconds > this.nSerialSpeed)
                     {
                         this.lst_partial_rx.Clear();
-                        this.NZ_APP = false;
+                        this.packetStarted = false;
                     }
                     this.Last_receive_time = DateTime.Now;
                     if (nCharRead <= 0)
@@ -237,7 +236,7 @@ namespace SBProtocol
                         continue;
                     }
                     this.lst_partial_rx.AddRange(dst);
-                    if (!this.NZ_APP && (nCharRead == 1))
+                    if (!this.packetStarted && (nCharRead == 1))
                     {
                         byte first = dst[0];
                         if ((first != 0xf0) && (first != 0xf1))
@@ -249,11 +248,11 @@ namespace SBProtocol
                             this.lst_partial_rx.Clear();
                         }
                     }
-                    if (((this.lst_partial_rx.Count >= 2) && (this.lst_partial_rx[0] == 240)) && ((this.lst_partial_rx[1] == 241) && !this.NZ_APP))
+                    if (((this.lst_partial_rx.Count >= 2) && (this.lst_partial_rx[0] == 240)) && ((this.lst_partial_rx[1] == 241) && !this.packetStarted))
                     {
-                        this.NZ_APP = true;
+                        this.packetStarted = true;
                     }
-                    if ((this.lst_partial_rx.Count >= 3) && this.NZ_APP)
+                    if ((this.lst_partial_rx.Count >= 3) && this.packetStarted)
                     {
                         this.nRxPacketLength = this.lst_partial_rx[2];
                         if (this.lst_partial_rx.Count >= (this.nRxPacketLength + 4))
@@ -261,7 +260,7 @@ namespace SBProtocol
                             this.Parser = new RxContainer();
                             this.Parser._RxType = RxType.DATA;
                             this.Parser.Data = new byte[this.nRxPacketLength + 4];
-                            bool flag = false;
+                            bool hasRemainder = false;
                             for (int i = 0; i < this.lst_partial_rx.Count; i++)
                             {
                                 byte b = this.lst_partial_rx[i];
@@ -271,22 +270,22 @@ namespace SBProtocol
                                 }
                                 else
                                 {
-                                    if (!flag)
+                                    if (!hasRemainder)
                                     {
-                                        flag = true;
-                                        this.nTrx.Clear();
+                                        hasRemainder = true;
+                                        this.remainder_rx.Clear();
                                     }
-                                    this.nTrx.Add(b);
+                                    this.remainder_rx.Add(b);
                                 }
                             }
                             this.lst_partial_rx.Clear();
-                            if (flag)
+                            if (hasRemainder)
                             {
-                                this.lst_partial_rx.AddRange(this.nTrx);
+                                this.lst_partial_rx.AddRange(this.remainder_rx);
                             }
                             else
                             {
-                                this.NZ_APP = false;
+                                this.packetStarted = false;
                             }
                             this.ParseData();
                         }
@@ -294,8 +293,7 @@ namespace SBProtocol
                 }
                 catch (IOException exception)
                 {
-                    int num = this.nSerialError++;
-                    if (num > 20)
+                    if (this.nSerialError++ > 20)
                     {
                         this.exit_threadline = true;
                         try
@@ -381,8 +379,7 @@ namespace SBProtocol
                     }
                     else if (this.BaudRate != this.DefaultBaudRate)
                     {
-                        int num = this.DefaultBaudRate;
-                        this.BaudRate = num;
+                        this.BaudRate = this.DefaultBaudRate;
                     }
                 }
                 catch (Exception exception)
