@@ -18,23 +18,21 @@ namespace SBProtocol
 
 		public void Start()
 		{
-			GenericSaveForm.WinTimer T = tim;
-            TimeSpan ts = AutoSavePeriod;
-			T.Period = (int)ts.TotalMilliseconds;
+			tim.Period = (int)AutoSavePeriod.TotalMilliseconds;
 			tim.Start();
 		}
 
-		Abacus.Common.ILog iv;
+		Abacus.Common.ILog log;
         GenericSaveForm.WinTimer tim;
-		IGetOneDayHolder icch;
-		DataStorage ids;
+		IGetOneDayHolder dayHolderSource;
+		DataStorage storage;
         bool SaveInProgress = false;
 
 		public AutoSaver(Abacus.Common.ILog ilg, IGetOneDayHolder ch, DataStorage ds)
 		{
-            iv = ilg;
-            icch = ch;
-			ids = ds;
+            log = ilg;
+            dayHolderSource = ch;
+			storage = ds;
 			tim = new GenericSaveForm.WinTimer();
 			tim.Period = (int)AutoSavePeriod.TotalMilliseconds;
 			tim._Tick += new GenericSaveForm.TickDelegate(SaveVolatile);
@@ -44,7 +42,7 @@ namespace SBProtocol
 		{
             if (SaveInProgress)
                 return;//Ignore - let it save one more cycle
-			bool r = SaveVolatile1();
+			SaveVolatile1();
 		}
 
         ///<summary>Called to clean up the hardisk of barcode files - on idle exit.</summary>
@@ -52,26 +50,26 @@ namespace SBProtocol
         {
             try
             {
-                iv.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start");
-                OneDayClearenceHolder dch = icch.GetCurrOneDayHolder();
+                log.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start");
+                OneDayClearenceHolder dch = dayHolderSource.GetCurrOneDayHolder();
                 if (dch == null)
                 {
-                    iv.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start - null date");
+                    log.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start - null date");
                     return;//no file to save
                 }
                 else
                 {
                     if(!dch.Locked && dch.Dirty)
                     {
-                        iv.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start - call to daycontainer");
+                        log.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up Start - call to daycontainer");
                         dch.CleanUpBarcodeFiles();
                     }
                 }
-                iv.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up End");
+                log.AddMessage(Abacus.Common.MessClass.Diagn, "CleanUpBarcodeFiles: Clean Up End");
             }
             catch (Exception exc)
             {
-                iv.AddMessage(Abacus.Common.MessClass.Err, "CleanUpBarcodeFiles: Exception:" + exc.Message + ":" + exc.StackTrace);
+                log.AddMessage(Abacus.Common.MessClass.Err, "CleanUpBarcodeFiles: Exception:" + exc.Message + ":" + exc.StackTrace);
             }
         }
 
@@ -92,28 +90,28 @@ namespace SBProtocol
 				try
 				{
                     SaveInProgress = true;
-                OneDayClearenceHolder d = icch.GetCurrOneDayHolder();
+                OneDayClearenceHolder d = dayHolderSource.GetCurrOneDayHolder();
                 if (d != null)
                 {
                     try
                     {
                         if (!d.Locked && d.Dirty)
                         {
-                            ids.Save(d);
+                            storage.Save(d);
                             d.ClearDirty();
                         }
                         return true;//Sucess
                     }
                     catch (Exception exc)
                     {
-                        iv.AddMessage(Abacus.Common.MessClass.Err, "Error:Autosave:" + exc.Message);
+                        log.AddMessage(Abacus.Common.MessClass.Err, "Error:Autosave:" + exc.Message);
                         return false;
                     }
                 }
                 }
 			catch (Exception exc)
 			{
-                iv.AddMessage(Abacus.Common.MessClass.Err, "Error:SaveVolatile1:" + exc.Message);
+                log.AddMessage(Abacus.Common.MessClass.Err, "Error:SaveVolatile1:" + exc.Message);
 			}
             finally
                 {
