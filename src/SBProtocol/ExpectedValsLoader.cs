@@ -27,7 +27,7 @@ namespace SBProtocol
             FormatFileReader ffr = new FormatFileReader();
             ffr.MachineNumberColumn = 1;
             ffr.ExpectedCashColumn = 2;
-            ffr.Multiplier = ((double)1) / ((double)100);
+            ffr.Multiplier = 1.0 / 100;
 
             // False here means the defaults above stay and no leading lines are skipped.
             bool from_local_file = ffr.ReadLocal(formatFile);
@@ -35,19 +35,19 @@ namespace SBProtocol
             StreamReader sr = null;
             string[] slices;
 
-            int num;
+            int machine_no;
             string line;
-            long val_1;
-            int MaxNumChars = 0;
+            long cash_val;
+            int failedLines = 0;
             Dictionary<int, int> rt = new Dictionary<int, int>();
             try
             {
                 sr = new StreamReader(FileName);
                 line = sr.ReadLine();
-                int machine_num;
-                int data_num_val;
-                num = 0;
-                machine_num = 0;
+                int machine_idx;
+                int cash_idx;
+                machine_no = 0;
+                machine_idx = 0;
                 bool crash_flag = false;
 
                 int iter_counter = 0;
@@ -64,8 +64,8 @@ namespace SBProtocol
                         }
 
 
-                        data_num_val = ffr.ExpectedCashColumn - 1;
-                        machine_num = ffr.MachineNumberColumn - 1;
+                        cash_idx = ffr.ExpectedCashColumn - 1;
+                        machine_idx = ffr.MachineNumberColumn - 1;
 
                         // RemoveEmptyEntries drops empty fields, so an empty cell shifts later
                         // columns one place left.
@@ -88,56 +88,56 @@ namespace SBProtocol
 
                         // A missing column only raises the flag. The indexing below then throws
                         // into the catch for this line, and the loop ends after it.
-                        if (data_num_val >= slices.Length)
+                        if (cash_idx >= slices.Length)
                         {
                             MessageBox.Show("Не верный формат линии. Убедитесь, что файл согласован с файлом форматов (строка отсутствует или неверна) перезапустите приложение. Ошибка в строке ", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             crash_flag = true;
                         }
 
-                        if (machine_num >= slices.Length)
+                        if (machine_idx >= slices.Length)
                         {
                             MessageBox.Show("Не верный формат линии. Убедитесь, что файл согласован с файлом форматов (строка отсутствует или неверна) перезапустите приложение. Ошибка в строке ", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             crash_flag = true;
                         }
 
 
-                        // MaxNumChars counts failed lines; once it passes 10, the next line is
+                        // Once failedLines passes 10, the next line is
                         // still processed and then the loop stops.
-                        if (MaxNumChars > 10)
+                        if (failedLines > 10)
                         {
                             crash_flag = true;
                         }
 
 
-                        num = 0;
+                        machine_no = 0;
 
                         // long.Parse throws on a non-numeric machine number, and the catch then
-                        // only counts the line, as num is now 0.
-                        num = (int)(long.Parse(slices[machine_num])) ;
+                        // only counts the line, as machine_no is now 0.
+                        machine_no = (int)(long.Parse(slices[machine_idx])) ;
 
-                        int fetch = 0;
-                        bool str_to_long_res = long.TryParse(slices[data_num_val], out val_1);
+                        int cash = 0;
+                        bool str_to_long_res = long.TryParse(slices[cash_idx], out cash_val);
 
                         try
                         {
                             // The cast truncates: a cell of 12345 with multiplier 0.01 gives
                             // 123.45 and stores 123.
-                            fetch = (int)(((double)val_1) * ffr.Multiplier);
+                            cash = (int)(cash_val * ffr.Multiplier);
                         }
                         catch (Exception)
                         {
-                            fetch = Int32.MaxValue;
+                            cash = Int32.MaxValue;
                         }
 
                         if (!str_to_long_res)
                         {
-                            fetch = Int32.MaxValue;
+                            cash = Int32.MaxValue;
                         }
 
                         // A repeated machine number keeps the value from its first line.
-                        if (!rt.ContainsKey(num))
+                        if (!rt.ContainsKey(machine_no))
                         {
-                            rt.Add(num, fetch);
+                            rt.Add(machine_no, cash);
                         }
 
                         line = sr.ReadLine();
@@ -145,10 +145,10 @@ namespace SBProtocol
                     }
                     catch (Exception)
                     {
-                        MaxNumChars++;
-                        if (num != 0 && !rt.ContainsKey(num))
+                        failedLines++;
+                        if (machine_no != 0 && !rt.ContainsKey(machine_no))
                         {
-                            rt.Add(num, int.MaxValue);
+                            rt.Add(machine_no, int.MaxValue);
                         }
 
                         line = sr.ReadLine();
@@ -162,7 +162,7 @@ namespace SBProtocol
             {
                 // An error outside the per-line handler, such as failing to open the file, returns
                 // null, so the caller can tell it from a file with no data.
-                MaxNumChars++;
+                failedLines++;
                 rt = null;
 
             }

@@ -31,16 +31,16 @@ namespace SBProtocol
             FormatFileReader ffr = new FormatFileReader();
             ffr.MachineNumberColumn = 1;
             ffr.ExpectedCashColumn = 2;
-            ffr.Multiplier = ((double)1) / ((double)100);
+            ffr.Multiplier = 1.0 / 100;
 
             bool from_local_file = ffr.ReadLocal(formatFile);
 
             string[] slices;
 
-            int num = 0;
+            int machine_no = 0;
             int bufferedLinesCount = 0;
-            long val_1 = 0;
-            int MaxNumChars = 0;
+            long cash_val = 0;
+            int failedLines = 0;
             Dictionary<int, ExpectedValuesContainer> rt = new Dictionary<int, ExpectedValuesContainer>();
 
             List<Exception> exceptions = new List<Exception>();
@@ -90,20 +90,20 @@ namespace SBProtocol
                             }
 
 
-                            int data_num_val = ffr.ExpectedCashColumn - 1;
-                            int machine_num = ffr.MachineNumberColumn - 1;
+                            int cash_idx = ffr.ExpectedCashColumn - 1;
+                            int machine_idx = ffr.MachineNumberColumn - 1;
                             // Without a loaded format file ExpectedTicketColumn is 0, so this
                             // index is -1 and every row throws when tickets are requested.
                             int expected_tickets_idx = ffr.ExpectedTicketColumn - 1;
 
 
-                            if (data_num_val >= slices.Length)
+                            if (cash_idx >= slices.Length)
                             {
                                 MessageBox.Show(string.Format("Не верный формат линии. Убедитесь, что файл согласован с файлом форматов (строка отсутствует или неверна) перезапустите приложение. Ошибка в строке {0}", formatFile), "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 crash_flag = true;
                             }
 
-                            if (machine_num >= slices.Length)
+                            if (machine_idx >= slices.Length)
                             {
                                 MessageBox.Show(string.Format("Не верный формат линии. Убедитесь, что файл согласован с файлом форматов (строка отсутствует или неверна) перезапустите приложение. Ошибка в строке {0}", formatFile), "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 crash_flag = true;
@@ -112,7 +112,7 @@ namespace SBProtocol
 
                             // Once six failures are collected, all their messages are shown in one
                             // box and reading stops after this record.
-                            if (MaxNumChars > 5)
+                            if (failedLines > 5)
                             {
                                 StringBuilder sb = new StringBuilder();
 
@@ -124,15 +124,15 @@ namespace SBProtocol
 
 
 
-                            // An out-of-range machine column throws here, before num is reset, so
+                            // An out-of-range machine column throws here, before machine_no is reset, so
                             // the catch files the error under the previous record's number.
-                            string machine_num_IDX = slices[machine_num];
+                            string machine_cell = slices[machine_idx];
 
 
-                            num = 0;
+                            machine_no = 0;
                             try
                             {
-                                machine_num_IDX = machine_num_IDX.Replace("\"", string.Empty);
+                                machine_cell = machine_cell.Replace("\"", string.Empty);
                             }
                             catch (Exception)
                             {
@@ -143,9 +143,9 @@ namespace SBProtocol
                                 long tmpVal;
                                 // A row whose machine cell is not a number is skipped, and a value
                                 // outside the int range makes Convert.ToInt32 throw into the catch.
-                                if (long.TryParse(machine_num_IDX, out tmpVal))
+                                if (long.TryParse(machine_cell, out tmpVal))
                                 {
-                                    num = Convert.ToInt32(tmpVal);
+                                    machine_no = Convert.ToInt32(tmpVal);
                                 }
                                 else
                                 {
@@ -159,32 +159,32 @@ namespace SBProtocol
                             if (UseExpectedCash)
                             {
                                 // A column number below 1 is rejected.
-                                if (data_num_val < 0)
+                                if (cash_idx < 0)
                                 {
                                     throw new Exception(string.Format("Неверный формат служебного файла ожидаемых начислений в строке {0}. Столбец ожидаемого количества наличности должен быть больше 0", formatFile));
                                 }
-                                int fetch = 0;
-                                string fetchStr = slices[data_num_val];
-                                fetchStr = fetchStr.Replace("\"", string.Empty);
+                                int cash = 0;
+                                string cash_cell = slices[cash_idx];
+                                cash_cell = cash_cell.Replace("\"", string.Empty);
 
                                 bool str_to_long_res = false;
 
                                 // Amounts containing грн are parsed as currency in the current
                                 // culture. They are rounded to a whole number by Convert.ToInt32
                                 // before the multiplier is applied.
-                                if (fetchStr.IndexOf("грн") != -1)
+                                if (cash_cell.IndexOf("грн") != -1)
                                 {
                                     decimal dc;
-                                    str_to_long_res = decimal.TryParse(fetchStr, NumberStyles.Currency, CultureInfo.CurrentCulture, out dc);
+                                    str_to_long_res = decimal.TryParse(cash_cell, NumberStyles.Currency, CultureInfo.CurrentCulture, out dc);
 
                                     if (str_to_long_res)
                                     {
-                                        val_1 = Convert.ToInt32(dc);
+                                        cash_val = Convert.ToInt32(dc);
                                     }
                                 }
                                 else
                                 {
-                                    str_to_long_res = long.TryParse(fetchStr, out val_1);
+                                    str_to_long_res = long.TryParse(cash_cell, out cash_val);
                                 }
 
 
@@ -195,12 +195,12 @@ namespace SBProtocol
                                     {
                                         // The cast truncates: 12345 with multiplier 0.01 gives
                                         // 123.45 and stores 123.
-                                        fetch = (int)(((double)val_1) * ffr.Multiplier);
+                                        cash = (int)(cash_val * ffr.Multiplier);
 
                                     }
                                     catch (Exception)
                                     {
-                                        fetch = Int32.MaxValue;
+                                        cash = Int32.MaxValue;
                                     }
 
 
@@ -208,18 +208,18 @@ namespace SBProtocol
                                 else
                                 {
                                     // int.MaxValue marks a cash cell that could not be parsed.
-                                    fetch = Int32.MaxValue;
+                                    cash = Int32.MaxValue;
                                 }
 
 
                                 // A later record for the same machine overwrites the cash value.
-                                if (!rt.ContainsKey(num))
+                                if (!rt.ContainsKey(machine_no))
                                 {
-                                    rt.Add(num, new ExpectedValuesContainer() { ExpectedCash = fetch });
+                                    rt.Add(machine_no, new ExpectedValuesContainer() { ExpectedCash = cash });
                                 }
                                 else
                                 {
-                                    rt[num].ExpectedCash = fetch;
+                                    rt[machine_no].ExpectedCash = cash;
                                 }
                             }
 
@@ -243,13 +243,13 @@ namespace SBProtocol
                                 if (int.TryParse(slices[expected_tickets_idx], out tickets))
                                 {
                                     //если существует то предыдущий результат добавлялся. 
-                                    if (!rt.ContainsKey(num))
+                                    if (!rt.ContainsKey(machine_no))
                                     {
-                                        rt.Add(num, new ExpectedValuesContainer() { ExpectedTickets = tickets });
+                                        rt.Add(machine_no, new ExpectedValuesContainer() { ExpectedTickets = tickets });
                                     }
                                     else
                                     {
-                                        rt[num].ExpectedTickets = tickets;
+                                        rt[machine_no].ExpectedTickets = tickets;
                                     }
                                 }
                             }
@@ -257,14 +257,14 @@ namespace SBProtocol
                         }
                         catch (Exception ex)
                         {
-                            MaxNumChars++;
+                            failedLines++;
                             exceptions.Add(ex);
 
                             // The marker is added only for a new number, so an existing entry
                             // keeps its values after a failed record.
-                            if (!rt.ContainsKey(num))
+                            if (!rt.ContainsKey(machine_no))
                             {
-                                rt.Add(num, new ExpectedValuesContainer() { ExpectedCash = Int32.MaxValue });
+                                rt.Add(machine_no, new ExpectedValuesContainer() { ExpectedCash = Int32.MaxValue });
                             }
                         }
 
@@ -275,7 +275,7 @@ namespace SBProtocol
             {
                 // The message is shown only when no record has failed yet; otherwise this error is
                 // only counted.
-                if (MaxNumChars == 0)
+                if (failedLines == 0)
                 {
                     // A message containing this phrase gets extra advice to close the file in
                     // other programs.
@@ -289,7 +289,7 @@ namespace SBProtocol
                     }
                 }
 
-                MaxNumChars++;
+                failedLines++;
             }
 
             return rt;
