@@ -239,9 +239,7 @@ namespace SBProtocol
 				rt.Reverse();
 
 
-				OneDayClearenceHolder[] return_val = rt.ToArray();
-
-				return return_val;
+				return rt.ToArray();
 			}
 			catch(Exception ex)
 			{
@@ -261,9 +259,7 @@ namespace SBProtocol
 				// The zip entry name comes from EncryptID while the dictionary key comes from
 				// GenerateID; Dictionary.Remove skips a key that is absent without throwing.
 				string fileName = mrc.EncryptID();
-				string IdentStr = mrc.GenerateID();
-				
-				dc.MainDict.Remove(IdentStr);
+				dc.MainDict.Remove(mrc.GenerateID());
 
 				entriesToDelete.Add(fileName);
 
@@ -293,14 +289,14 @@ namespace SBProtocol
 
 		public void Add(OneDayClearenceHolder one_day_clearance)
 		{
-			string ZipFileName = one_day_clearance.GenerateID();
+			string id = one_day_clearance.GenerateID();
 			bool added = false;
 			try
 			{
 				// Inserts before saving; a failing Save takes the record out of memory again. Both
 				// kinds of failure are rethrown as a new Exception that names the ID and carries the
 				// inner message.
-				dc.MainDict.Add(ZipFileName, one_day_clearance);
+				dc.MainDict.Add(id, one_day_clearance);
 				added = true;
 
 				one_day_clearance.Save();
@@ -308,8 +304,8 @@ namespace SBProtocol
 			}
 			catch(Exception ex)
 			{
-				if (added) dc.MainDict.Remove(ZipFileName);
-                throw new Exception(string.Format("Ошибка при добавлении записи с идентификатором {0}: {1}", ZipFileName, ex.Message));
+				if (added) dc.MainDict.Remove(id);
+                throw new Exception(string.Format("Ошибка при добавлении записи с идентификатором {0}: {1}", id, ex.Message));
 			}
 		}
 

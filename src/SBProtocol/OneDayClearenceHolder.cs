@@ -46,9 +46,9 @@ namespace SBProtocol
         {
             // If the main archive cannot give back this clearance's entry, the reserved copy is
             // tried next.
-            bool rv = RestoreIntertn();
+            bool rv = RestoreInternal();
             if (!rv)
-                rv = RestoreIntertn(OneDayClearenceHolder.ReservedCopyFileName);
+                rv = RestoreInternal(OneDayClearenceHolder.ReservedCopyFileName);
 
             return rv;
         }
@@ -61,19 +61,19 @@ namespace SBProtocol
         private object syncObj = new object();
 
         /// <summary>
-        /// RestoreIntertn
+        /// RestoreInternal
         /// </summary>
         /// <returns></returns>
-        public bool RestoreIntertn()
+        public bool RestoreInternal()
         {
-            return RestoreIntertn(OneDayClearenceHolder.ZipFileName);
+            return RestoreInternal(OneDayClearenceHolder.ZipFileName);
         }
 
         /// <summary>
         /// Restore from file
         /// </summary>
         /// <returns></returns>
-        public bool RestoreIntertn(string FileName)
+        public bool RestoreInternal(string FileName)
         {
             try
             {
@@ -81,7 +81,7 @@ namespace SBProtocol
                 // The entry name comes from ClearenceID and ClrTime, so both must be set first. If
                 // fastJSON cannot rebuild a OneDayClearenceHolder from the stored text, the cast
                 // fails and the failure is logged.
-                OneDayClearenceHolder od = (OneDayClearenceHolder)iJSONx_ObjectFromByteArray(Zipper.ExtractEntryContent(FileName, EnID));
+                OneDayClearenceHolder od = (OneDayClearenceHolder)ObjectFromJsonBytes(Zipper.ExtractEntryContent(FileName, EnID));
                 // Only the containers and the operator name are taken from the stored object. ID
                 // and time stay as they are, since they chose the entry.
                 this._ClrConts.Clear();
@@ -135,7 +135,7 @@ namespace SBProtocol
                     Directory.CreateDirectory(Path.Combine(Application.StartupPath, @"Secondary"));
 
                     string entryName = this.EncryptID();
-                    byte[] data = iJSON_ObjectToByteArray(this);
+                    byte[] data = ObjectToJsonBytes(this);
 
                     // When no archive exists yet, the entry is written directly and the result is
                     // copied to the reserved copy, without the health checks below.
@@ -176,9 +176,6 @@ namespace SBProtocol
                         Zipper.Add(ZipFileName, entryName, data);
                     else
                         Zipper.Update(ZipFileName, entryName, data);
-
-                    OneDayClearenceHolder test = new OneDayClearenceHolder();
-                    test.SetILog(this.ilog);
 
                     // The reserved copy is refreshed only from an archive that still reads after
                     // the write, so a failed write never overwrites the last good copy.
@@ -278,7 +275,7 @@ namespace SBProtocol
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
-        static byte[] iJSON_ObjectToByteArray(object obj)
+        static byte[] ObjectToJsonBytes(object obj)
         {
             string json = fastJSON.JSON.ToJSON(obj);
             return System.Text.Encoding.ASCII.GetBytes(json);
@@ -289,7 +286,7 @@ namespace SBProtocol
         /// </summary>
         /// <param name="ArrBytes"></param>
         /// <returns></returns>
-        static object iJSONx_ObjectFromByteArray(byte[] ArrBytes)
+        static object ObjectFromJsonBytes(byte[] ArrBytes)
         {
             return fastJSON.JSON.ToObject(System.Text.Encoding.ASCII.GetString(ArrBytes));
         }
@@ -424,11 +421,11 @@ namespace SBProtocol
         public BreakDownCont[] BuildTotalBreakDown(out int TotalSum)
         {
             Dictionary<int, int> TotalDenBreakDown = new Dictionary<int, int>();
-            int SumSum = 0;
+            int containersSum = 0;
 
             foreach (ClearenceContainer cc in this._ClrConts)
             {
-                SumSum += cc.Sum;
+                containersSum += cc.Sum;
 
                 foreach (BreakDownCont dbc in cc._BreakdownContainers)
                 {
@@ -455,7 +452,7 @@ namespace SBProtocol
                 brkd.Add(bdCont);
             }
 
-            TotalSum = SumSum;
+            TotalSum = containersSum;
 
             return brkd.ToArray();
         }
@@ -522,9 +519,9 @@ namespace SBProtocol
 
                         // RemoveEmptyEntries drops empty fields, so a blank cell shifts the later
                         // columns left.
-                        string[] browsed = line.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] fields = line.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                        if (browsed.Length < 2)
+                        if (fields.Length < 2)
                         {
                             line = file.ReadLine();
                             continue;
@@ -532,19 +529,19 @@ namespace SBProtocol
 
                         // Rows whose second field reads "Machine Total" are subtotals and are
                         // skipped.
-                        if (browsed[1] == "Machine Total") // skip summarized rows
+                        if (fields[1] == "Machine Total") // skip summarized rows
                         {
                             line = file.ReadLine();
                             continue;
                         }
 
-                        if (ExpectedColumn >= browsed.Length)
+                        if (ExpectedColumn >= fields.Length)
                         {
                             MessageBox.Show("Expected Column not found", "Solvivia CDS", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             ErrorDetected = true;
                         }
 
-                        if (MachineNoColumn >= browsed.Length)
+                        if (MachineNoColumn >= fields.Length)
                         {
                             MessageBox.Show("Machine_No Column not found", "Solvivia CDS", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             ErrorDetected = true;
@@ -560,31 +557,31 @@ namespace SBProtocol
                         // The key is reset before parsing, so a row whose machine number fails to
                         // parse is only counted in the catch below.
                         key = 0;
-                        key = (int)long.Parse(browsed[MachineNoColumn]); // may throw an exception
-                        int cashInDamns = 0;
+                        key = (int)long.Parse(fields[MachineNoColumn]); // may throw an exception
+                        int expectedCash = 0;
 
-                        bool IsParsed = long.TryParse(browsed[ExpectedColumn], out cashTmp);
+                        bool IsParsed = long.TryParse(fields[ExpectedColumn], out cashTmp);
 
                         try
                         {
                             // With Multiplier 0.01, a value of 12345 becomes 123.45 and is
                             // truncated to 123.
-                            cashInDamns = (int)((double)cashTmp * ffr.Multiplier);
+                            expectedCash = (int)((double)cashTmp * ffr.Multiplier);
                         }
                         catch (Exception)
                         {
-                            cashInDamns = int.MaxValue;
+                            expectedCash = int.MaxValue;
                         }
 
                         // int.MaxValue marks an expected value that could not be read.
                         if (!IsParsed)
-                            cashInDamns = int.MaxValue;
+                            expectedCash = int.MaxValue;
 
                         // The first row for a machine number wins, and later duplicates are
                         // ignored.
                         if (!dict.ContainsKey(key))
                         {
-                            dict.Add(key, cashInDamns);
+                            dict.Add(key, expectedCash);
                         }
 
                         line = file.ReadLine();
@@ -626,7 +623,7 @@ namespace SBProtocol
         /// Returns total tickets in clearence
         /// </summary>
         /// <returns></returns>
-        public int GetTotalTickes()
+        public int GetTotalTickets()
         {
             int TotalTickets = 0;
             foreach (ClearenceContainer cc in _ClrConts)
