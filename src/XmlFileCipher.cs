@@ -82,14 +82,14 @@ internal sealed class XmlFileCipher
         }
         memoryStream.Position = 0;
         XmlDocument document = new XmlDocument();
-        document.Load((System.IO.Stream)memoryStream);
+        document.Load(memoryStream);
         return document;
     }
     public void SaveEncryptedXml(XmlDocument document, string fileName)
     {
         FileStream fileStream;
         MemoryStream memoryStream = new MemoryStream();
-        document.Save((System.IO.Stream)memoryStream);
+        document.Save(memoryStream);
         memoryStream.Position = 0;
         fileStream = null;
         CryptoStream cryptoStream = null;

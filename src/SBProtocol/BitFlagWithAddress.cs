@@ -56,8 +56,7 @@ namespace SBProtocol
             XmlAttribute xa;
             xa = xn.Attributes[Abacus.Misc.MiscFunctions.AddressAttributeName];
 
-            string addressStr = xa.Value.ToString();
-            this.Address = int.Parse(addressStr);
+            this.Address = int.Parse(xa.Value);
 
             xa = xn.Attributes[Abacus.Misc.MiscFunctions.BitNumberAttributeName];
 

@@ -70,9 +70,9 @@ namespace SBProtocol
                     case "System.String[]":
                         var items = (string[])obj;
                         value = null;
-                        string sprt=null;
-                        foreach (string itm in items) sprt += itm + ",";
-                        value = sprt;
+                        string joined=null;
+                        foreach (string itm in items) joined += itm + ",";
+                        value = joined;
                         break;
 
                     case "System.Boolean":
@@ -129,8 +129,8 @@ namespace SBProtocol
 
         public static T TryRestore<T>(XmlNode xn_parent, string Name)
         {
-            object an = TryRestore(xn_parent, Name);
-            if (an is T) return (T)an;
+            object restored = TryRestore(xn_parent, Name);
+            if (restored is T) return (T)restored;
             else return default(T);
         }
 
@@ -180,9 +180,7 @@ namespace SBProtocol
             {
 
                 case "System.TimeSpan":
-                        long LTS = long.Parse(value);
-                        TimeSpan XTS = new TimeSpan(LTS);
-                        return XTS;
+                        return new TimeSpan(long.Parse(value));
                     
 
                   
@@ -204,14 +202,14 @@ namespace SBProtocol
                         return value;
 
                     case "System.String[]":
-                        string[] blah = value.Split(',');
-                        List<string> sss = new List<string>();
-                        foreach (string kb in blah)
+                        string[] parts = value.Split(',');
+                        List<string> items = new List<string>();
+                        foreach (string part in parts)
                         {
-                            if (!String.IsNullOrEmpty(kb))
-                                sss.Add(kb);
+                            if (!String.IsNullOrEmpty(part))
+                                items.Add(part);
                         }
-                        return(sss.ToArray());
+                        return(items.ToArray());
 
                     case "System.UInt16":
                         return ushort.Parse(value);
