@@ -105,10 +105,10 @@ public sealed class ClearancePrinter
 		totalText = total.ToString(StringLookup.db(-1592509506));
 
 		int top = 20;
-		gr.DrawString(StringLookup.db(-1592509514) + displayedName + StringLookup.db(-1592509542) + operatorName, titleFont, brush, (float)left, (float)top);
+		gr.DrawString(StringLookup.db(-1592509514) + displayedName + StringLookup.db(-1592509542) + operatorName, titleFont, brush, left, top);
 		top += 30;
-		gr.DrawString(StringLookup.db(-1592509463) + total.ToString(StringLookup.db(-1592509506)), titleFont, brush, (float)left, (float)top);
-		gr.DrawString(StringLookup.db(-1592509445) + pageNumber.ToString(), regularFont, brush, 750f, (float)top, rightAlign);
+		gr.DrawString(StringLookup.db(-1592509463) + total.ToString(StringLookup.db(-1592509506)), titleFont, brush, left, top);
+		gr.DrawString(StringLookup.db(-1592509445) + pageNumber.ToString(), regularFont, brush, 750f, top, rightAlign);
 		top += 40;
 
 		PrintingSettings printingSettings = PrintingSettings.Restore();
@@ -118,18 +118,18 @@ public sealed class ClearancePrinter
         {
             if (string.IsNullOrWhiteSpace(text))
                 return;
-            gr.DrawString(text, boldFont, brush, (float)left, (float)top);
+            gr.DrawString(text, boldFont, brush, left, top);
             top += 25;
         });
 
-		gr.DrawString(StringLookup.db(-1592509492), boldFont, brush, (float)colIDX, (float)top, rightAlign);
-		gr.DrawString(StringLookup.db(-1592509478), boldFont, brush, (float)colName, (float)top);
-		gr.DrawString(StringLookup.db(-1592509655), boldFont, brush, (float)colActual, (float)top, rightAlign);
+		gr.DrawString(StringLookup.db(-1592509492), boldFont, brush, colIDX, top, rightAlign);
+		gr.DrawString(StringLookup.db(-1592509478), boldFont, brush, colName, top);
+		gr.DrawString(StringLookup.db(-1592509655), boldFont, brush, colActual, top, rightAlign);
 		if (useVariants)
 		{
-			gr.DrawString(StringLookup.db(-1592509638), boldFont, brush, (float)colExpected, (float)(top - 15), rightAlign);
-			gr.DrawString(StringLookup.db(-1592509655), boldFont, brush, (float)colExpected, (float)top, rightAlign);
-			gr.DrawString(StringLookup.db(-1592509683), boldFont, brush, (float)colDiscrep, (float)top, rightAlign);
+			gr.DrawString(StringLookup.db(-1592509638), boldFont, brush, colExpected, top - 15, rightAlign);
+			gr.DrawString(StringLookup.db(-1592509655), boldFont, brush, colExpected, top, rightAlign);
+			gr.DrawString(StringLookup.db(-1592509683), boldFont, brush, colDiscrep, top, rightAlign);
 		}
 		top += 30;
 		foreach (OnePokerMachineContainer machine in clearance.MachineConts)
@@ -146,11 +146,11 @@ public sealed class ClearancePrinter
 				}
 
 				// Each row sits 20px below the one before, at top + (line - 1) * 20.
-				gr.DrawString(row.ID.ToString(), regularFont, brush, colIDX - 40, (float)(top + (line - 1) * 20), rightAlign);
-				gr.DrawString(row.Name.ToString(), regularFont, brush, colName, (float)(top + (line - 1) * 20));
+				gr.DrawString(row.ID.ToString(), regularFont, brush, colIDX - 40, top + (line - 1) * 20, rightAlign);
+				gr.DrawString(row.Name.ToString(), regularFont, brush, colName, top + (line - 1) * 20);
 
 				sumText = row.Sum.ToString(StringLookup.db(-1592509506));
-				gr.DrawString(sumText, regularFont, brush, colActual, (float)(top + (line - 1) * 20), rightAlign);
+				gr.DrawString(sumText, regularFont, brush, colActual, top + (line - 1) * 20, rightAlign);
 
 				if (useVariants)
 				{
@@ -159,13 +159,13 @@ public sealed class ClearancePrinter
 					// prefix string followed by 20. A zero difference also takes the prefix
 					// branch.
 					difference = row.Expected - row.Sum;
-					gr.DrawString(expectedText, regularFont, brush, colExpected, (float)(top + (line - 1) * 20), rightAlign);
+					gr.DrawString(expectedText, regularFont, brush, colExpected, top + (line - 1) * 20, rightAlign);
 					string differenceText = null;
 					if (difference > 0)
 						differenceText = difference.ToString(StringLookup.db(-1592509506));
 					else
 						differenceText = StringLookup.db(-1592509670) + Math.Abs(difference).ToString(StringLookup.db(-1592509506));
-					gr.DrawString(differenceText, regularFont, brush, colDiscrep, (float)(top + (line - 1) * 20), rightAlign);
+					gr.DrawString(differenceText, regularFont, brush, colDiscrep, top + (line - 1) * 20, rightAlign);
 				}
 			}
 		}
@@ -175,7 +175,7 @@ public sealed class ClearancePrinter
 		line++;
 
 		gr.DrawLine(Pens.Black, colActual - 80, top + (line - 1) * 20, colActual, top + (line - 1) * 20);
-		gr.DrawString(totalText, boldFont, brush, colActual, (float)(top + 5 + (line - 1) * 20), rightAlign);
+		gr.DrawString(totalText, boldFont, brush, colActual, top + 5 + (line - 1) * 20, rightAlign);
 
 		int totalExpected = clearance.GetTotalExpected();
 		// Same sign rule as the rows: zero or negative gets the prefix and the absolute value,
@@ -192,8 +192,8 @@ public sealed class ClearancePrinter
 			clearance.GetTotalExpected();
 			gr.DrawLine(Pens.Black, colExpected - 80, top + (line - 1) * 20, colExpected, top + (line - 1) * 20);
 			gr.DrawLine(Pens.Black, colDiscrep - 80, top + (line - 1) * 20, colDiscrep, top + (line - 1) * 20);
-			gr.DrawString(totalExpected.ToString(StringLookup.db(-1592509506)), boldFont, brush, colExpected, (float)(top + 5 + (line - 1) * 20), rightAlign);
-			gr.DrawString(totalDifference, boldFont, brush, colDiscrep, (float)(top + 5 + (line - 1) * 20), rightAlign);
+			gr.DrawString(totalExpected.ToString(StringLookup.db(-1592509506)), boldFont, brush, colExpected, top + 5 + (line - 1) * 20, rightAlign);
+			gr.DrawString(totalDifference, boldFont, brush, colDiscrep, top + 5 + (line - 1) * 20, rightAlign);
 		}
 
 		if (line > 35)
@@ -203,29 +203,29 @@ public sealed class ClearancePrinter
 		}
 		// The breakdown starts one blank 20px row below the totals slot.
 		int y = top + line * 20 + 20;
-		gr.DrawString(StringLookup.db(-1592509678), titleFont, brush, (float)left, (float)y);
+		gr.DrawString(StringLookup.db(-1592509678), titleFont, brush, left, y);
 		y += 30;
 
-		gr.DrawString(StringLookup.db(-1592509619), boldFont, brush, (float)colIDX, (float)y, rightAlign);
-		gr.DrawString(StringLookup.db(-1592509608), boldFont, brush, (float)colCount, (float)y, rightAlign);
-		gr.DrawString(StringLookup.db(-1592509780), boldFont, brush, (float)colActual, (float)y, rightAlign);
+		gr.DrawString(StringLookup.db(-1592509619), boldFont, brush, colIDX, y, rightAlign);
+		gr.DrawString(StringLookup.db(-1592509608), boldFont, brush, colCount, y, rightAlign);
+		gr.DrawString(StringLookup.db(-1592509780), boldFont, brush, colActual, y, rightAlign);
 		y += 40;
 		int breakDownLine = 0;
 		// One row for each breakdown entry, in array order, 20px apart.
 		foreach (BreakDownCont item in breakDown)
 		{
-			gr.DrawString(StringLookup.db(-1592509792) + item.Denomination.ToString(), regularFont, brush, (float)colIDX, (float)(y + (breakDownLine - 1) * 20), rightAlign);
-			gr.DrawString(item.Count.ToString(), regularFont, brush, (float)colCount, (float)(y + (breakDownLine - 1) * 20), rightAlign);
-			gr.DrawString(item.TotalValue.ToString(StringLookup.db(-1592509506)), regularFont, brush, (float)colActual, (float)(y + (breakDownLine - 1) * 20), rightAlign);
+			gr.DrawString(StringLookup.db(-1592509792) + item.Denomination.ToString(), regularFont, brush, colIDX, y + (breakDownLine - 1) * 20, rightAlign);
+			gr.DrawString(item.Count.ToString(), regularFont, brush, colCount, y + (breakDownLine - 1) * 20, rightAlign);
+			gr.DrawString(item.TotalValue.ToString(StringLookup.db(-1592509506)), regularFont, brush, colActual, y + (breakDownLine - 1) * 20, rightAlign);
 			breakDownLine++;
 		}
 		// A 150px gap, then three bold labels 55px apart.
 		y += 150;
-		gr.DrawString(StringLookup.db(-1592509768), boldFont, brush, (float)left, (float)y);
+		gr.DrawString(StringLookup.db(-1592509768), boldFont, brush, left, y);
 		y += 55;
-		gr.DrawString(StringLookup.db(-1592509918), boldFont, brush, (float)left, (float)y);
+		gr.DrawString(StringLookup.db(-1592509918), boldFont, brush, left, y);
 		y += 55;
-		gr.DrawString(StringLookup.db(-1592509852), boldFont, brush, (float)left, (float)y);
+		gr.DrawString(StringLookup.db(-1592509852), boldFont, brush, left, y);
 
 		// Reached only on the last page, because every earlier page returns before this line.
 		printed = true;

@@ -414,17 +414,17 @@ public sealed class ClearanceTransfer
 		{
 			textWriter.WriteLine(this.ClearanceDate.ToString(StringLookup.db(-1592515362)));
 		}
-		// text2 is the field separator: one looked-up string for the folder-export type and
+		// The field separator: one looked-up string for the folder-export type and
 		// another for every other type. That second string is the one FormatAmount strips from
 		// amounts.
-		string text2 = null;
+		string separator = null;
 		if (this.reportType == StringLookup.db(-1592516106))
 		{
-			text2 = StringLookup.db(-1592515542);
+			separator = StringLookup.db(-1592515542);
 		}
 		else
 		{
-			text2 = StringLookup.db(-1592508899);
+			separator = StringLookup.db(-1592508899);
 		}
 		string line = null;
 		// Only this report type writes a heading line before the machine lines.
@@ -489,37 +489,37 @@ public sealed class ClearanceTransfer
 					line = string.Concat(new string[]
 					{
 						machineNumberText,
-						text2,
+						separator,
 						this.ClearanceSerial,
-						text2,
+						separator,
 						this.ClearanceDate.ToString(StringLookup.db(-1592517708)),
-						text2,
+						separator,
 						sumText,
-						text2,
+						separator,
 						sumText,
-						text2,
+						separator,
 						fivesText,
-						text2,
+						separator,
 						tensText,
-						text2,
+						separator,
 						twentiesText,
-						text2,
+						separator,
 						fiftiesText,
-						text2,
+						separator,
 						hundredsText,
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						operatorName,
-						text2,
+						separator,
 						DateTime.Now.ToString(StringLookup.db(-1592517755))
 					});
 				}
@@ -527,44 +527,44 @@ public sealed class ClearanceTransfer
 				{
 					// Machine number, formatted sum and total note count: for example, 3 fives and
 					// 2 tens give 5 in the last field.
-					line = machineNumberText + text2 + sumText + text2 + (fives + tens + twenties + fifties + hundreds).ToString();
+					line = machineNumberText + separator + sumText + separator + (fives + tens + twenties + fifties + hundreds).ToString();
 				}
 				else if (type == StringLookup.db(-1592516274))
 				{
 					line = string.Concat(new string[]
 					{
 						machineNumberText,
-						text2,
+						separator,
 						this.ClearanceSerial,
-						text2,
+						separator,
 						this.ClearanceDate.ToString(StringLookup.db(-1592517708)),
-						text2,
+						separator,
 						sumText,
-						text2,
+						separator,
 						sumText,
-						text2,
+						separator,
 						operatorName,
-						text2,
+						separator,
 						DateTime.Now.ToString(StringLookup.db(-1592517658)),
-						text2,
+						separator,
 						fivesText,
-						text2,
+						separator,
 						tensText,
-						text2,
+						separator,
 						twentiesText,
-						text2,
+						separator,
 						fiftiesText,
-						text2,
+						separator,
 						hundredsText,
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608)
 					});
 				}
@@ -572,26 +572,26 @@ public sealed class ClearanceTransfer
 				{
 					// Starts with serial, date, machine number and name. Then come the counts from
 					// 5 up to 100, the sum twice, the operator and the current time.
-					line = this.ClearanceSerial + text2 + this.ClearanceDate.ToString(StringLookup.db(-1592517708)) + text2 + machineNumberText + text2 + name + text2;
+					line = this.ClearanceSerial + separator + this.ClearanceDate.ToString(StringLookup.db(-1592517708)) + separator + machineNumberText + separator + name + separator;
 					line = string.Concat(new string[]
 					{
 						line,
 						fivesText,
-						text2,
+						separator,
 						tensText,
-						text2,
+						separator,
 						twentiesText,
-						text2,
+						separator,
 						fiftiesText,
-						text2,
+						separator,
 						hundredsText,
-						text2,
+						separator,
 						sumText,
-						text2,
+						separator,
 						sumText,
-						text2,
+						separator,
 						operatorName,
-						text2,
+						separator,
 						DateTime.Now.ToString(StringLookup.db(-1592517658))
 					});
 				}
@@ -600,37 +600,37 @@ public sealed class ClearanceTransfer
 					line = string.Concat(new string[]
 					{
 						machineNumberText,
-						text2,
+						separator,
 						this.ClearanceSerial,
-						text2,
+						separator,
 						this.ClearanceDate.ToString(StringLookup.db(-1592517708)),
-						text2,
+						separator,
 						sumText,
-						text2,
+						separator,
 						sumText,
-						text2,
+						separator,
 						fivesText,
-						text2,
+						separator,
 						tensText,
-						text2,
+						separator,
 						twentiesText,
-						text2,
+						separator,
 						fiftiesText,
-						text2,
+						separator,
 						hundredsText,
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						StringLookup.db(-1592513608),
-						text2,
+						separator,
 						operatorName,
-						text2,
+						separator,
 						DateTime.Now.ToString(StringLookup.db(-1592517658))
 					});
 				}
@@ -638,13 +638,13 @@ public sealed class ClearanceTransfer
 				{
 					// After the machine number, two filler fields precede the five counts and ten
 					// follow them. The line ends with a last filler and no trailing separator.
-					line = StringLookup.db(-1592514798) + text2 + StringLookup.db(-1592517685) + machineNumberText + text2;
-					line = line + StringLookup.db(-1592513608) + text2;
-					line = line + StringLookup.db(-1592513608) + text2;
-					line = line + fivesText + text2 + tensText + text2 + twentiesText + text2 + fiftiesText + text2 + hundredsText + text2;
+					line = StringLookup.db(-1592514798) + separator + StringLookup.db(-1592517685) + machineNumberText + separator;
+					line = line + StringLookup.db(-1592513608) + separator;
+					line = line + StringLookup.db(-1592513608) + separator;
+					line = line + fivesText + separator + tensText + separator + twentiesText + separator + fiftiesText + separator + hundredsText + separator;
 					for (int i = 0; i < 10; i++)
 					{
-						line = line + StringLookup.db(-1592513608) + text2;
+						line = line + StringLookup.db(-1592513608) + separator;
 					}
 					line += StringLookup.db(-1592513608);
 				}
@@ -655,29 +655,29 @@ public sealed class ClearanceTransfer
 					line = string.Concat(new string[]
 					{
 						this.ClearanceDate.ToString(StringLookup.db(-1592517708)),
-						text2,
+						separator,
 						this.ClearanceDate.ToString(StringLookup.db(-1592517666)),
-						text2,
+						separator,
 						machineNumberText,
-						text2,
+						separator,
 						StringLookup.db(-1592517675),
-						text2,
+						separator,
 						(fives * 5).ToString(),
-						text2,
+						separator,
 						StringLookup.db(-1592517843),
-						text2,
+						separator,
 						(tens * 10).ToString(),
-						text2,
+						separator,
 						StringLookup.db(-1592517854),
-						text2,
+						separator,
 						(twenties * 20).ToString(),
-						text2,
+						separator,
 						StringLookup.db(-1592517829),
-						text2,
+						separator,
 						(fifties * 50).ToString(),
-						text2,
+						separator,
 						StringLookup.db(-1592517840),
-						text2,
+						separator,
 						(hundreds * 100).ToString()
 					});
 				}
@@ -685,7 +685,7 @@ public sealed class ClearanceTransfer
 				{
 					// Any unmatched report type writes only the machine number and the formatted
 					// sum.
-					line = machineNumberText + text2 + sumText;
+					line = machineNumberText + separator + sumText;
 				}
 				textWriter.WriteLine(line);
 			}
@@ -757,7 +757,7 @@ public sealed class ClearanceTransfer
 				return;
 			}
 			// Barcode lines always use the second separator, even for the folder-export type.
-			text2 = StringLookup.db(-1592508899);
+			separator = StringLookup.db(-1592508899);
 			// Every report type except these two starts both files with a heading line.
 			if (!(this.reportType == StringLookup.db(-1592516290)) && !(this.reportType == StringLookup.db(-1592516372)))
 			{
@@ -790,7 +790,7 @@ public sealed class ClearanceTransfer
 									{
 										// The machine number is formatted with a looked-up pattern
 										// and then joined to the barcode.
-										line = ((GenericOLVWrapper<OnePokerMachineContainer>)container).PrimeObject.PockerMachineNumber.ToString(StringLookup.db(-1592518030)) + text2 + barcode.BarCode;
+										line = ((GenericOLVWrapper<OnePokerMachineContainer>)container).PrimeObject.PockerMachineNumber.ToString(StringLookup.db(-1592518030)) + separator + barcode.BarCode;
 									}
 									else if (this.reportType == StringLookup.db(-1592516372))
 									{
@@ -814,13 +814,13 @@ public sealed class ClearanceTransfer
 										line = string.Concat(new string[]
 										{
 											clearance.SerialNumber.ToString(),
-											text2,
+											separator,
 											clearance.Date.ToString(StringLookup.db(-1592517708)),
-											text2,
+											separator,
 											((GenericOLVWrapper<OnePokerMachineContainer>)container).PrimeObject.PockerMachineNumber.ToString(),
-											text2,
+											separator,
 											container.Name,
-											text2,
+											separator,
 											barcode.BarCode
 										});
 									}
@@ -840,7 +840,7 @@ public sealed class ClearanceTransfer
 				{
 					// Trailer line: a looked-up label and the barcode count, formatted with the
 					// same pattern as the machine numbers.
-					line = StringLookup.db(-1592518050) + text2 + barcodeCount.ToString(StringLookup.db(-1592518030));
+					line = StringLookup.db(-1592518050) + separator + barcodeCount.ToString(StringLookup.db(-1592518030));
 					textWriter.WriteLine(line);
 					if (copyWriter != null)
 					{
