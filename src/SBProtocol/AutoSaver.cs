@@ -82,11 +82,8 @@ namespace SBProtocol
 
         private bool SaveVolatile1()
 		{
-			object obj = save_oblock;
-			bool lockTaken = false;
-			try
+			lock (save_oblock)
 			{
-				System.Threading.Monitor.Enter(obj, ref lockTaken);
 				try
 				{
                     SaveInProgress = true;
@@ -118,13 +115,6 @@ namespace SBProtocol
                     SaveInProgress = false;
 				}
 				return false;
-			}
-			finally
-			{
-				if (lockTaken)
-				{
-					System.Threading.Monitor.Exit(obj);
-				}
 			}
 		}
 
